@@ -1,0 +1,12 @@
+/*
+ * Component with no members beyond an empty constructor.
+ */
+using UnityEngine;
+
+public class SolvingOrder : MonoBehaviour
+{
+    public SolvingOrder()
+    {
+    }
+
+}
