@@ -1,0 +1,33 @@
+using System.Reflection;
+using UnityEngine;
+
+/*
+ * The object the first scene holds: it sets up the data (data set A), the wallet and the sound, then
+ * opens MainScene.
+ */
+public class Director : MonoBehaviour
+{
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+		DataContainer<Data.Root>.SetPostfix("A");
+		DataContainer<Data.Root>.Reload();
+		DataContainer<Data.Root>.Data.Initialize();
+		PriveLio.Wallet.Load();
+	}
+
+	void Start()
+	{
+		Scene.ChangeTo("MainScene", null);
+	}
+
+	// Warns of each public object field of the handler that the screen left unset.
+	public static void InspectPublicField( object handler )
+	{
+		foreach( FieldInfo field in handler.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance) )
+		{
+			if( typeof(Object).IsAssignableFrom(field.FieldType) && (Object)field.GetValue(handler) == null )
+				Debug.LogWarning(handler.GetType().Name + "." + field.Name + " is not set.");
+		}
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the program through the host, with PlayerPrefs in a fresh folder.
+public class Game : IDisposable
+{
+	public readonly string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	public readonly List<string> log = new List<string>();
+	public Host host;
+
+	public static string DataPath
+	{
+		get
+		{
+			var dir = new DirectoryInfo(AppContext.BaseDirectory);
+			while( !File.Exists(Path.Combine(dir.FullName, "Game.csproj")) ) dir = dir.Parent;
+			return Path.Combine(dir.FullName, "001_PriveLio");
+		}
+	}
+
+	public Game()
+	{
+		Debug.verbose = false;
+		Debug.logged += OnLog;
+		Restart();
+	}
+
+	void OnLog( string message, LogType type ) { log.Add(message); }
+
+	public void Restart() { host = new Host(DataPath, prefs); }
+
+	public string Run( string line ) { return host.Run(line); }
+
+	public T Find<T>( string path ) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
+
+	public void Dispose()
+	{
+		Debug.logged -= OnLog;
+		if( Directory.Exists(prefs) ) Directory.Delete(prefs, true);
+	}
+}
