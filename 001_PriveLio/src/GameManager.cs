@@ -7,9 +7,6 @@ using PriveLio;
 using PriveLio.Diagnostics;
 using Holoville.HOTween;
 using Data;
-using BanjoAPI;
-using JMF_API;
-using Prime31;
 
 public class GameManager : MonoBehaviour
 {
@@ -1149,7 +1146,7 @@ public class GameManager : MonoBehaviour
 
         BlockPoint p = BMPool.GetItem<BlockPoint>("BlockPoint", transform);
         p.transform.localPosition = pos;
-        p.ShowQuestPoint(7, num);
+        p.ShowQuestPoint(7, num, "{0}");
     }
 
     #region Missions
@@ -1335,7 +1332,7 @@ public class GameManager : MonoBehaviour
 
         playOverlayHandler.AnimateGainMissionItem(args, () =>
         {
-            JMFRelay.onChangeRemainSnow(remainCount);
+            JMFRelay.FireOnChangeRemainSnow(remainCount);
         });
     }
 

@@ -199,7 +199,7 @@ public class LavaCakePlate : Panel
             lavaCake = BMPool.GetItem("LavaCake", JMFUtils.GM.transform).GetComponent<LavaCake>();
             lavaCake.Durability = 4;
 
-            var pos = JMFUtils.GM[PT].Position;
+            var pos = JMFUtils.GM[PT.PT].Position;
             // The cake sits half a cell right of this panel's cell, a fifth of a cell down, and
             // 0.1 lower in z.
             pos.x += JMFUtils.GM.Size * 0.5f;

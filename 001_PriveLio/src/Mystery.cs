@@ -8,13 +8,13 @@ public class Mystery : Block
 	{
 		TotalCount++;
 		
-		JMFRelay.onChangeRemainMystery(TotalCount);
+		JMFRelay.FireOnChangeRemainMystery(TotalCount);
 	}
 	
 	void OnDisable()
 	{	
 		TotalCount--;
 		
-		JMFRelay.onChangeRemainMystery(TotalCount);
+		JMFRelay.FireOnChangeRemainMystery(TotalCount);
 	}
 }

@@ -874,7 +874,7 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
             if (i < itemIndex)
             {
                 itemButtons[i].gameObject.SetActive(true);
-                itemButtons[i].Reset();
+                itemButtons[i].Reset(false);
             }
             else
             {

@@ -6,7 +6,7 @@ public class SpiralSnowPiece : BlockerPiece
 	int interval, spawnableCount;
 
 	public override BLOCKER_TYPE Type {
-		get { return BLOCKER_TYPE.SPIRALSNOW; }
+		get { return BLOCKER_TYPE.SPIRAL_SNOW; }
 	}
 
 	public override int AfterPieceIndex {

@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Holoville.HOTween;
-using PriveLio.Logging;
 
 public class XPiece : PieceDefinition {	
 	public float effectTime = 0.15f;

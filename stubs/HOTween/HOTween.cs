@@ -12,22 +12,16 @@ namespace Holoville.HOTween.Core { }
 
 namespace Holoville.HOTween.Plugins
 {
-	public enum PathType { Linear, Curved }
-
 	public class PlugQuaternion
 	{
 		internal readonly Vector3 euler;
 		internal readonly bool relative;
 		public PlugQuaternion(Vector3 endEuler) : this(endEuler, false) { }
 		public PlugQuaternion(Vector3 endEuler, bool isRelative) { euler = endEuler; relative = isRelative; }
+		public PlugQuaternion(Vector3 endEuler, EaseType ease) : this(endEuler, false) { }
 		public PlugQuaternion(Vector3 endEuler, EaseType ease, bool isRelative) : this(endEuler, isRelative) { }
-	}
-
-	public class PlugVector3Path
-	{
-		internal readonly Vector3[] path;
-		public PlugVector3Path(Vector3[] path) : this(path, PathType.Curved) { }
-		public PlugVector3Path(Vector3[] path, PathType type) { this.path = path; }
+		/// <summary>Turns past 360 degrees instead of the shortest way (the stand-in always does).</summary>
+		public PlugQuaternion Beyond360() { return this; }
 	}
 }
 
@@ -43,6 +37,13 @@ namespace Holoville.HOTween
 		EaseInBack, EaseOutBack, EaseInOutBack, EaseInBounce, EaseOutBounce, EaseInOutBounce
 	}
 	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum PathType { Linear, Curved }
+	public class PlugVector3Path
+	{
+		internal readonly Vector3[] path;
+		public PlugVector3Path(Vector3[] path) : this(path, PathType.Curved) { }
+		public PlugVector3Path(Vector3[] path, PathType type) { this.path = path; }
+	}
 	public enum UpdateType { Update, LateUpdate, FixedUpdate, TimeScaleIndependentUpdate }
 
 	public static class TweenDelegate

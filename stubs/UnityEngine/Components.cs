@@ -160,6 +160,14 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(p); return new Ray(new Vector3(w.x, w.y, transform.position.z), Vector3.forward); }
 	}
 
+	/// <summary>Editor drawing: nothing is drawn.</summary>
+	public static class Gizmos
+	{
+		public static Color color;
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+	}
+
 	public class AudioListener : Behaviour { public static bool pause; public static float volume = 1f; }
 
 	public class AudioSource : Behaviour
@@ -177,5 +185,19 @@ namespace UnityEngine
 		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShots.Add(c.name); }
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>A particle system: it holds its settings and whether it is playing; nothing is emitted.</summary>
+	public class ParticleSystem : Component
+	{
+		public float duration = 1f, startLifetime = 1f;
+		public bool loop;
+		public Color startColor = Color.white;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
 	}
 }

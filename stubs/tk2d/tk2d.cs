@@ -139,3 +139,10 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
 	void OnDisable() { if (uiItem != null) uiItem.OnClick -= Toggle; }
 	void Toggle() { IsOn = !IsOn; }
 }
+
+/// <summary>A mask of the toolkit's UI: it keeps its size; Build does nothing that can be seen.</summary>
+public class tk2dUIMask : MonoBehaviour
+{
+	public Vector2 size = new Vector2(1, 1);
+	public void Build() { }
+}

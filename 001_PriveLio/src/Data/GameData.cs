@@ -9,6 +9,21 @@ namespace Data
 	{
 		public class Record
 		{
+			public bool		Rated;
+			public bool		RainbowUnlocked;
+			public bool		ExtraMoveUnlocked;
+			public bool		BombLollipopUnlocked;
+			public bool		HammerUnlocked;
+			public bool		HoneyBrushUnlocked;
+			public bool		HoneyStickUnlocked;
+			public bool		MagicWandUnlocked;
+			public bool		ChangeLollipopUnlocked;
+			public bool		MysticPowderUnlocked;
+			public int		BestCombo;
+			public int		BestScore;
+			public int		RainbowLollipopCount;
+			public int		BombLollipopCount;
+			public int		TotalClearedLevelCount;
 		}
 
 		public string key;

@@ -1,0 +1,98 @@
+using System;
+using Holoville.HOTween;
+using UnityEngine;
+
+/*
+ * Small animations the screens and pieces share: fading what an object shows, a round pop of a piece,
+ * moving a transform along one axis, and a counter that rolls up to a number.
+ */
+public static class GameObjectExt
+{
+	// Tweens the colour alpha of each sprite and text of the object (and, recursively, its children).
+	static void Fade( GameObject go, bool recursive, float duration, float alpha, Action onComplete )
+	{
+		var targets = new System.Collections.Generic.List<object>();
+		foreach( var c in recursive ? go.GetComponentsInChildren<Component>(true) : go.GetComponents<Component>() )
+			if( c is tk2dBaseSprite || c is tk2dTextMesh || c is SpriteRenderer ) targets.Add(c);
+		if( targets.Count == 0 )
+		{
+			if( onComplete != null ) onComplete();
+			return;
+		}
+		for( int i = 0 ; i < targets.Count ; i++ )
+		{
+			object target = targets[i];
+			var field = target.GetType().GetField("color");
+			Color color = field != null ? (Color)field.GetValue(target) : ((SpriteRenderer)target).color;
+			color.a = alpha;
+			var parms = new TweenParms().Prop("color", color);
+			if( i == 0 && onComplete != null )
+				parms.OnComplete(() => onComplete());
+			HOTween.To(target, duration, parms);
+		}
+	}
+
+	public static void FadeIn( this GameObject go, float duration, float alpha = 1f )
+	{
+		Fade(go, false, duration, alpha, null);
+	}
+
+	public static void FadeOut( this GameObject go, float duration, bool deactivate = false, Action onComplete = null )
+	{
+		Fade(go, false, duration, 0f, () =>
+		{
+			if( deactivate ) go.SetActive(false);
+			if( onComplete != null ) onComplete();
+		});
+	}
+
+	public static void FadeInRecursively( this GameObject go, float duration, float alpha = 1f )
+	{
+		Fade(go, true, duration, alpha, null);
+	}
+
+	public static void FadeOutRecursively( this GameObject go, float duration, bool deactivate = false )
+	{
+		Fade(go, true, duration, 0f, () => { if( deactivate ) go.SetActive(false); });
+	}
+
+	// A quick pop of the object's scale and back.
+	public static Tweener Round( this GameObject go )
+	{
+		Vector3 scale = go.transform.localScale;
+		return HOTween.To(go.transform, 0.1f, new TweenParms().Prop("localScale", scale * 1.2f).Loops(2, LoopType.Yoyo));
+	}
+
+	public static void SetLocalPositionX( this Transform t, float x )
+	{
+		Vector3 p = t.localPosition; p.x = x; t.localPosition = p;
+	}
+
+	public static void SetLocalPositionY( this Transform t, float y )
+	{
+		Vector3 p = t.localPosition; p.y = y; t.localPosition = p;
+	}
+
+	public static void SetLocalPositionZ( this Transform t, float z )
+	{
+		Vector3 p = t.localPosition; p.z = z; t.localPosition = p;
+	}
+
+	// Rolls the text's number up to value over the duration; format turns the number into the text.
+	public static void IncreaseNumberWithAnimation( this tk2dTextMesh text, int value, float duration, Func<string, string> format = null )
+	{
+		int from;
+		int.TryParse(new string(Array.FindAll(text.text.ToCharArray(), char.IsDigit)), out from);
+		var counter = new Counter { value = from };
+		HOTween.To(counter, duration, new TweenParms().Prop("value", value).Ease(EaseType.Linear).OnUpdate(() =>
+		{
+			text.text = format != null ? format(counter.value.ToString()) : counter.value.ToString();
+			text.Commit();
+		}));
+	}
+
+	class Counter
+	{
+		public int value;
+	}
+}

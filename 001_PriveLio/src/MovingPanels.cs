@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using JsonFx.Json;
+using UnityEngine;
+
+/*
+ * Panels that act on the pieces standing on them after a move (colour changers, switches, conveyors,
+ * plates, glazers, jam jars) and the creators that pieces come out of. Those with settings read them
+ * from the level's panel info (JSON).
+ */
+public class InfoPanel<T> : PanelDefinition where T : class
+{
+	public override object ConvertToPanelInfo( string panelInfo )
+	{
+		return string.IsNullOrEmpty(panelInfo) ? null : JsonReader.Deserialize<T>(panelInfo);
+	}
+}
+
+public class ColorChangerPanel : PanelDefinition
+{
+}
+
+public class GlazerPanel : PanelDefinition
+{
+}
+
+// Switches of one group turn their pieces round in the order of their index.
+public class SwitchPanel : InfoPanel<SwitchPanel.Info>
+{
+	public class Info
+	{
+		public int	GroupIndex;
+		public int	Index;
+	}
+
+	public int GetGroupIndex( BoardPanel bp )
+	{
+		var info = bp.info as Info;
+		return info == null ? 0 : info.GroupIndex;
+	}
+
+	public int GetIndex( BoardPanel bp )
+	{
+		var info = bp.info as Info;
+		return info == null ? 0 : info.Index;
+	}
+}
+
+// A belt cell: the piece on it comes in from one side (In) and goes out the other (Out); the ends of a
+// belt with the same PortalIndex join.
+public class ConveyorPanel : InfoPanel<ConveyorPanel.Info>
+{
+	public enum TYPE { BEGIN, MIDDLE, END, INOUT, START }
+	public enum DIRECTION { UP, RIGHT, DOWN, LEFT }
+	public enum IMAGE_TYPE { DEFAULT, PLATE_CLOCKWISE, PLATE_COUNTERCLOCKWISE }
+
+	public class Info
+	{
+		public TYPE			Type;
+		public DIRECTION	In;
+		public DIRECTION	Out;
+		public int			PortalIndex;
+		public IMAGE_TYPE	ImageType;
+	}
+
+	public override bool IsSwitchable( BoardPanel bp ) { return true; }
+
+	static Point Step( DIRECTION d )
+	{
+		switch( d )
+		{
+		case DIRECTION.UP:		return new Point(0, 1);
+		case DIRECTION.RIGHT:	return new Point(1, 0);
+		case DIRECTION.DOWN:	return new Point(0, -1);
+		default:				return new Point(-1, 0);
+		}
+	}
+
+	Board Beside( Board bd, DIRECTION d )
+	{
+		Point s = Step(d);
+		Board next = GM[bd.X + s.X, bd.Y + s.Y];
+		return next != null && next.PND is ConveyorPanel ? next : null;
+	}
+
+	// The first cell of a belt is its START, whatever the level calls it.
+	public TYPE GetType( BoardPanel bp )
+	{
+		var info = (Info)bp.info;
+		return GetPrev(bp.Owner) == null && info.Type != TYPE.INOUT ? TYPE.START : info.Type;
+	}
+
+	public Board GetNext( Board bd )
+	{
+		var info = (Info)bd.Panel.info;
+		return info.Type == TYPE.END ? null : Beside(bd, info.Out);
+	}
+
+	public Board GetPrev( Board bd )
+	{
+		var info = (Info)bd.Panel.info;
+		return info.Type == TYPE.BEGIN ? null : Beside(bd, info.In);
+	}
+
+	Vector3 Edge( Board bd, DIRECTION d )
+	{
+		Point s = Step(d);
+		return bd.Position + new Vector3(s.X, s.Y, 0f) * GM.Size * 0.5f;
+	}
+
+	public Vector3 GetInPosition( Board bd ) { return Edge(bd, ((Info)bd.Panel.info).In); }
+	public Vector3 GetOutPosition( Board bd ) { return Edge(bd, ((Info)bd.Panel.info).Out); }
+}
+
+// A plate that turns what stands on it: its cells are numbered from 0 (Index).
+public class LavaCakePlatePanel : InfoPanel<LavaCakePlatePanel.Info>
+{
+	public class Info
+	{
+		public int	Index;
+	}
+
+	public override bool IsSwitchable( BoardPanel bp ) { return true; }
+
+	public void SetAvailableDestroy( BoardPanel bp )
+	{
+		var plate = bp.GO == null ? null : bp.GO.GetComponent<LavaCakePlate>();
+		if( plate != null ) plate.SetAvailableDestroy();
+	}
+}
+
+public class PancakeFountainPlatePanel : InfoPanel<PancakeFountainPlatePanel.Info>
+{
+	public class Info
+	{
+		public int	Index;
+	}
+
+	public void SetAvailableDestroy( BoardPanel bp )
+	{
+		var plate = bp.GO == null ? null : bp.GO.GetComponent<PancakeFountainPlate>();
+		if( plate != null ) plate.SetAvailableDestroy();
+	}
+}
+
+// A jar takes the colour of the matches beside it and bursts when it is full.
+public class JamJarPanel : PanelDefinition
+{
+	public override bool IsFillable( BoardPanel bp ) { return false; }
+	public override bool IsSwitchable( BoardPanel bp ) { return false; }
+	public override bool IsStealable( BoardPanel bp ) { return false; }
+	public override bool IsDestroyablePiece( BoardPanel bp ) { return false; }
+
+	// Shows the jar bursting, then calls onComplete.
+	public void DestroyPanel( BoardPanel bp, Action onComplete )
+	{
+		var jar = bp.GO == null ? null : bp.GO.GetComponent<JamJar>();
+		if( jar != null ) jar.ShowBlast();
+		GM.StartCoroutine(Later(onComplete));
+	}
+
+	System.Collections.IEnumerator Later( Action onComplete )
+	{
+		yield return new WaitForSeconds(0.3f);
+		onComplete();
+	}
+}
+
+// A creator sits above the board's top: new pieces come out of it into the cell below.
+public class CreatorPanel : PanelDefinition
+{
+	public override bool IsFillable( BoardPanel bp ) { return false; }
+	public override bool IsSwitchable( BoardPanel bp ) { return false; }
+	public override bool IsDestroyablePiece( BoardPanel bp ) { return false; }
+}
+
+public class CreatorSpiralPanel : CreatorPanel
+{
+}
+
+public class CreatorPiecePanel : CreatorPanel
+{
+}
+
+// A glass cell that makes, at the start, the piece its info's probabilities give.
+public class CreatorPieceGlassPanel : InfoPanel<CreatorPieceGlassPanel.Info>
+{
+	public class Info
+	{
+		// Pairs of piece index and percent chance, then the colour (6: the piece's own).
+		public int[]	PieceInfo;
+	}
+
+	public Dictionary<string, int> GetPieceInfo( Board bd )
+	{
+		var result = new Dictionary<string, int> { { "pieceIndex", 0 }, { "pieceColor", 6 } };
+		var info = bd.Panel.info as Info;
+		if( info == null || info.PieceInfo == null )
+			return result;
+		int roll = UnityEngine.Random.Range(0, 100), sum = 0;
+		for( int i = 0 ; i + 1 < info.PieceInfo.Length ; i += 2 )
+		{
+			sum += info.PieceInfo[i + 1];
+			if( roll < sum )
+			{
+				result["pieceIndex"] = info.PieceInfo[i];
+				break;
+			}
+		}
+		if( info.PieceInfo.Length % 2 == 1 )
+			result["pieceColor"] = info.PieceInfo[info.PieceInfo.Length - 1];
+		return result;
+	}
+}
+
+/*
+ * The belt component of a conveyor cell's object: its light shows a piece passing; Move turns the
+ * belt by steps.
+ */
+public class Conveyor : MonoBehaviour
+{
+	public bool	IsLightIsOn { get; set; }
+	public int	Steps { get; private set; }
+
+	public void Move( int steps )
+	{
+		Steps += steps;
+	}
+}
