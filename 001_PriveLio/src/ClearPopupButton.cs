@@ -3,7 +3,6 @@
  * white. Each tween is tagged with its sprite's GameObject instance ID, so ResetButton can
  * complete any running fade before setting alpha back to zero.
  */
-using PriveLioExtention;
 
 using DG.Tweening;
 using DG.Tweening.Core;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using PriveLio;
 using PriveLio.Diagnostics;
-using P31RestKit;
 
 public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {
@@ -142,7 +141,7 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 			
 			PAUSE_RESULT result = (PAUSE_RESULT) param;
 
-			if( result == PAUSE_RESULT.CONTINUE )
+			if( result == PAUSE_RESULT.RESUME )
 			{
 				JMFUtils.GM.Resume();
 			}

@@ -47,7 +47,7 @@ public class RibbonPopupHandler : MonoBehaviour,
 
 		BMSoundHelper.Play(  "popup");
 
-		if( ribbonInfo.type == RibbonInfo.TYPE.MISSION )
+		if( ribbonInfo.type == RIBBON_TYPE.MISSION )
 		{
 			mission.SetActive(true);
 			complete.SetActive(false);

@@ -154,6 +154,11 @@ public class Scene : MonoBehaviour
 			queued.Enqueue(new Screen { name = name, param = param, callback = callback });
 	}
 
+	public static void ClosePopup( string name )
+	{
+		ClosePopup(name, null);
+	}
+
 	public static void ClosePopup( string name, object result )
 	{
 		Screen popup = popups.FindLast(p => p.name == name);

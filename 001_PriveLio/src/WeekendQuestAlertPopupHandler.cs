@@ -43,7 +43,7 @@ public class WeekendQuestAlertPopupHandler : MonoBehaviour, IHandlerBase, IPopup
 		eventName.text = data.name;
 		eventName.Commit();
 		
-		if (type == WEEKEND_QUEST_ALERT_TYPE.COMPLETE)
+		if (type == WEEKEND_QUEST_ALERT_TYPE.QUEST_COMPLETE)
 		{
 			questComplete.SetActive(true);
 			alert.SetActive(false);
@@ -82,7 +82,7 @@ public class WeekendQuestAlertPopupHandler : MonoBehaviour, IHandlerBase, IPopup
 
 	void OnEscape()
 	{
-		if (type == WEEKEND_QUEST_ALERT_TYPE.COMPLETE)
+		if (type == WEEKEND_QUEST_ALERT_TYPE.QUEST_COMPLETE)
 			return;
 		
 		BMSoundHelper.Play("button_click");

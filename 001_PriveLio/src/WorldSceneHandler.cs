@@ -6,9 +6,7 @@ using UnityEngine;
 using Data;
 using PriveLio;
 using PriveLio.Diagnostics;
-using PriveLio.Roubolo.WorldMap;
 using Holoville.HOTween;
-using Raccoon.Pathfinder;
 
 public class WorldSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 {

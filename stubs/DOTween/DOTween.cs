@@ -22,8 +22,6 @@ namespace DG.Tweening.Core
 	public delegate void DOSetter<T>(T value);
 }
 
-namespace DG.Tweening.Plugins.Options { }
-
 namespace DG.Tweening
 {
 	using DG.Tweening.Core;
@@ -84,4 +82,10 @@ namespace DG.Tweening
 			return found.Count;
 		}
 	}
+}
+
+namespace DG.Tweening.Plugins.Options
+{
+	/// <summary>Options of a colour tween (the stand-in has none that matter).</summary>
+	public struct ColorOptions { public bool alphaOnly; }
 }

@@ -8,7 +8,11 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-namespace Holoville.HOTween.Core { }
+namespace Holoville.HOTween.Core
+{
+	/// <summary>The kind of tween (the stand-in's tweens are all of one kind).</summary>
+	public enum TweenType { Tweener, Sequence }
+}
 
 namespace Holoville.HOTween.Plugins
 {

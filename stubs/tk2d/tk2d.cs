@@ -146,3 +146,12 @@ public class tk2dUIMask : MonoBehaviour
 	public Vector2 size = new Vector2(1, 1);
 	public void Build() { }
 }
+
+/// <summary>A scrollable area of the toolkit's UI: it keeps its content length, visible length and scroll value (0 to 1).</summary>
+public class tk2dUIScrollableArea : MonoBehaviour
+{
+	public float ContentLength, VisibleAreaLength = 9.6f;
+	public GameObject contentContainer;
+	float value;
+	public float Value { get { return value; } set { this.value = Mathf.Clamp01(value); } }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the analytics service: events are written to the log and kept in memory, nothing is
+// sent.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class DWATTHelper
+{
+	/// <summary>The events logged, newest last.</summary>
+	public static readonly List<string> events = new List<string>();
+
+	static void Add(string e) { events.Add(e); Debug.Log("DWATT " + e); }
+	public static void logEvent(string name, params object[] values) { Add(name + " " + string.Join(",", values)); }
+	public static void startStageEvent(string stage) { Add("start " + stage); }
+	public static void endStageEvent(bool cleared, int grade = 0) { Add("end " + cleared + " " + grade); }
+}
