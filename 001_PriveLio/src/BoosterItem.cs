@@ -4,6 +4,7 @@
  * opens BuyPopup and switches the booster on after a purchase.
  */
 using UnityEngine;
+using PriveLio;
 
 public class BoosterItem : MonoBehaviour {
     public BOOST_ITEM_TYPE type;

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using PriveLio.UnityLayer;
 using PriveLio.Diagnostics;
-using PriveLio.Components.UI;
-using PriveLio.UnityLayer.UI;
 
 using Data;
 
@@ -32,13 +29,19 @@ public enum CALENDAR_ITEM_TYPE
 	COIN1,
 	COIN2,
 	COIN3,
-	RAINBOW
+	RAINBOW,
+	NONE
 }
 
 public class CalendarItem
 {
 	public int rewardCount;
 	public CALENDAR_ITEM_TYPE type;
+
+	// A day with no item of its own (a box day).
+	public CalendarItem () : this(0, CALENDAR_ITEM_TYPE.NONE)
+	{
+	}
 
 	public CalendarItem (int _rewardCount, CALENDAR_ITEM_TYPE _type)
 	{

@@ -8,12 +8,9 @@
  * Claiming and closing both save the index together with tomorrow's date, which gates the next
  * reward.
  */
-using PriveLioExtention;
 
 using PriveLio.Diagnostics;
 using PriveLio;
-using PriveLio.Extention;
-using PriveLio.Sound;
 
 using Holoville.HOTween;
 

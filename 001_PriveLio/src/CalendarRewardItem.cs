@@ -3,7 +3,6 @@
  * today's reward, an openable JewelBox. OpenJewelBox plays the opening, shows the rolled contents,
  * and keeps them so that CalendarPopupHandler can grant them through GetBoxItems.
  */
-using PriveLioExtention;
 
 using Holoville.HOTween;
 

@@ -7,6 +7,15 @@ using UnityEngine;
  */
 public class Director : MonoBehaviour
 {
+	// Whether the rating prompt was shown in this run.
+	public static bool ExposuredRate;
+
+	// Whether sharing a clear pays a reward: sharing needs sign-in, which this build does not have.
+	public static bool EnableRewardOfShare()
+	{
+		return false;
+	}
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);

@@ -56,6 +56,37 @@ public static class GameObjectExt
 		Fade(go, true, duration, 0f, () => { if( deactivate ) go.SetActive(false); });
 	}
 
+	// Pops the object in: from no size to its own.
+	public static void PopupFadeIn( this GameObject go, float duration )
+	{
+		Vector3 scale = go.transform.localScale;
+		go.SetActive(true);
+		go.transform.localScale = Vector3.zero;
+		HOTween.To(go.transform, duration, new TweenParms().Prop("localScale", scale).Ease(EaseType.EaseOutBack));
+		Fade(go, true, duration, 1f, null);
+	}
+
+	// Moves the object by distance along x, y or both (local), or to a local position.
+	public static Tweener SlideX( this GameObject go, float distance, float duration, EaseType ease, float overshoot )
+	{
+		return SlideLocal(go, new Vector3(distance, 0f, 0f), duration, ease, overshoot);
+	}
+
+	public static Tweener SlideY( this GameObject go, float distance, float duration, EaseType ease, float overshoot )
+	{
+		return SlideLocal(go, new Vector3(0f, distance, 0f), duration, ease, overshoot);
+	}
+
+	public static Tweener SlideLocal( this GameObject go, Vector3 distance, float duration, EaseType ease, float overshoot )
+	{
+		return HOTween.To(go.transform, duration, new TweenParms().Prop("localPosition", distance, true).Ease(ease, overshoot));
+	}
+
+	public static Tweener SlideLocalAbs( this GameObject go, Vector3 position, float duration, EaseType ease, float overshoot )
+	{
+		return HOTween.To(go.transform, duration, new TweenParms().Prop("localPosition", position).Ease(ease, overshoot));
+	}
+
 	// A quick pop of the object's scale and back.
 	public static Tweener Round( this GameObject go )
 	{

@@ -22,3 +22,13 @@ public class FailInfo
 	public Data.Level	level;
 	public int			score;
 }
+
+// An item given to the player (a tutorial's tools, a quest's coins), shown by RewardPopup.
+public class RewardItem
+{
+	public REWARD_ITEM_TYPE	Type;
+	public int				Count;
+	public string			From;
+	public string			Title;
+	public string			Description;
+}

@@ -105,7 +105,7 @@ public class PlayReadyPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
 
 		// 블로커 갯수가 기존 값과 다르면 갯수를 늘려준다
-		int		blockerKindCount	= (int)BLOCKER_TYPE.BLOCKER_COUNT - 3;	// -3은 TOP_TOP BOTTOM_TOP BOTTOM_BOTTOM 블록 때문에
+		int		blockerKindCount	= (int)BLOCKER_TYPE.MAX;
 		int[]	backupBlockerCount	= new int[blockerKindCount];
 		if( level.blockers != null )
 		{

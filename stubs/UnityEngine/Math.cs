@@ -211,6 +211,8 @@ namespace UnityEngine
 			center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f;
 		}
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+		public void Expand(float amount) { extents += Vector3.one * (amount / 2f); }
+		public void Expand(Vector3 amount) { extents += amount / 2f; }
 	}
 
 	public static class Mathf

@@ -66,6 +66,7 @@ public class tk2dUIBaseItemControl : MonoBehaviour
 public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
+	public bool isHoverEnabled;
 	public string SendMessageOnDownMethodName = "", SendMessageOnUpMethodName = "", SendMessageOnClickMethodName = "", SendMessageOnReleaseMethodName = "";
 	public bool isPressed { get; private set; }
 	public event Action OnDown, OnUp, OnClick, OnRelease;

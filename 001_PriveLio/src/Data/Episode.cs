@@ -8,7 +8,7 @@ namespace Data
 	 */
 	public class Episode
 	{
-		public class Record
+		public class Record : ContextRecord
 		{
 			public bool		IsOpened;
 			public bool		GainedReward;
@@ -25,7 +25,7 @@ namespace Data
 
 		public void SaveContext()
 		{
-			Records.Save(key, record);
+			record.SaveContext();
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace Data
 	 */
 	public class GameData
 	{
-		public class Record
+		public class Record : ContextRecord
 		{
 			public bool		Rated;
 			public bool		RainbowUnlocked;
@@ -32,7 +32,7 @@ namespace Data
 
 		public void SaveContext()
 		{
-			Records.Save(key, record);
+			record.SaveContext();
 		}
 	}
 }

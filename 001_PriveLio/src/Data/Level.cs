@@ -8,7 +8,7 @@ namespace Data
 	 */
 	public class Level
 	{
-		public class Record
+		public class Record : ContextRecord
 		{
 			public bool		Cleared;
 			public int		Grade;
@@ -133,6 +133,46 @@ namespace Data
 		[NonSerialized] public int		StraightFailCount;
 		[NonSerialized] public Record	record = new Record();
 
+		// The kinds of level, by the goal that makes each (the map colours its button by it).
+		public enum TYPE { SCORE, TIMER, SHADE, CHOCOLATE, JEWEL, TREASURE, PENGUIN, SPECIAL, YETI }
+
+		// The numbers of the panel and piece kinds the goal counts look for in the level's arrays.
+		const int PANEL_CAGE = 2, PANEL_SNOWMAN = 4, PANEL_CAKE_A = 18, PANEL_ICING = 24;
+		const int PIECE_TIME_BOMB = 7, PIECE_SPIRAL_SNOW = 8, PIECE_MYSTERY = 10;
+
+		static int Count( int[] values, int value )
+		{
+			int count = 0;
+			if( values != null )
+				foreach( int v in values ) if( v == value ) count++;
+			return count;
+		}
+
+		public int ShadeCount { get { return shaded == null ? 0 : shaded.Length - Count(shaded, -1); } }
+		public int CageCount { get { return Count(panels, PANEL_CAGE); } }
+		public int SnowmanCount { get { return Count(panels, PANEL_SNOWMAN); } }
+		public int CakeCount { get { return Count(panels, PANEL_CAKE_A); } }
+		public int IcingCount { get { return Count(panels, PANEL_ICING); } }
+		public int TimeBombCount { get { return Count(pieces, PIECE_TIME_BOMB); } }
+		public int SpiralSnowCount { get { return Count(pieces, PIECE_SPIRAL_SNOW); } }
+		public int MysteryCount { get { return Count(pieces, PIECE_MYSTERY); } }
+
+		public TYPE Type
+		{
+			get
+			{
+				if( isYetiGame ) return TYPE.YETI;
+				if( isPenguinGame ) return TYPE.PENGUIN;
+				if( isSpecialJewelGame ) return TYPE.SPECIAL;
+				if( isTreasureGame ) return TYPE.TREASURE;
+				if( isGetTypesGame ) return TYPE.JEWEL;
+				if( isClearChocolateGame ) return TYPE.CHOCOLATE;
+				if( isClearShadedGame ) return TYPE.SHADE;
+				if( isTimerGame ) return TYPE.TIMER;
+				return TYPE.SCORE;
+			}
+		}
+
 		public bool Opened
 		{
 			get { return Prev == null || Prev.record.Cleared; }
@@ -140,7 +180,7 @@ namespace Data
 
 		public void SaveContext()
 		{
-			Records.Save(key, record);
+			record.SaveContext();
 		}
 	}
 }

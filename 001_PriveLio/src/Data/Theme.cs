@@ -8,7 +8,7 @@ namespace Data
 	 */
 	public class Theme
 	{
-		public class Record
+		public class Record : ContextRecord
 		{
 			public bool		IsOpened;
 		}
@@ -26,7 +26,7 @@ namespace Data
 
 		public void SaveContext()
 		{
-			Records.Save(key, record);
+			record.SaveContext();
 		}
 	}
 }
