@@ -106,11 +106,13 @@ public class Host
 			{
 				var sprite = t.GetComponent<tk2dBaseSprite>();
 				var text = t.GetComponent<tk2dTextMesh>();
-				if( sprite == null && text == null )
+				var renderer = t.GetComponent<SpriteRenderer>();
+				if( sprite == null && text == null && (renderer == null || renderer.sprite == null) )
 					continue;
 				var p = t.position;
 				sb.AppendFormat(CultureInfo.InvariantCulture, "{0} ({1:0.##}, {2:0.##})", PathOf(t), p.x, p.y);
 				if( sprite != null ) sb.Append(" sprite=" + sprite.spriteName);
+				if( renderer != null && renderer.sprite != null ) sb.Append(" sprite=" + renderer.sprite.name);
 				if( text != null ) sb.Append(" text=\"" + text.shownText + "\"");
 				sb.AppendLine();
 			}

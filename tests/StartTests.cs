@@ -69,12 +69,4 @@ public class StartTests
 		Assert.False(root.themes[0].levels[2].Opened);
 		Assert.Equal(30, PriveLio.Wallet.GetItemCount("coin"));
 	}
-
-	[Fact]
-	public void StartButtonGoesToTheFirstLevel()
-	{
-		using var game = new Game();
-		game.Run("click 0 -2");
-		Assert.Contains("Scene : no prefab PlayScene", game.log);
-	}
 }

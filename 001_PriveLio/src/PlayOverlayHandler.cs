@@ -104,6 +104,7 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
 
     public void OnEnterUIOveray(object param)
     {
+        JMFUtils.GM.playOverlayHandler = this;
         JMFRelay.OnClickPanel += OnClickPanel;
         JMFRelay.OnClickPiece += OnClickPiece;
         JMFRelay.OnFinishCombo += OnFinishCombo;

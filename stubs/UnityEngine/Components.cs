@@ -197,6 +197,8 @@ namespace UnityEngine
 		public bool loop;
 		public Color startColor = Color.white;
 		public bool isPlaying { get; private set; }
+		/// <summary>The system's renderer, added with it.</summary>
+		public new Renderer renderer { get { return GetComponent<Renderer>() ?? gameObject.AddComponent<Renderer>(); } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}

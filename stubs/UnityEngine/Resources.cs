@@ -81,13 +81,14 @@ namespace UnityEngine
 		internal static GameObject Build(JObject desc)
 		{
 			var refs = new List<Action>();
-			var root = BuildTree(desc, null, refs);
+			var given = new HashSet<(Component, string)>();
+			var root = BuildTree(desc, null, refs, given);
 			foreach (var r in refs) r();
-			foreach (var c in root.GetComponentsInChildren<Component>(true).ToList()) FillPlaceholders(c, 0);
+			foreach (var c in root.GetComponentsInChildren<Component>(true).ToList()) FillPlaceholders(c, 0, given);
 			return root;
 		}
 
-		static GameObject BuildTree(JObject desc, GameObject root, List<Action> refs)
+		static GameObject BuildTree(JObject desc, GameObject root, List<Action> refs, HashSet<(Component, string)> given)
 		{
 			var go = new GameObject((string)desc["name"] ?? "GameObject", true);
 			root = root ?? go;
@@ -109,12 +110,13 @@ namespace UnityEngine
 					var member = (MemberInfo)type.GetField(prop.Name, Flags) ?? type.GetProperty(prop.Name, Flags);
 					if (member == null) throw new InvalidOperationException(type.Name + " has no field " + prop.Name);
 					var value = prop.Value;
+					given.Add((c, member.Name));
 					refs.Add(() => SetMember(c, member, Convert(value, MemberType(member), root)));
 				}
 			}
 			foreach (JObject child in desc["children"] ?? new JArray())
 			{
-				var ct = BuildTree(child, root, refs).transform;
+				var ct = BuildTree(child, root, refs, given).transform;
 				ct.parentRef = t;
 				t.children.Add(ct);
 			}
@@ -203,12 +205,12 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void FillPlaceholders(Component c, int depth)
+		static void FillPlaceholders(Component c, int depth, HashSet<(Component, string)> given = null)
 		{
 			if (c.GetType().Assembly == typeof(Object).Assembly) return;
 			foreach (var f in SerializedFields(c.GetType()))
 			{
-				if (f.GetValue(c) != null) continue;
+				if (f.GetValue(c) != null || (given != null && given.Contains((c, f.Name)))) continue;
 				var t = f.FieldType;
 				if (t == typeof(string)) f.SetValue(c, "");
 				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));

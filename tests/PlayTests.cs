@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+	static GameManager GM { get { return JMFUtils.GM; } }
+
+	// A swap of two neighbours that makes a line of three: (x, y) with (x + dx, y + dy).
+	static bool FindSwap( out Point a, out Point b )
+	{
+		int[,] c = new int[9, 9];
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) c[x, y] = GM[x, y].IsMatchable ? GM[x, y].ColorIndex : -1 - x - 9 * y;
+		for( int x = 0 ; x < 9 ; x++ )
+			for( int y = 0 ; y < 9 ; y++ )
+				foreach( var d in new[] { new Point(1, 0), new Point(0, 1) } )
+				{
+					int x2 = x + d.X, y2 = y + d.Y;
+					if( x2 > 8 || y2 > 8 || c[x, y] < 0 || c[x2, y2] < 0 ) continue;
+					int t = c[x, y]; c[x, y] = c[x2, y2]; c[x2, y2] = t;
+					bool line = Line(c, x, y) || Line(c, x2, y2);
+					t = c[x, y]; c[x, y] = c[x2, y2]; c[x2, y2] = t;
+					if( line ) { a = new Point(x, y); b = new Point(x2, y2); return true; }
+				}
+		a = b = new Point();
+		return false;
+	}
+
+	static bool Line( int[,] c, int x, int y )
+	{
+		int h = 1, v = 1;
+		for( int i = x - 1 ; i >= 0 && c[i, y] == c[x, y] ; i-- ) h++;
+		for( int i = x + 1 ; i < 9 && c[i, y] == c[x, y] ; i++ ) h++;
+		for( int i = y - 1 ; i >= 0 && c[x, i] == c[x, y] ; i-- ) v++;
+		for( int i = y + 1 ; i < 9 && c[x, i] == c[x, y] ; i++ ) v++;
+		return h >= 3 || v >= 3;
+	}
+
+	static string Drag( Game game, Point a, Point b )
+	{
+		Vector3 pa = GM[a].Position, pb = GM[b].Position;
+		return game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", pa.x, pa.y, pb.x, pb.y));
+	}
+
+	[Fact]
+	public void StartButtonOpensLevelOneWithNoMatchAndItsGoals()
+	{
+		using var game = new Game();
+		game.Run("click 0 -2");
+		Assert.Equal("PlayScene", Scene.CurrentSceneName());
+		Assert.Equal(1, GM.CurrentLevel.GlobalIndex);
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) Assert.True(GM[x, y].IsFilled);
+		Assert.False(FindMatchOnBoard());
+		Assert.Equal("LEVEL 1", game.Find<tk2dTextMesh>("PlayOverlay/Top/Level").text);
+		Assert.Equal("10", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
+		game.Run("tick 2");
+		Assert.False(Scene.IsPopupOpen("RibbonPopup"));
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+	}
+
+	static bool FindMatchOnBoard()
+	{
+		int[,] c = new int[9, 9];
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) c[x, y] = GM[x, y].ColorIndex;
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) if( c[x, y] >= 0 && Line(c, x, y) ) return true;
+		return false;
+	}
+
+	[Fact]
+	public void SwipeThatMakesALineClearsItScoresAndRefills()
+	{
+		using var game = new Game();
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		Assert.True(FindSwap(out Point a, out Point b));
+		Drag(game, a, b);
+		game.Run("tick 4");
+		Assert.Equal(1, GM.Moves);
+		Assert.True(GM.Score > 0);
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) Assert.True(GM[x, y].IsFilled);
+		Assert.False(FindMatchOnBoard());
+	}
+}
