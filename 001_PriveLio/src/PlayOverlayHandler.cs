@@ -112,6 +112,8 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         JMFRelay.OnGameOver += OnGameOver;
         JMFRelay.OnStartBonus += OnStartBonus;
         JMFRelay.OnPlayerMove += OnPlayerMove;
+        JMFRelay.OnChangeRemainMove += OnChangeRemainMove;
+        JMFRelay.OnChangeRemainTime += OnChangeRemainTime;
         GameManager.OnEnableFrogJump += OnEnableFrogJump;
 
         PriveLio.Wallet.itemChangedCallback += OnChangedItem;
@@ -126,6 +128,8 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         JMFRelay.OnGameOver -= OnGameOver;
         JMFRelay.OnStartBonus -= OnStartBonus;
         JMFRelay.OnPlayerMove -= OnPlayerMove;
+        JMFRelay.OnChangeRemainMove -= OnChangeRemainMove;
+        JMFRelay.OnChangeRemainTime -= OnChangeRemainTime;
         GameManager.OnEnableFrogJump -= OnEnableFrogJump;
 
         PriveLio.Wallet.itemChangedCallback -= OnChangedItem;
@@ -151,10 +155,23 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         this.UpdateItems();
     }
 
+    // The moves (or seconds) left.
+    void OnChangeRemainMove(int remain)
+    {
+        winningConditionLabel.text = remain.ToString();
+        winningConditionLabel.Commit();
+    }
+
+    void OnChangeRemainTime(float remain)
+    {
+        OnChangeRemainMove(Mathf.CeilToInt(remain));
+    }
+
     public void OnGameReady(int number)
     {
         levelNumber.text = string.Format("LEVEL {0}", number);
         levelNumber.Commit();
+        OnChangeRemainMove(JMFUtils.GM.CurrentLevel.isTimerGame ? Mathf.CeilToInt(JMFUtils.GM.GivenTime) : JMFUtils.GM.AllowedMoves);
 
         mission.UpdateMission();
 
