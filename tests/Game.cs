@@ -32,7 +32,16 @@ public class Game : IDisposable
 
 	void OnLog( string message, LogType type ) { log.Add(message); }
 
-	public void Restart() { host = new Host(DataPath, prefs); }
+	// A new start of the program: the game's static event lists start empty, as in a new process.
+	public void Restart()
+	{
+		foreach( var type in typeof(GameManager).Assembly.GetTypes() )
+			foreach( var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) )
+				if( typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.ContainsGenericParameters )
+					field.SetValue(null, null);
+		Holoville.HOTween.HOTween.Kill();
+		host = new Host(DataPath, prefs);
+	}
 
 	public string Run( string line ) { return host.Run(line); }
 

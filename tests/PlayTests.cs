@@ -79,4 +79,83 @@ public class PlayTests
 		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) Assert.True(GM[x, y].IsFilled);
 		Assert.False(FindMatchOnBoard());
 	}
+
+	// Starts level 1 with its data changed by change.
+	static Game StartLevel( System.Action<Data.Level> change )
+	{
+		var game = new Game();
+		change(DataContainer<Data.Root>.Data.themes[0].levels[0]);
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		return game;
+	}
+
+	[Fact]
+	public void SwipeThatMakesNoLineSwapsBackAndCostsNoMove()
+	{
+		using var game = StartLevel(level => { });
+		Point a = new Point(), b = new Point();
+		bool found = false;
+		for( int x = 0 ; x < 8 && !found ; x++ )
+			for( int y = 0 ; y < 9 && !found ; y++ )
+			{
+				a = new Point(x, y); b = new Point(x + 1, y);
+				int[,] c = new int[9, 9];
+				for( int i = 0 ; i < 9 ; i++ ) for( int j = 0 ; j < 9 ; j++ ) c[i, j] = GM[i, j].ColorIndex;
+				int t = c[x, y]; c[x, y] = c[x + 1, y]; c[x + 1, y] = t;
+				found = !Line(c, x, y) && !Line(c, x + 1, y);
+			}
+		GamePiece pa = GM[a].Piece, pb = GM[b].Piece;
+		Drag(game, a, b);
+		game.Run("tick 1");
+		Assert.Equal(0, GM.Moves);
+		Assert.Same(pa, GM[a].Piece);
+		Assert.Same(pb, GM[b].Piece);
+		Assert.Equal(GM[a].Position, pa.Position);
+	}
+
+	[Fact]
+	public void ReachingTheGoalGivesBonusTimeClearPopupAndSavesTheRecord()
+	{
+		using var game = StartLevel(level => level.numToGet = new int[6]);
+		game.Run("tick 20");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
+		Assert.True(level.record.Cleared);
+		Assert.True(level.record.Grade >= 1);
+		Assert.True(GM.Score > 0);
+	}
+
+	[Fact]
+	public void OutOfMovesOffersContinueThenFailThenReplay()
+	{
+		using var game = StartLevel(level => level.allowedMoves = 1);
+		Assert.True(FindSwap(out Point a, out Point b));
+		Drag(game, a, b);
+		game.Run("tick 6");
+		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
+		game.Run("send ContinuePopup/Quit OnClickQuit");
+		game.Run("tick 2");
+		Assert.True(Scene.IsPopupOpen("FailPopup"));
+		game.Run("send FailPopup/Replay OnClickReplay");
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("tick 3");
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+		Assert.Equal(0, GM.Moves);
+	}
+
+	[Fact]
+	public void BackDuringPlayPausesAndResumeGoesOn()
+	{
+		using var game = StartLevel(level => { });
+		game.Run("key escape");
+		Assert.True(Scene.IsPopupOpen("PausePopup"));
+		Assert.Equal(JMF_GAMESTATE.PAUSE, GM.State);
+		game.Run("send PausePopup/Resume OnClickResume");
+		game.Run("tick 0.5");
+		Assert.False(Scene.IsPopupOpen());
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+	}
 }

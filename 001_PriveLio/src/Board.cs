@@ -307,14 +307,21 @@ public class Board
 		yield return new WaitForSeconds(delay);
 		if( state == STATE.WAIT_DESTROY )
 			State = STATE.STABLE;
-		gm.IncreaseScore(Hit(false, true, onComplete, hitPD), PT, ColorIndex);
+		int color = ColorIndex;
+		int score = Hit(false, true, onComplete, hitPD);
+		if( score > 0 )
+			gm.IncreaseScore(score, PT, color < 0 ? 6 : color);
 	}
 
 	// A match beside this board: panels that break by a neighbour's match take the hit.
 	public void SplashHit( int matchColorIndex )
 	{
 		if( Panel.PND.IsSplashHitable(Panel) )
-			gm.IncreaseScore(Panel.Destroy(true, true, matchColorIndex), PT, matchColorIndex);
+		{
+			int score = Panel.Destroy(true, true, matchColorIndex);
+			if( score > 0 )
+				gm.IncreaseScore(score, PT, matchColorIndex);
+		}
 	}
 
 	#endregion

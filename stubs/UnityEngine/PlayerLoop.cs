@@ -84,8 +84,9 @@ namespace UnityEngine
 			if (o is GameObject go)
 			{
 				if (go.activeInHierarchy) Lifecycle.ActivationChanged(go, false);
+				var tree = go.GetComponentsInChildren<Transform>(true);
 				foreach (var c in go.GetComponentsInChildren<Component>(true).Reverse()) DestroyComponent(c, false);
-				foreach (var t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.destroyed = true;
+				foreach (var t in tree) t.gameObject.destroyed = true;
 				if (go.transform.parentRef != null) go.transform.parentRef.children.Remove(go.transform);
 				roots.Remove(go);
 			}
