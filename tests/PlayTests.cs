@@ -158,4 +158,37 @@ public class PlayTests
 		Assert.False(Scene.IsPopupOpen());
 		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
 	}
+
+	[Fact]
+	public void IdleBoardHintsAMoveAfterTheSuggestionTimer()
+	{
+		using var game = StartLevel(level => { });
+		Assert.False(AnyPieceTweening());
+		game.Run("tick " + (GM.suggestionTimer + 1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+		Assert.True(AnyPieceTweening());
+	}
+
+	static bool AnyPieceTweening()
+	{
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ )
+			if( GM[x, y].IsFilled && Holoville.HOTween.HOTween.IsTweening(GM[x, y].Piece.GO.transform) ) return true;
+		return false;
+	}
+
+	[Fact]
+	public void BoardWithNoMoveIsShuffled()
+	{
+		bool shuffled = false;
+		using var game = StartLevel(level =>
+		{
+			// Colours in a pattern that no swap can line up: (x + 2y) mod 5, so no move is possible.
+			for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+			JMFRelay.OnShuffle += () => shuffled = true;
+		});
+		Assert.False(FindSwap(out Point a, out Point b) && !shuffled);
+		game.Run("tick 6");
+		Assert.True(shuffled);
+		Assert.True(FindSwap(out a, out b));
+		Assert.False(FindMatchOnBoard());
+	}
 }
