@@ -126,14 +126,21 @@ public class PlayTests
 		Assert.True(GM.Score > 0);
 	}
 
-	[Fact]
-	public void OutOfMovesOffersContinueThenFailThenReplay()
+	// Level 1 with one move and the coins given, played to its end: the continue popup is open.
+	static Game PlayLastMove( int coins )
 	{
-		using var game = StartLevel(level => level.allowedMoves = 1);
+		var game = StartLevel(level => { level.allowedMoves = 1; PriveLio.Wallet.Gain("coin", coins, "test"); });
 		Assert.True(FindSwap(out Point a, out Point b));
 		Drag(game, a, b);
 		game.Run("tick 6");
 		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
+		return game;
+	}
+
+	[Fact]
+	public void OutOfMovesOffersContinueThenFailThenReplay()
+	{
+		using var game = PlayLastMove(0);
 		game.Run("send ContinuePopup/Quit OnClickQuit");
 		game.Run("tick 2");
 		Assert.True(Scene.IsPopupOpen("FailPopup"));
@@ -190,5 +197,37 @@ public class PlayTests
 		Assert.True(shuffled);
 		Assert.True(FindSwap(out a, out b));
 		Assert.False(FindMatchOnBoard());
+	}
+
+	[Fact]
+	public void ContinueFor30CoinsGivesMoreMoves()
+	{
+		using var game = PlayLastMove(40);
+		game.Run("send ContinuePopup/Continue OnClickContinue");
+		game.Run("tick 3");
+		Assert.False(Scene.IsPopupOpen("ContinuePopup"));
+		Assert.Equal(10, PriveLio.Wallet.GetItemCount("coin"));
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+		Assert.True(GM.AllowedMoves > GM.Moves);
+	}
+
+	[Fact]
+	public void HelpFromPauseOpensHowToPlay()
+	{
+		using var game = StartLevel(level => { });
+		game.Run("key escape");
+		game.Run("send PausePopup/Help OnClickHelp");
+		Assert.True(Scene.IsPopupOpen("HowToPlayPopup"));
+		Assert.Equal("1/5", game.Find<tk2dTextMesh>("HowToPlayPopup/PageNum").text);
+	}
+
+	[Fact]
+	public void TimerLevelRunsOutOfTime()
+	{
+		using var game = StartLevel(level => { level.isTimerGame = true; level.isMaxMovesGame = false; level.givenTime = 3; });
+		Assert.Equal("2", game.Find<tk2dTextMesh>("PlayOverlay/Top/Moves").text);
+		game.Run("tick 6");
+		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
+		Assert.Equal(GAMEOVER_REASON.TIMER, GM.GameoverReason);
 	}
 }

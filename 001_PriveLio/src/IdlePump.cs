@@ -86,6 +86,12 @@ public class IdlePump : GamePump
                 return this;
             }
 
+            // Time runs out on a quiet board too.
+            if ( GM.IsFailLevel() )
+            {
+                return GM.failPump;
+            }
+
             if ( GM.IsSuggestablePieces() == false )
             {
                 return GM.shufflePump;
