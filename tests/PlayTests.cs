@@ -124,6 +124,8 @@ public class PlayTests
 		Assert.True(level.record.Cleared);
 		Assert.True(level.record.Grade >= 1);
 		Assert.True(GM.Score > 0);
+		game.Run("tick 5");
+		Assert.True(PriveLio.Wallet.GetItemCount("coin") >= 2);
 	}
 
 	// Level 1 with one move and the coins given, played to its end: the continue popup is open.
@@ -229,5 +231,15 @@ public class PlayTests
 		game.Run("tick 6");
 		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
 		Assert.Equal(GAMEOVER_REASON.TIMER, GM.GameoverReason);
+	}
+
+	[Fact]
+	public void ALongChainShowsItsComboWord()
+	{
+		using var game = StartLevel(level => { });
+		JMFRelay.FireOnFinishCombo(5);
+		var word = Object.FindObjectOfType<WordEffect>();
+		Assert.NotNull(word);
+		Assert.Equal(5, DataContainer<Data.Root>.Data.gameData.record.BestCombo);
 	}
 }
