@@ -242,4 +242,19 @@ public class PlayTests
 		Assert.NotNull(word);
 		Assert.Equal(5, DataContainer<Data.Root>.Data.gameData.record.BestCombo);
 	}
+
+	[Fact]
+	public void PauseTurnsMusicOffAndRestartsTheLevel()
+	{
+		using var game = StartLevel(level => { });
+		Assert.True(BMSoundHelper.IsPlaying("play_bgm"));
+		game.Run("key escape");
+		game.Run("click 1 -3.3");
+		Assert.False(BMSoundHelper.EnableBGM);
+		Assert.False(BMSoundHelper.IsPlaying("play_bgm"));
+		game.Run("send PausePopup/Restart OnClickRestart");
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		Assert.Equal(1, GM.CurrentLevel.StraightFailCount);
+	}
 }

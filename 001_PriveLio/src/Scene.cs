@@ -20,8 +20,9 @@ public class Scene : MonoBehaviour
 		public Action<object>	callback;
 	}
 
-	const float	OVERLAY_DEPTH	= -5f;
-	const float	POPUP_DEPTH		= -10f;
+	// Overlays and popups stand in front of everything the scene shows (its board lies at -30).
+	const float	OVERLAY_DEPTH	= -50f;
+	const float	POPUP_DEPTH		= -100f;
 
 	static Scene						instance;
 	static Screen						current;
