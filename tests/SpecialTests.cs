@@ -9,8 +9,14 @@ public class SpecialTests
 	// given, which take colour 6: they match at once when the level starts.
 	static Game StartWith( params (int x, int y)[] cells )
 	{
+		return StartWith(level => { }, cells);
+	}
+
+	static Game StartWith( System.Action<Data.Level> change, params (int x, int y)[] cells )
+	{
 		var game = new Game();
 		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
+		change(level);
 		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
 		foreach( var c in cells ) level.colors[c.x + (8 - c.y) * 9] = 6;
 		game.Run("click 0 -2");
@@ -61,5 +67,49 @@ public class SpecialTests
 	{
 		using var game = StartWith((2, 0), (3, 0), (4, 0), (5, 0), (6, 0));
 		Assert.Equal(1, Count<SpecialFive>());
+	}
+
+	static void Drag( Game game, int x1, int y1, int x2, int y2 )
+	{
+		UnityEngine.Vector3 a = GM[x1, y1].Position, b = GM[x2, y2].Position;
+		game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
+	}
+
+	// The pieces of the board, to tell which were replaced.
+	static GamePiece[,] Pieces()
+	{
+		var pieces = new GamePiece[9, 9];
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) pieces[x, y] = GM[x, y].Piece;
+		return pieces;
+	}
+
+	[Fact]
+	public void TwoLinePiecesSwipedTogetherClearARowAndAColumn()
+	{
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 1; level.pieces[4 + 4 * 9] = 2; });
+		var before = Pieces();
+		Drag(game, 3, 4, 4, 4);
+		game.Run("tick 4");
+		Assert.Equal(1, GM.Moves);
+		for( int i = 0 ; i < 9 ; i++ )
+		{
+			Assert.NotSame(before[i, 4], GM[i, 4].Piece);
+			Assert.NotSame(before[4, i], GM[4, i].Piece);
+		}
+		Assert.Same(before[0, 0], GM[0, 0].Piece);
+	}
+
+	[Fact]
+	public void RainbowSwipedWithAPieceClearsItsColour()
+	{
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 4; });
+		int color = GM[4, 4].ColorIndex;
+		var before = Pieces();
+		Drag(game, 3, 4, 4, 4);
+		game.Run("tick 5");
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ )
+			if( before[x, y] != null && before[x, y].ColorIndex == color && before[x, y].PD is NormalPiece )
+				Assert.NotSame(before[x, y], GM[x, y].Piece);
+		Assert.Equal(0, Count<SpecialFive>());
 	}
 }
