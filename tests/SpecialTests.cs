@@ -112,4 +112,21 @@ public class SpecialTests
 				Assert.NotSame(before[x, y], GM[x, y].Piece);
 		Assert.Equal(0, Count<SpecialFive>());
 	}
+
+	[Fact]
+	public void SpecialJewelGoalCountsEachFiredSpecialAndClearsTheLevel()
+	{
+		using var game = StartWith(level =>
+		{
+			level.isGetTypesGame = false;
+			level.isSpecialJewelGame = true;
+			level.specialJewels[(int)SJ_COMBINE_TYPE.L] = 1;
+		}, (2, 0), (3, 0), (4, 0), (5, 0));
+		Assert.False(GM.IsClearedLevel(GM.CurrentLevel));
+		Enumerable.Range(0, 9).Select(x => GM[x, 0]).First(b => b.PD is HorizontalPiece).Hit();
+		game.Run("tick 1");
+		Assert.Equal(1, GM.SpecialMatchCounts[(int)SJ_COMBINE_TYPE.L]);
+		game.Run("tick 20");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+	}
 }
