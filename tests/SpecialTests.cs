@@ -129,4 +129,31 @@ public class SpecialTests
 		game.Run("tick 20");
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
 	}
+
+	// Two specials swiped together (from (3, 4) onto (4, 4)): the cells each merge reaches are
+	// replaced; a piece out of reach stays on the board (it may fall). Reach: "cross" a row and a column, "wide" three of each,
+	// "rhombus" four steps, "star" the eight directions.
+	[Theory]
+	[InlineData(1, 3, "wide")]
+	[InlineData(3, 3, "rhombus")]
+	[InlineData(15, 1, "star")]
+	[InlineData(15, 15, "star")]
+	public void EachMergeReachesItsCells( int pieceA, int pieceB, string reach )
+	{
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = pieceA; level.pieces[4 + 4 * 9] = pieceB; });
+		var before = Pieces();
+		Drag(game, 3, 4, 4, 4);
+		game.Run("tick 5");
+		for( int x = 0 ; x < 9 ; x++ )
+			for( int y = 0 ; y < 9 ; y++ )
+			{
+				int dx = System.Math.Abs(x - 4), dy = System.Math.Abs(y - 4);
+				bool reached = reach == "wide" ? dx <= 1 || dy <= 1
+					: reach == "rhombus" ? dx + dy <= 4
+					: dx == 0 || dy == 0 || dx == dy;
+				if( reached )
+					Assert.NotSame(before[x, y], GM[x, y].Piece);
+			}
+		Assert.Contains(before[1, 8], Pieces().Cast<GamePiece>());
+	}
 }
