@@ -63,10 +63,15 @@ public class SpecialTests
 	}
 
 	[Fact]
-	public void LineOfFiveMakesARainbow()
+	public void LineOfFiveMakesARainbowEvenAcrossAColumn()
 	{
-		using var game = StartWith((2, 0), (3, 0), (4, 0), (5, 0), (6, 0));
-		Assert.Equal(1, Count<SpecialFive>());
+		using( StartWith((2, 0), (3, 0), (4, 0), (5, 0), (6, 0)) )
+			Assert.Equal(1, Count<SpecialFive>());
+		using( StartWith((2, 0), (3, 0), (4, 0), (5, 0), (6, 0), (4, 1), (4, 2)) )
+		{
+			Assert.Equal(1, Count<SpecialFive>());
+			Assert.Equal(0, Count<XPiece>());
+		}
 	}
 
 	static void Drag( Game game, int x1, int y1, int x2, int y2 )
