@@ -6,7 +6,7 @@ public class PlayTests
 	static GameManager GM { get { return JMFUtils.GM; } }
 
 	// A swap of two neighbours that makes a line of three: (x, y) with (x + dx, y + dy).
-	static bool FindSwap( out Point a, out Point b )
+	internal static bool FindSwap( out Point a, out Point b )
 	{
 		int[,] c = new int[9, 9];
 		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) c[x, y] = GM[x, y].IsMatchable ? GM[x, y].ColorIndex : -1 - x - 9 * y;
@@ -35,7 +35,7 @@ public class PlayTests
 		return h >= 3 || v >= 3;
 	}
 
-	static string Drag( Game game, Point a, Point b )
+	internal static string Drag( Game game, Point a, Point b )
 	{
 		Vector3 pa = GM[a].Position, pb = GM[b].Position;
 		return game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", pa.x, pa.y, pb.x, pb.y));

@@ -28,12 +28,26 @@ public class Board
 	public Board			Bottom { get; private set; }
 	public Board			Left { get; private set; }
 	public Board			Right { get; private set; }
-	public int				ShadedDurability { get; set; }
 	public bool				IsNeedMatchCheck { get; set; }
 	public bool				IsNeedDropCheck { get; set; }
 	public bool				IsStealed { get; set; }
 	public PORTAL_TYPE		PortalType { get; private set; }
 	public int				PortalIndex { get; private set; }
+
+	int						shadedDurability;
+
+	// The layers of ice under the piece, less one (-1: none). A broken layer flies to the goal.
+	public int ShadedDurability
+	{
+		get { return shadedDurability; }
+		set
+		{
+			bool broken = value < shadedDurability && gm.State != JMF_GAMESTATE.PENDING;
+			shadedDurability = value;
+			if( broken )
+				gm.AnimateGainShaded(this);
+		}
+	}
 
 	public Board( GameManager gm, Point pt, Vector3 localPosition )
 	{
@@ -119,7 +133,7 @@ public class Board
 	{
 		RemovePiece();
 		Panel.Clear();
-		ShadedDurability	= -1;
+		shadedDurability	= -1;
 		PortalType			= PORTAL_TYPE.NONE;
 		PortalIndex			= 0;
 		IsNeedMatchCheck	= false;
