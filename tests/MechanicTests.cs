@@ -24,4 +24,41 @@ public class MechanicTests
 			Assert.Equal(GM.ShadedCount.ToString(), game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
 		}
 	}
+
+	// Level 1 with a board no swap can match ((x + 2y) mod 5, colours 1 to 5), changed by change.
+	static Game Start( System.Action<Data.Level> change )
+	{
+		var game = new Game();
+		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
+		level.isGetTypesGame = false;
+		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+		change(level);
+		game.Run("click 0 -2");
+		game.Run("tick 3");
+		return game;
+	}
+
+	static int Cell( int x, int y ) { return x + (8 - y) * 9; }
+
+	[Fact]
+	public void CageHoldsItsPieceUntilAHitBreaksIt()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearCageGame = true;
+			level.panels[Cell(4, 4)] = 2;
+			level.strengths[Cell(4, 4)] = 1;
+		});
+		Assert.Equal(1, CagePanel.TotalCount);
+		GamePiece caged = GM[4, 4].Piece;
+		PlayTests.Drag(game, GM[4, 4].PT, GM[5, 4].PT);
+		game.Run("tick 1");
+		Assert.Same(caged, GM[4, 4].Piece);
+		Assert.Equal(0, GM.Moves);
+		GM[4, 4].Hit();
+		game.Run("tick 1");
+		Assert.Equal(0, CagePanel.TotalCount);
+		Assert.Same(caged, GM[4, 4].Piece);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
 }
