@@ -61,4 +61,29 @@ public class MechanicTests
 		Assert.Same(caged, GM[4, 4].Piece);
 		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
 	}
+
+	[Fact]
+	public void SnowmanSpreadsAfterAMoveThatMissesItAndBreaksBesideAMatch()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearChocolateGame = true;
+			level.panels[Cell(0, 8)] = 4;
+			level.strengths[Cell(0, 8)] = 1;
+			level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
+			level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
+		});
+		Assert.Equal(1, SnowmanPanel.TotalCount);
+		// The first move after the start spreads nothing; the second, which misses the snowman, does.
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, SnowmanPanel.TotalCount);
+		PlayTests.Drag(game, GM[8, 2].PT, GM[8, 1].PT);
+		game.Run("tick 4");
+		Assert.Equal(2, GM.Moves);
+		Assert.Equal(2, SnowmanPanel.TotalCount);
+		Assert.True(GM[0, 8].PND is SnowmanPanel);
+		GM[0, 8].SplashHit(0);
+		Assert.False(GM[0, 8].PND is SnowmanPanel);
+	}
 }
