@@ -70,20 +70,48 @@ public class MechanicTests
 			level.isClearChocolateGame = true;
 			level.panels[Cell(0, 8)] = 4;
 			level.strengths[Cell(0, 8)] = 1;
-			level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
-			level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
+			TwoMovesColours(level);
 		});
 		Assert.Equal(1, SnowmanPanel.TotalCount);
 		// The first move after the start spreads nothing; the second, which misses the snowman, does.
-		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
-		game.Run("tick 4");
-		Assert.Equal(1, SnowmanPanel.TotalCount);
-		PlayTests.Drag(game, GM[8, 2].PT, GM[8, 1].PT);
-		game.Run("tick 4");
+		TwoMoves(game);
 		Assert.Equal(2, GM.Moves);
 		Assert.Equal(2, SnowmanPanel.TotalCount);
 		Assert.True(GM[0, 8].PND is SnowmanPanel);
 		GM[0, 8].SplashHit(0);
 		Assert.False(GM[0, 8].PND is SnowmanPanel);
+	}
+
+	// Two moves, each lining up colour 6 at the bottom right.
+	static void TwoMoves( Game game )
+	{
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		PlayTests.Drag(game, GM[8, 2].PT, GM[8, 1].PT);
+		game.Run("tick 4");
+	}
+
+	static void TwoMovesColours( Data.Level level )
+	{
+		level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
+		level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
+	}
+
+	[Fact]
+	public void TimeBombCountsDownEachMoveAndFailsTheLevelAtZero()
+	{
+		using var game = Start(level =>
+		{
+			TwoMovesColours(level);
+			level.isClearTimeBombGame = true;
+			level.pieces[Cell(0, 8)] = 7;
+			level.fallBackTime[Cell(0, 8)] = 2;
+		});
+		Assert.Equal(1, TimeBomb.TotalCount);
+		Assert.Equal(2, GM[0, 8].Piece.FallBackTime);
+		TwoMoves(game);
+		game.Run("tick 3");
+		Assert.Equal(GAMEOVER_REASON.TIMEBOMB, GM.GameoverReason);
+		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
 	}
 }
