@@ -114,4 +114,23 @@ public class MechanicTests
 		Assert.Equal(GAMEOVER_REASON.TIMEBOMB, GM.GameoverReason);
 		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
 	}
+
+	[Fact]
+	public void AfterEachMoveColourChangersAndChameleonsTakeANewPiece()
+	{
+		using var game = Start(level =>
+		{
+			TwoMovesColours(level);
+			level.isGetTypesGame = true;
+			level.panels[Cell(4, 4)] = 6;
+			level.pieces[Cell(0, 8)] = 9;
+		});
+		GamePiece onChanger = GM[4, 4].Piece, chameleon = GM[0, 8].Piece;
+		TwoMoves(game);
+		Assert.Equal(2, GM.Moves);
+		Assert.NotSame(onChanger, GM[4, 4].Piece);
+		Assert.NotSame(chameleon, GM[0, 8].Piece);
+		Assert.True(GM[0, 8].PD is ChameleonPiece);
+		Assert.Same(GM.idlePump, GM.Pump);
+	}
 }

@@ -181,12 +181,14 @@ public class Board
 	public void ChangeColorPiece( PieceDefinition pd, int colorIndex )
 	{
 		ResetPiece(pd, colorIndex);
+		State = STATE.STABLE;
 	}
 
 	// The piece turns into a glazed piece of its colour; onComplete hears the board.
 	public void ChangeGlazedPiece( Action<Board> onComplete )
 	{
 		ResetPiece(gm.GetPieceType<GlazedPiece>(), ColorIndex);
+		State = STATE.STABLE;
 		if( onComplete != null )
 			onComplete(this);
 	}
