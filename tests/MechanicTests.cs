@@ -25,13 +25,16 @@ public class MechanicTests
 		}
 	}
 
-	// Level 1 with a board no swap can match ((x + 2y) mod 5, colours 1 to 5), changed by change.
+	// Level 1 with a board no swap can match ((x + 2y) mod 5, colours 1 to 5) but the two moves
+	// TwoMoves makes, changed by change.
 	static Game Start( System.Action<Data.Level> change )
 	{
 		var game = new Game();
 		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
 		level.isGetTypesGame = false;
 		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+		level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
+		level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
 		change(level);
 		game.Run("click 0 -2");
 		game.Run("tick 3");
@@ -70,7 +73,6 @@ public class MechanicTests
 			level.isClearChocolateGame = true;
 			level.panels[Cell(0, 8)] = 4;
 			level.strengths[Cell(0, 8)] = 1;
-			TwoMovesColours(level);
 		});
 		Assert.Equal(1, SnowmanPanel.TotalCount);
 		// The first move after the start spreads nothing; the second, which misses the snowman, does.
@@ -91,18 +93,11 @@ public class MechanicTests
 		game.Run("tick 4");
 	}
 
-	static void TwoMovesColours( Data.Level level )
-	{
-		level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
-		level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
-	}
-
 	[Fact]
 	public void TimeBombCountsDownEachMoveAndFailsTheLevelAtZero()
 	{
 		using var game = Start(level =>
 		{
-			TwoMovesColours(level);
 			level.isClearTimeBombGame = true;
 			level.pieces[Cell(0, 8)] = 7;
 			level.fallBackTime[Cell(0, 8)] = 2;
@@ -120,7 +115,6 @@ public class MechanicTests
 	{
 		using var game = Start(level =>
 		{
-			TwoMovesColours(level);
 			level.isGetTypesGame = true;
 			level.panels[Cell(4, 4)] = 6;
 			level.pieces[Cell(0, 8)] = 9;
@@ -132,5 +126,22 @@ public class MechanicTests
 		Assert.NotSame(chameleon, GM[0, 8].Piece);
 		Assert.True(GM[0, 8].PD is ChameleonPiece);
 		Assert.Same(GM.idlePump, GM.Pump);
+	}
+
+	[Fact]
+	public void MysteryPieceTurnsIntoWhatItsChancesGive()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearMysteryGame = true;
+			level.pieces[Cell(4, 4)] = 10;
+			level.mysteryPieceConvertProbability = new[] { 0, 100 };
+		});
+		Assert.Equal(1, Mystery.TotalCount);
+		GM[4, 4].Hit();
+		game.Run("tick 1");
+		Assert.Equal(0, Mystery.TotalCount);
+		Assert.True(GM[4, 4].PD is HorizontalPiece);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
 	}
 }
