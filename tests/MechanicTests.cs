@@ -144,4 +144,22 @@ public class MechanicTests
 		Assert.True(GM[4, 4].PD is HorizontalPiece);
 		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
 	}
+
+	[Fact]
+	public void TreasureAtAGoalCellIsCollectedForTheTreasureGoal()
+	{
+		using var game = Start(level =>
+		{
+			level.isTreasureGame = true;
+			level.treasures[(int)TREASURE_TYPE.ICE_POP] = 1;
+			level.treasureGoal = new[] { 4, 0 };
+			level.pieces[Cell(4, 1)] = 5;
+		});
+		Assert.True(GM[4, 1].PD is IcePopPiece);
+		GM[4, 0].Hit();
+		game.Run("tick 2");
+		Assert.Equal(1, GM.TreasureCounts[(int)TREASURE_TYPE.ICE_POP]);
+		Assert.False(GM[4, 0].PD is IcePopPiece);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
 }
