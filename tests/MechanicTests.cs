@@ -162,4 +162,18 @@ public class MechanicTests
 		Assert.False(GM[4, 0].PD is IcePopPiece);
 		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
 	}
+
+	[Fact]
+	public void SpiralSnowDropsInByItsIntervalUpToItsMaximum()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearBlockerGame = true;
+			level.blockers[(int)BLOCKER_TYPE.SPIRAL_SNOW] = 3;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW] = new Data.ImpressionInfo { enable = true, interval = 1, minCount = 1, maxCount = 1, spawnCount = 1 };
+		});
+		Assert.Equal(0, SpiralSnow.TotalCount);
+		TwoMoves(game);
+		Assert.Equal(1, SpiralSnow.TotalCount);
+	}
 }
