@@ -113,7 +113,7 @@ public class Host
 				sb.AppendFormat(CultureInfo.InvariantCulture, "{0} ({1:0.##}, {2:0.##})", PathOf(t), p.x, p.y);
 				if( sprite != null ) sb.Append(" sprite=" + sprite.spriteName);
 				if( renderer != null && renderer.sprite != null ) sb.Append(" sprite=" + renderer.sprite.name);
-				if( text != null ) sb.Append(" text=\"" + text.shownText + "\"");
+				if( text != null ) sb.Append(" text=\"" + text.text + "\"");
 				sb.AppendLine();
 			}
 		}

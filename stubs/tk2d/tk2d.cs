@@ -48,13 +48,12 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 public class tk2dTextMesh : MonoBehaviour
 {
-	/// <summary>The text as shown: what was set when Commit last ran.</summary>
-	public string shownText = "";
+	/// <summary>The text shown (the toolkit shows a new text by itself; Commit only hurries it).</summary>
 	public string text = "";
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 	public int maxChars = 256;
-	public void Commit() { shownText = text; }
+	public void Commit() { }
 	public void ForceBuild() { Commit(); }
 }
 
@@ -148,11 +147,24 @@ public class tk2dUIMask : MonoBehaviour
 	public void Build() { }
 }
 
-/// <summary>A scrollable area of the toolkit's UI: it keeps its content length, visible length and scroll value (0 to 1).</summary>
+/// <summary>A vertical scrollable area of the toolkit's UI: Value (0 to 1) moves the content down by that share of what does not fit.</summary>
 public class tk2dUIScrollableArea : MonoBehaviour
 {
 	public float ContentLength, VisibleAreaLength = 9.6f;
 	public GameObject contentContainer;
 	float value;
-	public float Value { get { return value; } set { this.value = Mathf.Clamp01(value); } }
+	public float Value
+	{
+		get { return value; }
+		set
+		{
+			this.value = Mathf.Clamp01(value);
+			if (contentContainer != null)
+			{
+				var p = contentContainer.transform.localPosition;
+				p.y = -this.value * Mathf.Max(0f, ContentLength - VisibleAreaLength);
+				contentContainer.transform.localPosition = p;
+			}
+		}
+	}
 }
