@@ -25,4 +25,19 @@ public class WorldTests
 		Assert.Equal("PlayScene", Scene.CurrentSceneName());
 		Assert.Equal(2, JMFUtils.GM.CurrentLevel.GlobalIndex);
 	}
+
+	[Fact]
+	public void NextAfterAClearWalksToTheNextLevelAndOffersIt()
+	{
+		using var game = new Game();
+		DataContainer<Data.Root>.Data.themes[0].levels[0].numToGet = new int[6];
+		game.Run("click 0 -2");
+		game.Run("tick 25");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+		game.Run("send ClearPopup/Next OnClickNext");
+		game.Run("tick 5");
+		Assert.Equal("WorldScene", Scene.CurrentSceneName());
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		Assert.Equal("LEVEL 2", game.Find<tk2dTextMesh>("PlayReadyPopup/Title").text);
+	}
 }
