@@ -40,4 +40,48 @@ public class WorldTests
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
 		Assert.Equal("LEVEL 2", game.Find<tk2dTextMesh>("PlayReadyPopup/Title").text);
 	}
+
+	static Game OnTheMap()
+	{
+		var game = new Game();
+		DataContainer<Data.Root>.Data.themes[0].levels[0].record.Cleared = true;
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		return game;
+	}
+
+	[Fact]
+	public void RatingPromptLeadsToTheStorePageAndThirtyCoins()
+	{
+		using var game = OnTheMap();
+		Scene.ShowPopup("HavingFunPopup");
+		game.Run("send HavingFunPopup/Yes OnClickYes");
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("RatePopup"));
+		game.Run("send RatePopup/Rate OnClickRate");
+		game.Run("tick 2");
+		Assert.True(DataContainer<Data.Root>.Data.gameData.record.Rated);
+		Assert.True(Scene.IsPopupOpen("ThankyouPopup"));
+		game.Run("send ThankyouPopup/OK OnClickOK");
+		game.Run("tick 1");
+		Assert.Equal(30, PriveLio.Wallet.GetItemCount("coin"));
+	}
+
+	[Fact]
+	public void MapButtonsOpenSettingsAndTheGameServiceWhoseSignInIsRefused()
+	{
+		using var game = OnTheMap();
+		game.Run("send WorldOverlay/Setting OnClickSetting");
+		Assert.True(Scene.IsPopupOpen("SettingPopup"));
+		game.Find<tk2dUIToggleButton>("SettingPopup/SFX").IsOn = false;
+		Assert.False(BMSoundHelper.EnableSFX);
+		game.Run("send SettingPopup/Close OnClickClose");
+		game.Run("send WorldOverlay/GameService OnClickGameService");
+		game.Run("send GameServicePopup/Leaderboard OnClickLeaderboard");
+		game.Run("tick 1");
+		Assert.False(PriveLio.Context.SocialPlatformBase.Authenticated);
+		game.Run("key escape");
+		game.Run("key escape");
+		Assert.True(Scene.IsPopupOpen("QuitPopup"));
+	}
 }

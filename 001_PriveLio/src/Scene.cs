@@ -23,6 +23,7 @@ public class Scene : MonoBehaviour
 	// Overlays and popups stand in front of everything the scene shows (its board lies at -30).
 	const float	OVERLAY_DEPTH	= -50f;
 	const float	POPUP_DEPTH		= -100f;
+	const float	POPUP_RELEASE	= 2f;
 
 	static Scene						instance;
 	static Screen						current;
@@ -175,7 +176,9 @@ public class Scene : MonoBehaviour
 	{
 		popups.Remove(popup);
 		(popup.handler as IPopupWnd)?.OnLeavePopup();
-		DestroyImmediate(popup.root);
+		// A closed popup is hidden at once and released once its closing has played out.
+		popup.root.SetActive(false);
+		Destroy(popup.root, POPUP_RELEASE);
 		if( notify && popup.callback != null )
 			popup.callback(result);
 		if( notify && popups.Count == 0 && queued.Count > 0 )

@@ -24,3 +24,16 @@ namespace PriveLio
 		public static void SyncLeaderBoard() { }
 	}
 }
+
+namespace PriveLio
+{
+	/// <summary>Stand-in for the sign-in service: nobody is signed in and signing in is refused.</summary>
+	public class SocialPlatformBase
+	{
+		public bool Authenticated { get { return false; } }
+		public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
+		public void UnAuthenticate() { }
+		public void ShowLeaderboardUI() { }
+		public void ShowAchievementsUI() { }
+	}
+}

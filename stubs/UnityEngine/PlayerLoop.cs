@@ -127,7 +127,6 @@ namespace UnityEngine
 				if (!invokes.Contains(call) || call.at > Time.time + 0.0001f) continue;
 				if (call.target.destroyed) { invokes.Remove(call); continue; }
 				if (call.repeat > 0) call.at += call.repeat; else invokes.Remove(call);
-				if (!call.target.gameObject.activeInHierarchy) continue;
 				var m = Messages.Find(call.target.GetType(), call.method);
 				if (m != null) Messages.Call(call.target, m, null);
 				else Debug.LogError("Invoke: no method " + call.method);
