@@ -84,4 +84,24 @@ public class WorldTests
 		game.Run("key escape");
 		Assert.True(Scene.IsPopupOpen("QuitPopup"));
 	}
+
+	[Fact]
+	public void AnEpisodeOpensByStarsAndTellsHowManyAreMissing()
+	{
+		using var game = new Game();
+		var levels = DataContainer<Data.Root>.Data.themes[0].levels;
+		for( int i = 0 ; i < 3 ; i++ ) { levels[i].record.Cleared = true; levels[i].record.Grade = 1; }
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		Object.FindObjectsOfType<LevelItem>().First(i => i.level == levels[3]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("EpisodePurchasePopup"));
+		Assert.Equal("3", game.Find<tk2dTextMesh>("EpisodePurchasePopup/RequireStars").text);
+		game.Run("send EpisodePurchasePopup/Close OnClickClose");
+		levels[1].record.Grade = levels[2].record.Grade = 3;
+		Object.FindObjectsOfType<LevelItem>().First(i => i.level == levels[3]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		Assert.True(DataContainer<Data.Root>.Data.themes[0].episodes[1].record.IsOpened);
+	}
 }
