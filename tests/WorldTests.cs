@@ -104,4 +104,29 @@ public class WorldTests
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
 		Assert.True(DataContainer<Data.Root>.Data.themes[0].episodes[1].record.IsOpened);
 	}
+
+	[Fact]
+	public void ClearingAnEpisodesLastLevelPaysItsCoinsOnce()
+	{
+		using var game = new Game();
+		var root = DataContainer<Data.Root>.Data;
+		root.themes[0].levels[0].record.Cleared = root.themes[0].levels[1].record.Cleared = true;
+		root.themes[0].levels[2].numToGet = new int[6];
+		root.themes[0].levels[2].isSpecialJewelGame = false;
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[0].levels[2]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("tick 25");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+		int coins = PriveLio.Wallet.GetItemCount("coin");
+		game.Run("send ClearPopup/Next OnClickNext");
+		game.Run("tick 6");
+		Assert.True(Scene.IsPopupOpen("EpisodeClearPopup"));
+		game.Run("send EpisodeClearPopup/OK OnClickOK");
+		game.Run("tick 3");
+		Assert.Equal(coins + 50, PriveLio.Wallet.GetItemCount("coin"));
+		Assert.True(root.themes[0].episodes[0].record.GainedReward);
+	}
 }

@@ -364,7 +364,9 @@ public class Board
 		if( IsStealed )
 			return;
 		IsStealed = true;
-		if( !IsFilled && state == STATE.STABLE && Panel.IsFillable() )
+		if( IsFilled || !Panel.IsFillable() )
+			IsNeedDropCheck = false;
+		else if( state == STATE.STABLE )
 		{
 			Board from = Source;
 			if( from == null )
