@@ -5,8 +5,8 @@ public class SpecialTests
 {
 	static GameManager GM { get { return JMFUtils.GM; } }
 
-	// Level 1 with a board no swap can match ((x + 2y) mod 5, colours 1 to 5) but for the cells
-	// given, which take colour 6: they match at once when the level starts.
+	// Level 1 with a board on which only one swap matches ((x + 2y) mod 5, colours 1 to 5) but for
+	// the cells given, which take colour 6: they match at once when the level starts.
 	static Game StartWith( params (int x, int y)[] cells )
 	{
 		return StartWith(level => { }, cells);
@@ -18,6 +18,8 @@ public class SpecialTests
 		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
 		change(level);
 		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+		// One move stays possible (swap (6, 7) up), so the board is not shuffled.
+		level.colors[7] = level.colors[8] = level.colors[6 + 9] = 6;
 		foreach( var c in cells ) level.colors[c.x + (8 - c.y) * 9] = 6;
 		game.Run("click 0 -2");
 		game.Run("tick 3");
