@@ -129,4 +129,14 @@ public class WorldTests
 		Assert.Equal(coins + 50, PriveLio.Wallet.GetItemCount("coin"));
 		Assert.True(root.themes[0].episodes[0].record.GainedReward);
 	}
+
+	[Fact]
+	public void ItemInventoryShowsTheItemsHeld()
+	{
+		using var game = OnTheMap();
+		PriveLio.Wallet.Gain("hammer", 3, "test");
+		game.Run("send WorldOverlay/Items OnClickItemInventory");
+		Assert.True(Scene.IsPopupOpen("ItemInventoryPopup"));
+		Assert.Equal("3", game.Find<ItemInventoryPopupHandler>("ItemInventoryPopup").cells[0].text.text);
+	}
 }
