@@ -139,4 +139,25 @@ public class WorldTests
 		Assert.True(Scene.IsPopupOpen("ItemInventoryPopup"));
 		Assert.Equal("3", game.Find<ItemInventoryPopupHandler>("ItemInventoryPopup").cells[0].text.text);
 	}
+
+	[Fact]
+	public void CalendarGivesTodaysRewardOnceAndSavesTheNextDate()
+	{
+		using var game = new Game();
+		var levels = DataContainer<Data.Root>.Data.themes[0].levels;
+		for( int i = 0 ; i < 4 ; i++ ) levels[i].record.Cleared = true;
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		Assert.True(Scene.IsPopupOpen("CalendarPopup"));
+		game.Run("send CalendarPopup/Get OnClickGet");
+		game.Run("tick 5");
+		Assert.False(Scene.IsPopupOpen("CalendarPopup"));
+		Assert.True(PriveLio.Wallet.GetItemCount("extra_move") + PriveLio.Wallet.GetItemCount("coin") > 0);
+		Assert.Equal(System.DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"), PlayerPrefs.GetString("dailyRewardDate"));
+		game.Restart();
+		DataContainer<Data.Root>.Data.themes[0].levels[0].record.Cleared = true;
+		game.Run("click 0 -2");
+		game.Run("tick 2");
+		Assert.False(Scene.IsPopupOpen("CalendarPopup"));
+	}
 }
