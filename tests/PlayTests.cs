@@ -117,6 +117,7 @@ public class PlayTests
 	[Fact]
 	public void ReachingTheGoalGivesBonusTimeClearPopupAndSavesTheRecord()
 	{
+		PriveLio.SocialInfoReporter.reports.Clear();
 		using var game = StartLevel(level => level.numToGet = new int[6]);
 		game.Run("tick 20");
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
@@ -126,6 +127,7 @@ public class PlayTests
 		Assert.True(GM.Score > 0);
 		game.Run("tick 5");
 		Assert.True(PriveLio.Wallet.GetItemCount("coin") >= 2);
+		Assert.Contains(PriveLio.SocialInfoReporter.reports, r => r.StartsWith("score"));
 	}
 
 	// Level 1 with one move and the coins given, played to its end: the continue popup is open.
