@@ -143,6 +143,19 @@ public class PancakeFountainPlatePanel : InfoPanel<PancakeFountainPlatePanel.Inf
 	}
 }
 
+// The yeti's cave: a 2x2 block of cells numbered by Index (the yeti stands at 0); nothing stands on it.
+public class CavePanel : InfoPanel<CavePanel.Info>
+{
+	public class Info
+	{
+		public int	Index;
+	}
+
+	public override bool IsFillable( BoardPanel bp ) { return false; }
+	public override bool IsSwitchable( BoardPanel bp ) { return false; }
+	public override bool IsDestroyablePiece( BoardPanel bp ) { return false; }
+}
+
 // A jar takes the colour of the matches beside it and bursts when it is full.
 public class JamJarPanel : PanelDefinition
 {

@@ -456,3 +456,9 @@ namespace Holoville.HOTween
 		}
 	}
 }
+
+namespace Holoville.HOTween.Plugins.Core
+{
+	/// <summary>The base of the tween plugins (the stand-in's plugins need none).</summary>
+	public abstract class ABSTweenPlugin { }
+}

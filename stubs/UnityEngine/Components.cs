@@ -168,6 +168,13 @@ namespace UnityEngine
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 
+	/// <summary>A 3D text: it holds its text and colour.</summary>
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public Color color = Color.white;
+	}
+
 	public class AudioListener : Behaviour { public static bool pause; public static float volume = 1f; }
 
 	public class AudioSource : Behaviour

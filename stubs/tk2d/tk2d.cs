@@ -168,3 +168,14 @@ public class tk2dUIScrollableArea : MonoBehaviour
 		}
 	}
 }
+
+/// <summary>A sprite animator of the toolkit: it keeps the clip it plays; no frames are shown.</summary>
+public class tk2dSpriteAnimator : MonoBehaviour
+{
+	public string CurrentClip { get; private set; }
+	public bool Playing { get { return CurrentClip != null; } }
+	public void Play() { CurrentClip = CurrentClip ?? ""; }
+	public void Play(string clip) { CurrentClip = clip; }
+	public void Stop() { CurrentClip = null; }
+	public void StopAndResetFrame() { CurrentClip = null; }
+}
