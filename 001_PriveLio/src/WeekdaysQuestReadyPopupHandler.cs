@@ -27,28 +27,28 @@ public class WeekdaysQuestReadyPopupHandler : MonoBehaviour, IHandlerBase, IPopu
 		Data.Level level = questLevel.level;
         levelNumber = questLevel.num;
 		int[] specialJewels = level.specialJewels;
-		level.specialJewels = new int[(int)SJ_COMBINE_TYPE.MAX];
-		for(int i = 0, cnt = (int)SJ_COMBINE_TYPE.MAX; i < cnt; ++i) {
+		level.specialJewels = new int[(int)SJ_COMBINE_TYPE.COUNT];
+		for(int i = 0, cnt = (int)SJ_COMBINE_TYPE.COUNT; i < cnt; ++i) {
 			if(i < specialJewels.Length)
 				level.specialJewels[i] = specialJewels[i];
 			else
 				level.specialJewels[i] = 0;
 		}
 		
-		int[] treaures = new int[(int)TREASURE_TYPE.MAX];
+		int[] treaures = new int[(int)TREASURE_TYPE.COUNT];
 		if(level.treasures != null) {
 			for(int i = 0, cnt = level.treasures.Length; i < cnt; ++i) {
 				treaures[i] = level.treasures[i];
 			}
 		}
-		level.treasures = new int[(int)TREASURE_TYPE.MAX];
+		level.treasures = new int[(int)TREASURE_TYPE.COUNT];
 		if(level.icePop != 0) {
 			treaures[(int)TREASURE_TYPE.ICE_POP] = level.icePop;
 		}
 		if(level.icecreamCone != 0) {
 			treaures[(int)TREASURE_TYPE.ICECREAM_CONE] = level.icecreamCone;
 		}
-		for(int i = 0; i < (int)TREASURE_TYPE.MAX; ++i) {
+		for(int i = 0; i < (int)TREASURE_TYPE.COUNT; ++i) {
 			level.treasures[i] = treaures[i];
 		}
 		

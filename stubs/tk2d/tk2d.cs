@@ -4,9 +4,12 @@
 using System;
 using UnityEngine;
 
+public class tk2dSpriteDefinition { public string name; }
+
 public class tk2dSpriteCollectionData : UnityEngine.Object
 {
 	public string[] spriteNames = new string[0];
+	public tk2dSpriteDefinition[] spriteDefinitions { get { return Array.ConvertAll(spriteNames, n => new tk2dSpriteDefinition { name = n }); } }
 	public int GetSpriteIdByName(string n)
 	{
 		int i = Array.IndexOf(spriteNames, n);
@@ -178,4 +181,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public void Play(string clip) { CurrentClip = clip; }
 	public void Stop() { CurrentClip = null; }
 	public void StopAndResetFrame() { CurrentClip = null; }
+}
+
+/// <summary>A UI item's colour change on press: it holds the up and down colours.</summary>
+public class tk2dUIColorUpDown : tk2dUIBaseItemControl
+{
+	public Color UpColor = Color.white, downColor = Color.gray;
 }
