@@ -13,3 +13,12 @@ public static class DWATTHelper
 	public static void startStageEvent(string stage) { Add("start " + stage); }
 	public static void endStageEvent(bool cleared, int grade = 0) { Add("end " + cleared + " " + grade); }
 }
+
+/// <summary>Stand-in for the second analytics service: events are logged like DWATTHelper's.</summary>
+public static class FlurryHelper
+{
+	public static void logEvent(string name, Dictionary<string, string> values, bool timed)
+	{
+		DWATTHelper.logEvent(name, values == null ? new object[0] : new object[] { string.Join(",", values) });
+	}
+}
