@@ -80,13 +80,15 @@ public class PlayTests
 		Assert.False(FindMatchOnBoard());
 	}
 
-	// Starts level 1 with its data changed by change.
+	// Starts level 1 with its data changed by change; the level's tutorial is dismissed with the back key.
 	static Game StartLevel( System.Action<Data.Level> change )
 	{
 		var game = new Game();
 		change(DataContainer<Data.Root>.Data.themes[0].levels[0]);
 		game.Run("click 0 -2");
 		game.Run("tick 2");
+		if( GameObject.Find("PlayScene/TutorialOverlay") != null )
+			game.Run("key escape");
 		return game;
 	}
 
@@ -258,5 +260,18 @@ public class PlayTests
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
 		Assert.Equal(1, GM.CurrentLevel.StraightFailCount);
+	}
+
+	[Fact]
+	public void LevelOneOpensItsTutorialWhichBackCloses()
+	{
+		using var game = new Game();
+		game.Run("click 0 -2");
+		game.Run("tick 3");
+		Assert.NotNull(GameObject.Find("PlayScene/TutorialOverlay"));
+		Assert.NotEqual("", game.Find<TutorialOverlayHandler>("PlayScene/TutorialOverlay").msg.text);
+		game.Run("key escape");
+		Assert.Null(GameObject.Find("PlayScene/TutorialOverlay"));
+		Assert.False(Scene.IsPopupOpen("PausePopup"));
 	}
 }

@@ -205,7 +205,11 @@ public class Scene : MonoBehaviour
 
 	public static void ShowOverlay( string name, object param )
 	{
-		var overlay = Open(name, param, null, OVERLAY_DEPTH);
+		// An overlay the scene holds (its tutorial) is shown in place; any other is loaded.
+		Transform inScene = current == null ? null : current.root.transform.Find(name);
+		var overlay = inScene == null ? Open(name, param, null, OVERLAY_DEPTH) : new Screen { name = name, root = inScene.gameObject, handler = inScene.GetComponent<IUIOverlay>() as MonoBehaviour };
+		if( inScene != null )
+			inScene.gameObject.SetActive(true);
 		if( overlay == null )
 			return;
 		overlays.Add(overlay);
@@ -219,7 +223,10 @@ public class Scene : MonoBehaviour
 			return;
 		overlays.Remove(overlay);
 		(overlay.handler as IUIOverlay)?.OnLeaveUIOveray();
-		DestroyImmediate(overlay.root);
+		if( current != null && overlay.root.transform.IsChildOf(current.root.transform) )
+			overlay.root.SetActive(false);
+		else
+			DestroyImmediate(overlay.root);
 	}
 
 	public static void Lock()
