@@ -274,4 +274,17 @@ public class PlayTests
 		Assert.Null(GameObject.Find("PlayScene/TutorialOverlay"));
 		Assert.False(Scene.IsPopupOpen("PausePopup"));
 	}
+
+	[Fact]
+	public void BuyPopupSellsThreeOfAnItemForCoins()
+	{
+		using var game = new Game();
+		PriveLio.Wallet.Gain("coin", 100, "test");
+		Scene.ShowPopup("BuyPopup", BOOST_ITEM_TYPE.RAINBOW);
+		game.Run("send BuyPopup/Buy CoOnClickBuy");
+		game.Run("tick 2");
+		Assert.Equal(3, PriveLio.Wallet.GetItemCount("rainbow"));
+		Assert.Equal(30, PriveLio.Wallet.GetItemCount("coin"));
+		Assert.False(Scene.IsPopupOpen("BuyPopup"));
+	}
 }
