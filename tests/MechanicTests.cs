@@ -176,4 +176,21 @@ public class MechanicTests
 		TwoMoves(game);
 		Assert.Equal(1, SpiralSnow.TotalCount);
 	}
+
+	[Fact]
+	public void PenguinsCountWhenMatchedForThePenguinGoal()
+	{
+		using var game = Start(level =>
+		{
+			level.isPenguinGame = true;
+			level.numberOfPenguin = 1;
+			level.pieces[Cell(4, 4)] = 11;
+		});
+		Assert.Equal(1, Penguin.TotalCount);
+		Assert.False(GM.IsClearedLevel(GM.CurrentLevel));
+		GM[4, 4].Hit(true);
+		game.Run("tick 2");
+		Assert.Equal(1, GM.PenguinMatchCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
 }
