@@ -193,4 +193,16 @@ public class MechanicTests
 		Assert.Equal(1, GM.PenguinMatchCount);
 		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
 	}
+
+	[Fact]
+	public void PenguinsJumpUpAfterEachMoveAndEscapeAtTheTop()
+	{
+		using var game = Start(level => { level.isPenguinGame = true; level.numberOfPenguin = 5; level.pieces[Cell(4, 7)] = 11; });
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.True(GM[4, 8].PD is PenguinPiece);
+		PlayTests.Drag(game, GM[8, 2].PT, GM[8, 1].PT);
+		game.Run("tick 4");
+		Assert.Equal(0, Penguin.TotalCount);
+	}
 }
