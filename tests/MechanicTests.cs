@@ -205,4 +205,14 @@ public class MechanicTests
 		game.Run("tick 4");
 		Assert.Equal(0, Penguin.TotalCount);
 	}
+
+	[Fact]
+	public void GlazerGlazesThePieceOnItAfterAMove()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; level.panels[Cell(4, 4)] = 7; });
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.True(GM[4, 4].PD is GlazedPiece);
+		Assert.Equal(1, Glazed.TotalCount);
+	}
 }
