@@ -68,13 +68,18 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void MapButtonsOpenSettingsAndTheGameServiceWhoseSignInIsRefused()
+	public void MapButtonsOpenSettingsWithTheDailyReminderAndTheGameServiceWhoseSignInIsRefused()
 	{
 		using var game = OnTheMap();
 		game.Run("send WorldOverlay/Setting OnClickSetting");
 		Assert.True(Scene.IsPopupOpen("SettingPopup"));
 		game.Find<tk2dUIToggleButton>("SettingPopup/SFX").IsOn = false;
 		Assert.False(BMSoundHelper.EnableSFX);
+		game.Find<tk2dUIToggleButton>("SettingPopup/Daily").IsOn = false;
+		Assert.False(JPMAlarm.HasReceiveDaily);
+		Assert.False(PriveLio.Alarm.pending.ContainsKey("DailyAlarm"));
+		game.Find<tk2dUIToggleButton>("SettingPopup/Daily").IsOn = true;
+		Assert.True(PriveLio.Alarm.pending.ContainsKey("DailyAlarm"));
 		game.Run("send SettingPopup/Close OnClickClose");
 		game.Run("send WorldOverlay/GameService OnClickGameService");
 		game.Run("send GameServicePopup/Leaderboard OnClickLeaderboard");
