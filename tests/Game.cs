@@ -33,6 +33,12 @@ public class Game : IDisposable
 	void OnLog( string message, LogType type ) { log.Add(message); }
 
 	// A new start of the program: the game's static event lists start empty, as in a new process.
+	// Colours a level's board (1 to 5) in a pattern no swap can line up: (x + 2y) mod 5.
+	public static void NoMoveColours( Data.Level level )
+	{
+		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+	}
+
 	public void Restart()
 	{
 		foreach( var type in typeof(GameManager).Assembly.GetTypes() )

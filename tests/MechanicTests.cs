@@ -32,7 +32,7 @@ public class MechanicTests
 		var game = new Game();
 		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
 		level.isGetTypesGame = false;
-		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+		Game.NoMoveColours(level);
 		level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
 		level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
 		change(level);

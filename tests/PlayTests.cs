@@ -194,8 +194,7 @@ public class PlayTests
 		bool shuffled = false;
 		using var game = StartLevel(level =>
 		{
-			// Colours in a pattern that no swap can line up: (x + 2y) mod 5, so no move is possible.
-			for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+			Game.NoMoveColours(level);
 			JMFRelay.OnShuffle += () => shuffled = true;
 		});
 		Assert.False(FindSwap(out Point a, out Point b) && !shuffled);

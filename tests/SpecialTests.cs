@@ -17,7 +17,7 @@ public class SpecialTests
 		var game = new Game();
 		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
 		change(level);
-		for( int i = 0 ; i < 81 ; i++ ) level.colors[i] = (i % 9 + 2 * (8 - i / 9)) % 5 + 1;
+		Game.NoMoveColours(level);
 		// One move stays possible (swap (6, 7) up), so the board is not shuffled.
 		level.colors[7] = level.colors[8] = level.colors[6 + 9] = 6;
 		foreach( var c in cells ) level.colors[c.x + (8 - c.y) * 9] = 6;

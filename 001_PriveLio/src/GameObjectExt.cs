@@ -22,8 +22,7 @@ public static class GameObjectExt
 		for( int i = 0 ; i < targets.Count ; i++ )
 		{
 			object target = targets[i];
-			var field = target.GetType().GetField("color");
-			Color color = field != null ? (Color)field.GetValue(target) : ((SpriteRenderer)target).color;
+			Color color = (Color)target.GetType().GetField("color").GetValue(target);
 			color.a = alpha;
 			var parms = new TweenParms().Prop("color", color);
 			if( i == 0 && onComplete != null )

@@ -63,8 +63,6 @@ public class ConveyorPanel : InfoPanel<ConveyorPanel.Info>
 		public IMAGE_TYPE	ImageType;
 	}
 
-	public override bool IsSwitchable( BoardPanel bp ) { return true; }
-
 	static Point Step( DIRECTION d )
 	{
 		switch( d )
@@ -119,8 +117,6 @@ public class LavaCakePlatePanel : InfoPanel<LavaCakePlatePanel.Info>
 	{
 		public int	Index;
 	}
-
-	public override bool IsSwitchable( BoardPanel bp ) { return true; }
 
 	public void SetAvailableDestroy( BoardPanel bp )
 	{
