@@ -116,7 +116,7 @@ public class MechanicTests
 		using var game = Start(level =>
 		{
 			level.isGetTypesGame = true;
-			level.panels[Cell(4, 4)] = 6;
+			level.panels[Cell(4, 4)] = 5;
 			level.pieces[Cell(0, 8)] = 9;
 		});
 		GamePiece onChanger = GM[4, 4].Piece, chameleon = GM[0, 8].Piece;
@@ -209,10 +209,87 @@ public class MechanicTests
 	[Fact]
 	public void GlazerGlazesThePieceOnItAfterAMove()
 	{
-		using var game = Start(level => { level.isGetTypesGame = true; level.panels[Cell(4, 4)] = 7; });
+		using var game = Start(level => { level.isGetTypesGame = true; level.panels[Cell(4, 4)] = 6; });
 		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
 		game.Run("tick 4");
 		Assert.True(GM[4, 4].PD is GlazedPiece);
 		Assert.Equal(1, Glazed.TotalCount);
+	}
+
+	[Fact]
+	public void ColourIcingBreaksOnlyBesideMatchesOfItsColour()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearIcingGame = true;
+			level.panels[Cell(4, 4)] = 24;
+			level.colors[Cell(4, 4)] = 3;
+			level.strengths[Cell(4, 4)] = 1;
+		});
+		Assert.Equal(1, ColorIcingPanel.TotalCount);
+		GM[4, 4].SplashHit(0);
+		Assert.True(GM[4, 4].PND is ColorIcingPanel);
+		GM[4, 4].SplashHit(2);
+		game.Run("tick 2");
+		Assert.Equal(0, ColorIcingPanel.TotalCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void CakeQuartersLoseALayerPerHitForTheCakeGoal()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearCakeGame = true;
+			int[] quarters = { Cell(4, 5), Cell(5, 5), Cell(4, 4), Cell(5, 4) };
+			for( int i = 0 ; i < 4 ; i++ ) { level.panels[quarters[i]] = 18 + i; level.strengths[quarters[i]] = 2; }
+		});
+		Assert.True(GM[4, 5].PND is CakePanelA);
+		Assert.Equal(3, GM.GetPanelType<CakePanel>().GetOtherCakes(GM[4, 5].Panel).Count);
+		Assert.False(GM.IsClearedLevel(GM.CurrentLevel));
+		foreach( Board bd in new[] { GM[4, 5], GM[5, 5], GM[4, 4], GM[5, 4] } )
+		{
+			bd.SplashHit(0);
+			Assert.True(bd.PND is CakePanel);
+			bd.SplashHit(0);
+		}
+		game.Run("tick 2");
+		Assert.Equal(0, GM.CakeCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void ColourPieFillsByColourAndExplodesWhenFull()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearPieGame = true;
+			level.panels[Cell(4, 4)] = 28;
+			level.strengths[Cell(4, 4)] = 5;
+		});
+		Assert.True(GM[4, 4].PND is ColorPie5);
+		foreach( int colour in new[] { 0, 1, 2, 3, 3 } )
+			GM[4, 4].SplashHit(colour);
+		Assert.False(((ColorPiePanel)GM[4, 4].PND).IsExplodable(GM[4, 4].Panel));
+		GM[4, 4].SplashHit(5);
+		TwoMoves(game);
+		Assert.False(GM[4, 4].PND is ColorPiePanel);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void JamJarTakesPiecesOfItsColourAndBurstsWhenFull()
+	{
+		using var game = Start(level =>
+		{
+			level.panels[Cell(4, 0)] = 36;
+			level.colors[Cell(4, 0)] = level.colors[Cell(4, 1)] = level.colors[Cell(4, 2)] = 6;
+		});
+		JamJar jar = GM[4, 0].Panel.GO.GetComponent<JamJar>();
+		Assert.Equal(1, jar.Durability);
+		GM[4, 1].ChangeColorPiece(GM.GetPieceType<NormalPiece>(), 5);
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.True(GM[4, 0].PND is BasicPanel);
 	}
 }

@@ -1914,6 +1914,8 @@ public class GameManager : MonoBehaviour
     {
         for (int i = 0; i < PanelTypes.Length; i++)
         {
+            // Several numbers of the level data may share a kind (the cake quarters, the creators): the first serves.
+            if (!typeDict.ContainsKey(PanelTypes[i].GetType().Name))
             typeDict.Add(PanelTypes[i].GetType().Name, PanelTypes[i]);
         }
         for (int i = 0; i < PieceTypes.Length; i++)

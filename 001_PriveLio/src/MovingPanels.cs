@@ -160,6 +160,11 @@ public class JamJarPanel : PanelDefinition
 	public override bool IsStealable( BoardPanel bp ) { return false; }
 	public override bool IsDestroyablePiece( BoardPanel bp ) { return false; }
 
+	public override void OnPanelCreate( BoardPanel bp )
+	{
+		bp.GO.GetComponent<JamJar>().Reset(bp.ColorIndex);
+	}
+
 	// Shows the jar bursting, then calls onComplete.
 	public void DestroyPanel( BoardPanel bp, Action onComplete )
 	{
