@@ -292,4 +292,83 @@ public class MechanicTests
 		game.Run("tick 4");
 		Assert.True(GM[4, 0].PND is BasicPanel);
 	}
+
+	[Fact]
+	public void SwitchesTurnTheirGroupsPiecesRoundAfterAMove()
+	{
+		using var game = Start(level =>
+		{
+			level.isGetTypesGame = true;
+			for( int i = 0 ; i < 3 ; i++ )
+			{
+				level.panels[Cell(2 + i, 4)] = 31;
+				level.panelInfos[Cell(2 + i, 4)] = "{\"GroupIndex\":1,\"Index\":" + i + "}";
+			}
+		});
+		GamePiece first = GM[2, 4].Piece, last = GM[4, 4].Piece;
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Same(first, GM[3, 4].Piece);
+		Assert.Same(last, GM[2, 4].Piece);
+	}
+
+	[Fact]
+	public void ConveyorCarriesItsPiecesOneCellAfterAMove()
+	{
+		using var game = Start(level =>
+		{
+			level.isGetTypesGame = true;
+			string[] types = { "BEGIN", "MIDDLE", "END" };
+			for( int i = 0 ; i < 3 ; i++ )
+			{
+				level.panels[Cell(2 + i, 4)] = 22;
+				level.panelInfos[Cell(2 + i, 4)] = "{\"Type\":\"" + types[i] + "\",\"In\":\"LEFT\",\"Out\":\"RIGHT\"}";
+			}
+		});
+		int[] colours = { GM[2, 4].ColorIndex, GM[3, 4].ColorIndex, GM[4, 4].ColorIndex };
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(new[] { colours[2], colours[0], colours[1] }, new[] { GM[2, 4].ColorIndex, GM[3, 4].ColorIndex, GM[4, 4].ColorIndex });
+		Assert.Equal(1, GM[2, 4].Panel[BoardPanel.TYPE.BACK].GetComponent<Conveyor>().Steps);
+	}
+
+	// A 2x2 plate of panel kind number at (4, 5) to (5, 4).
+	static void Plate( Data.Level level, int number )
+	{
+		int[] quarters = { Cell(4, 5), Cell(5, 5), Cell(4, 4), Cell(5, 4) };
+		for( int i = 0 ; i < 4 ; i++ ) { level.panels[quarters[i]] = number; level.strengths[quarters[i]] = 1; level.panelInfos[quarters[i]] = "{\"Index\":" + i + "}"; }
+	}
+
+	[Fact]
+	public void PancakeFountainGivesASnowForTheFirstHitOfEachMove()
+	{
+		using var game = Start(level => { level.isClearSnowGame = true; level.numberOfSnow = 2; Plate(level, 34); });
+		GM[5, 4].SplashHit(0);
+		GM[4, 4].SplashHit(0);
+		game.Run("tick 2");
+		Assert.Equal(1, GM.SnowCount);
+		Assert.True(GM[5, 4].PND is PancakeFountainPlatePanel);
+		TwoMoves(game);
+		GM[4, 5].SplashHit(0);
+		game.Run("tick 3");
+		Assert.Equal(2, GM.SnowCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void LavaCakeTurnsFourPiecesAfterFourMovesThatHitIt()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; Plate(level, 30); level.pieceNumberForLavaCake = 1; level.pieceColorForLavaCake = 6; });
+		// One hit counts each move: the second hit of a move does nothing.
+		for( int move = 0 ; move < 4 ; move++ )
+		{
+			GM[4, 4].SplashHit(0);
+			GM[5, 5].SplashHit(0);
+			JMFRelay.FireOnPlayerMove();
+		}
+		game.Run("tick 3");
+		int lines = 0;
+		foreach( Board bd in GM.Boards ) if( bd.PD is HorizontalPiece ) lines++;
+		Assert.Equal(4, lines);
+	}
 }

@@ -95,10 +95,11 @@ public class BoardPanel
 			if( callback != null ) callback(false);
 			return 0;
 		}
+		int durability = Durability;
 		int score = PND.OnPanelHit(this, isByMatch, colorIndex);
 		if( Durability < 0 )
 			Reset(JMFUtils.GM.GetPanelType<BasicPanel>(), 0, null, -1);
-		else
+		else if( Durability != durability )
 			Show();
 		if( callback != null ) callback(true);
 		return score;

@@ -110,12 +110,43 @@ public class ConveyorPanel : InfoPanel<ConveyorPanel.Info>
 	public Vector3 GetOutPosition( Board bd ) { return Edge(bd, ((Info)bd.Panel.info).Out); }
 }
 
-// A plate that turns what stands on it: its cells are numbered from 0 (Index).
-public class LavaCakePlatePanel : InfoPanel<LavaCakePlatePanel.Info>
+// A quarter of a 2x2 plate, numbered by Index (0 top left, 1 top right, 2 bottom left, 3 bottom
+// right); the object of quarter 0 holds what stands on the plate. Nothing drops onto it, and a match
+// beside any quarter hits the plate there.
+public class PlateInfo
 {
-	public class Info
+	public int	Index;
+}
+
+public abstract class PlatePanel<T, TPlate> : CoveringPanel where T : PlateInfo where TPlate : Component
+{
+	public override object ConvertToPanelInfo( string panelInfo )
 	{
-		public int	Index;
+		return string.IsNullOrEmpty(panelInfo) ? null : JsonReader.Deserialize<T>(panelInfo);
+	}
+
+	// The object of quarter 0.
+	protected TPlate Plate( BoardPanel bp )
+	{
+		int index = ((PlateInfo)bp.info).Index;
+		GameObject go = GM[bp.Owner.X - index % 2, bp.Owner.Y + index / 2].Panel.GO;
+		return go == null ? null : go.GetComponent<TPlate>();
+	}
+
+	public override int OnPanelHit( BoardPanel bp, bool isByMatch, int colorIndex )
+	{
+		Hit(Plate(bp), bp);
+		return 0;
+	}
+
+	protected abstract void Hit( TPlate plate, BoardPanel bp );
+}
+
+// A plate with a lava cake: each move's first hit fills the cake; full, it turns pieces.
+public class LavaCakePlatePanel : PlatePanel<LavaCakePlatePanel.Info, LavaCakePlate>
+{
+	public class Info : PlateInfo
+	{
 	}
 
 	public void SetAvailableDestroy( BoardPanel bp )
@@ -123,13 +154,15 @@ public class LavaCakePlatePanel : InfoPanel<LavaCakePlatePanel.Info>
 		var plate = bp.GO == null ? null : bp.GO.GetComponent<LavaCakePlate>();
 		if( plate != null ) plate.SetAvailableDestroy();
 	}
+
+	protected override void Hit( LavaCakePlate plate, BoardPanel bp ) { plate.DestroyPanel(bp, null); }
 }
 
-public class PancakeFountainPlatePanel : InfoPanel<PancakeFountainPlatePanel.Info>
+// A plate with a pancake fountain: each move's first hit gives a snow for the snow goal.
+public class PancakeFountainPlatePanel : PlatePanel<PancakeFountainPlatePanel.Info, PancakeFountainPlate>
 {
-	public class Info
+	public class Info : PlateInfo
 	{
-		public int	Index;
 	}
 
 	public void SetAvailableDestroy( BoardPanel bp )
@@ -137,6 +170,8 @@ public class PancakeFountainPlatePanel : InfoPanel<PancakeFountainPlatePanel.Inf
 		var plate = bp.GO == null ? null : bp.GO.GetComponent<PancakeFountainPlate>();
 		if( plate != null ) plate.SetAvailableDestroy();
 	}
+
+	protected override void Hit( PancakeFountainPlate plate, BoardPanel bp ) { plate.DestroyPanel(bp, null); }
 }
 
 // The yeti's cave: a 2x2 block of cells numbered by Index (the yeti stands at 0); nothing stands on it.
