@@ -371,4 +371,61 @@ public class MechanicTests
 		foreach( Board bd in GM.Boards ) if( bd.PD is HorizontalPiece ) lines++;
 		Assert.Equal(4, lines);
 	}
+
+	[Fact]
+	public void CreatorsReleaseTheirPiecesIntoTheCellBelow()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearBlockerGame = true;
+			level.blockers[(int)BLOCKER_TYPE.SPIRAL_SNOW] = 3;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW] = new Data.ImpressionInfo { enable = true, minCount = 1, maxCount = 1, spawnCount = 1 };
+			level.panels[Cell(2, 8)] = 17;
+			level.panels[Cell(4, 8)] = 32;
+			level.stealPieceConvertProbability = new[] { 0, 100 };
+		});
+		GM[4, 7].Hit();
+		game.Run("tick 2");
+		Assert.True(GM[4, 7].PD is HorizontalPiece);
+		GM[2, 7].Hit();
+		game.Run("tick 2");
+		Assert.True(GM[2, 7].PD is SpiralSnowPiece);
+	}
+
+	[Fact]
+	public void DropsGoThroughAPortalToItsOtherSide()
+	{
+		using var game = Start(level =>
+		{
+			level.isGetTypesGame = true;
+			level.portalTypes = new int[81];
+			level.portalIndices = new int[81];
+			level.portalTypes[Cell(2, 5)] = (int)PORTAL_TYPE.IN;
+			level.portalTypes[Cell(5, 3)] = (int)PORTAL_TYPE.OUT;
+			level.portalIndices[Cell(2, 5)] = level.portalIndices[Cell(5, 3)] = 1;
+		});
+		GamePiece entering = GM[2, 5].Piece, stays = GM[5, 4].Piece;
+		GM[5, 3].Hit();
+		game.Run("tick 3");
+		Assert.Same(entering, GM[5, 3].Piece);
+		Assert.Same(stays, GM[5, 4].Piece);
+	}
+
+	[Fact]
+	public void AFullFrogIsReadiedByATapAndJumpsToTheTappedCell()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; level.pieces[Cell(4, 4)] = 14; });
+		GamePiece frog = GM[4, 4].Piece;
+		game.Run("click 0 0");
+		Assert.Null(GM.ReadiedFrog);
+		frog.GO.GetComponent<Frog>().EatingCount = GM.GetPieceType<FrogPiece>().fillingCount;
+		game.Run("click 0 0");
+		Assert.Same(frog, GM.ReadiedFrog);
+		game.Run("click -2.94 -2.94");
+		game.Run("tick 2");
+		// It lands on (2, 2), breaks the cells round it and falls into the one below.
+		Assert.True(GM[2, 1].PD is FrogPiece);
+		Assert.False(GM[4, 4].PD is FrogPiece);
+		Assert.Null(GM.ReadiedFrog);
+	}
 }

@@ -369,23 +369,37 @@ public class Board
 		else if( state == STATE.STABLE )
 		{
 			Board from = Source;
-			if( from == null )
-				Spawn();
+			if( from == null || from.PND is CreatorPanel )
+				Spawn(from);
 			else if( from.IsFilled && from.state == STATE.STABLE && from.Panel.IsStealable() && from.Panel.IsSwitchable() )
 				Fall(from);
 			else if( isCreatePieceInEmpty && !from.Panel.IsFillable() && !from.IsFilled )
-				Spawn();
+				Spawn(null);
 		}
 		Board up = PortalType == PORTAL_TYPE.OUT ? gm.GetPortalOfTheOtherSide(this) : Top;
 		if( up != null )
 			up.StealPiece(isCreatePieceInEmpty);
 	}
 
-	void Spawn()
+	// A new piece at the top of the column, or out of the creator above: a piece creator gives a kind
+	// by the level's chances, and spiral snow comes out of spiral creators where the level has them.
+	void Spawn( Board creator )
 	{
 		PieceDefinition pd = gm.GetPieceType<NormalPiece>();
-		foreach( PieceDefinition type in gm.PieceTypes )
+		int[] chances = gm.CurrentLevel.stealPieceConvertProbability;
+		if( creator != null )
 		{
+			var handle = creator.Panel.GO == null ? null : creator.Panel.GO.GetComponent<Creator>();
+			if( handle != null ) handle.Spin();
+		}
+		bool picked = creator != null && creator.PND is CreatorPiecePanel && chances != null && chances.Length > 0;
+		bool spiralCreator = creator != null && creator.PND is CreatorSpiralPanel;
+		if( picked )
+			pd = gm.PieceTypes[MysteryPiece.Pick(chances)];
+		else foreach( PieceDefinition type in gm.PieceTypes )
+		{
+			if( type is SpiralSnowPiece && ((SpiralSnowPiece)type).HasCreatorSpiralPanel && !spiralCreator )
+				continue;
 			PieceDefinition spawnable = type.GetSpawnableDefinition(PT);
 			if( spawnable != null && !(spawnable is NormalPiece) )
 			{
@@ -393,7 +407,7 @@ public class Board
 				break;
 			}
 		}
-		Piece = new GamePiece(this, pd, pd is NormalPiece ? gm.GetRandomColorIndex() : pd.GetColorIndex());
+		Piece = new GamePiece(this, pd, pd is NormalPiece || (picked && pd.isMatchable) ? gm.GetRandomColorIndex() : pd.GetColorIndex());
 		piece.GO.transform.localPosition = LocalPosition + new Vector3(0f, gm.Size, -1f);
 		Drop(1);
 	}

@@ -810,10 +810,22 @@ public class GameManager : MonoBehaviour
     void OnEnable()
     {
         JMFRelay.OnClickPanel += OnClickPanel;
+        JMFRelay.OnClickPiece += OnClickPiece;
     }
     void OnDisable()
     {
         JMFRelay.OnClickPanel -= OnClickPanel;
+        JMFRelay.OnClickPiece -= OnClickPiece;
+    }
+
+    // A tap on a piece goes to its kind (a full frog readies itself); while a frog is readied, a tap on
+    // another piece is a tap on its cell.
+    void OnClickPiece(Point pt)
+    {
+        if (ReadiedFrog != null && this[pt].Piece != ReadiedFrog)
+            OnClickPanel(pt);
+        else if (this[pt].IsFilled)
+            this[pt].PD.ClickPiece(this[pt].Piece);
     }
 
     public void Reset(Level level, bool forScreenShot = false)

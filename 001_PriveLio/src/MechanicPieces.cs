@@ -55,13 +55,19 @@ public class MysteryPiece : PieceDefinition
 		int[] chances = GM.CurrentLevel.mysteryPieceConvertProbability;
 		if( chances != null && chances.Length > 0 )
 		{
-			int roll = UnityEngine.Random.Range(0, Math.Max(1, Sum(chances))), index = 0;
-			for( int sum = chances[0] ; roll >= sum && index + 1 < chances.Length ; sum += chances[++index] ) { }
 			Board bd = gp.Owner;
 			int color = gp.ColorIndex;
-			GM.StartCoroutine(Turn(bd, GM.PieceTypes[index], color));
+			GM.StartCoroutine(Turn(bd, GM.PieceTypes[Pick(chances)], color));
 		}
 		return destroyScore;
+	}
+
+	// A piece kind drawn by chances (a weight for each kind's number).
+	public static int Pick( int[] chances )
+	{
+		int roll = UnityEngine.Random.Range(0, Math.Max(1, Sum(chances))), index = 0;
+		for( int sum = chances[0] ; roll >= sum && index + 1 < chances.Length ; sum += chances[++index] ) { }
+		return index;
 	}
 
 	static int Sum( int[] values )
