@@ -428,4 +428,41 @@ public class MechanicTests
 		Assert.False(GM[4, 4].PD is FrogPiece);
 		Assert.Null(GM.ReadiedFrog);
 	}
+
+	[Fact]
+	public void YetiBallsHurtTheYetiAndTheYetiAttacksAfterItsMoves()
+	{
+		using var game = Start(level =>
+		{
+			level.isYetiGame = true;
+			level.yetiHealth = 2;
+			level.attackPerMove = 1;
+			level.minYetiAttackCount = level.maxYetiAttackCount = 1;
+			level.attackConvertProbability = new int[8];
+			level.attackConvertProbability[7] = 100;
+			int[] cave = { Cell(4, 8), Cell(5, 8), Cell(4, 7), Cell(5, 7) };
+			for( int i = 0 ; i < 4 ; i++ ) { level.panels[cave[i]] = 10; level.strengths[cave[i]] = 1; level.panelInfos[cave[i]] = "{\"Index\":" + i + "}"; }
+			level.pieces[Cell(2, 2)] = 24;
+		});
+		Assert.NotNull(Yeti.Current);
+		GM[2, 2].Hit();
+		game.Run("tick 1");
+		Assert.Equal(1, GM.YetiHealth);
+		Assert.Equal("1", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
+		Assert.Equal(0, TimeBomb.TotalCount);
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, TimeBomb.TotalCount);
+	}
+
+	[Fact]
+	public void FactoryMakesASnowmanBesideItAndIsNotBroken()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; level.panels[Cell(0, 8)] = 7; });
+		TwoMoves(game);
+		Assert.Equal(1, SnowmanPanel.TotalCount);
+		Assert.True(GM[1, 8].PND is SnowmanPanel || GM[0, 7].PND is SnowmanPanel);
+		GM[0, 8].SplashHit(0);
+		Assert.True(GM[0, 8].PND is FactoryPanel);
+	}
 }

@@ -166,3 +166,25 @@ public class SpiralSnow : Block
 		TotalCount--;
 	}
 }
+
+// A yeti ball drops in on a yeti level in its columns, by its chance, while there are fewer than the
+// level's maximum (always below the minimum); broken, it flies at the yeti and takes a point of health.
+public class YetiBallPiece : PieceDefinition
+{
+	public override PieceDefinition GetSpawnableDefinition( Point pt )
+	{
+		Data.Level level = GM.CurrentLevel;
+		if( !level.isYetiGame || level.yetiBallSpawnColumn == null || Array.IndexOf(level.yetiBallSpawnColumn, pt.X) < 0
+			|| YetiBall.TotalCount >= level.maxYetiBallPieceCount )
+			return null;
+		return YetiBall.TotalCount < level.minYetiBallPieceCount || UnityEngine.Random.Range(0, 100) < level.yetiBallDropProbability ? this : null;
+	}
+
+	protected override int OnPieceDestroy( GamePiece gp, bool isByMatch )
+	{
+		var ball = BMPool.GetItem<YetiAttackBall>("YetiAttackBall", GM.transform);
+		ball.transform.position = gp.GO.transform.position;
+		ball.Play(gp.GO.transform.localScale, Mathf.Max(0, gp.ColorIndex));
+		return destroyScore;
+	}
+}
