@@ -465,4 +465,31 @@ public class MechanicTests
 		GM[0, 8].SplashHit(0);
 		Assert.True(GM[0, 8].PND is FactoryPanel);
 	}
+
+	// Every level of both data sets starts with each mechanic it places and a goal still to reach.
+	[Theory]
+	[InlineData("A")]
+	[InlineData("B")]
+	public void EveryLevelOfTheDataStartsWithItsGoalOpen( string set )
+	{
+		using var game = new Game();
+		DataContainer<Data.Root>.SetPostfix(set);
+		DataContainer<Data.Root>.Reload();
+		DataContainer<Data.Root>.Data.Initialize();
+		foreach( Data.Theme theme in DataContainer<Data.Root>.Data.themes )
+			foreach( Data.Level level in theme.levels )
+			{
+				Scene.ChangeTo("PlayScene", level);
+				game.Run("tick 3");
+				Assert.Same(level, GM.CurrentLevel);
+				Assert.False(GM.IsClearedLevel(level), level.key);
+				for( int i = 0 ; i < 81 ; i++ )
+				{
+					Board bd = GM[i % 9, 8 - i / 9];
+					Assert.False(level.panels[i] > 1 && bd.PND is BasicPanel, level.key + " panel " + i);
+					if( level.pieces[i] > 0 ) Assert.Same(GM.PieceTypes[level.pieces[i]], bd.PD);
+				}
+			}
+		Assert.DoesNotContain(game.log, line => line.Contains("Exception"));
+	}
 }
