@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class MechanicTests
@@ -169,8 +170,8 @@ public class MechanicTests
 		using var game = Start(level =>
 		{
 			level.isClearBlockerGame = true;
-			level.blockers[(int)BLOCKER_TYPE.SPIRAL_SNOW] = 3;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW] = new Data.ImpressionInfo { enable = true, interval = 1, minCount = 1, maxCount = 1, spawnCount = 1 };
+			level.blockers[(int)BLOCKER_TYPE.SPIRALSNOW] = 3;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW] = new Data.ImpressionInfo { enable = true, interval = 1, minCount = 1, maxCount = 1, spawnCount = 1 };
 		});
 		Assert.Equal(0, SpiralSnow.TotalCount);
 		TwoMoves(game);
@@ -378,8 +379,8 @@ public class MechanicTests
 		using var game = Start(level =>
 		{
 			level.isClearBlockerGame = true;
-			level.blockers[(int)BLOCKER_TYPE.SPIRAL_SNOW] = 3;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW] = new Data.ImpressionInfo { enable = true, minCount = 1, maxCount = 1, spawnCount = 1 };
+			level.blockers[(int)BLOCKER_TYPE.SPIRALSNOW] = 3;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW] = new Data.ImpressionInfo { enable = true, minCount = 1, maxCount = 1, spawnCount = 1 };
 			level.panels[Cell(2, 8)] = 17;
 			level.panels[Cell(4, 8)] = 32;
 			level.stealPieceConvertProbability = new[] { 0, 100 };
@@ -491,5 +492,103 @@ public class MechanicTests
 				}
 			}
 		Assert.DoesNotContain(game.log, line => line.Contains("Exception"));
+	}
+
+	[Fact]
+	public void ChocolateCaramelLeavesASnowmanUnlessALinePieceBreaksIt()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearBlockerGame = true;
+			level.blockers[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL] = 2;
+			level.pieces[Cell(4, 4)] = level.pieces[Cell(2, 6)] = 22;
+		});
+		GM[4, 4].Hit();
+		GM[2, 6].Hit(0f, GM.GetPieceType<HorizontalPiece>());
+		game.Run("tick 2");
+		Assert.True(GM[4, 4].PND is SnowmanPanel);
+		Assert.False(GM[2, 6].PND is SnowmanPanel);
+		Assert.Equal(2, GM.BlockerCounts[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL]);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void ABigJollyfishBreaksIntoASmallOneAndEachCountsForTheBlockerGoal()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearBlockerGame = true;
+			level.blockers[(int)BLOCKER_TYPE.JOLLYFISH] = 2;
+			level.pieces[Cell(4, 4)] = 19;
+		});
+		GM[4, 4].Hit();
+		game.Run("tick 3");
+		Assert.True(GM[4, 4].PD is JollyfishPiece);
+		GM[4, 4].Hit();
+		game.Run("tick 3");
+		Assert.False(GM[4, 4].PD is BlockerPiece);
+		Assert.NotNull(GameObject.Find("PlayOverlay/Top/Mission/Target0/CompleteIcon"));
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void SugarCookiesDropInOnlyInTheirColumnsAfterTheirInterval()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearBlockerGame = true;
+			level.blockers[(int)BLOCKER_TYPE.SUGAR_COOKIE] = 3;
+			level.blockerInfos[(int)BLOCKER_TYPE.SUGAR_COOKIE] = new Data.ImpressionInfo { enable = true, interval = 2, minCount = 1, maxCount = 2, spawnCount = 1 };
+			level.blockerSpawnColumn = new[] { 8 };
+		});
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(0, SugarCookie.TotalCount);
+		PlayTests.Drag(game, GM[8, 2].PT, GM[8, 1].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, SugarCookie.TotalCount);
+		foreach( Board bd in GM.Boards )
+			if( bd.PD is SugarCookiePiece ) Assert.Equal(8, bd.X);
+	}
+
+	[Fact]
+	public void PenguinsAppearAtTheLevelsPointsAfterItsMoves()
+	{
+		using var game = Start(level =>
+		{
+			level.isPenguinGame = true;
+			level.numberOfPenguin = 5;
+			level.movePerPenguin = 1;
+			level.maxPenguinOnScreen = 1;
+			level.penguinSpawn = new[] { 2, 0 };
+		});
+		Assert.Equal(0, Penguin.TotalCount);
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, Penguin.TotalCount);
+	}
+
+	[Fact]
+	public void GlazedPiecesDropInByTheGlazerRulesAndGiveTheirScore()
+	{
+		using var game = Start(level =>
+		{
+			level.isGetTypesGame = true;
+			level.enableGlazer = true;
+			level.glazerSpawnColumn = new[] { 6, 7, 8 };
+			level.movePerGlazer = 1;
+			level.glazerSpawnCountPerMove = 1;
+			level.minGlazerPieceCount = 1;
+			level.maxGlazerPieceCount = 1;
+		});
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, Glazed.TotalCount);
+		Board glazed = null;
+		foreach( Board bd in GM.Boards ) if( bd.PD is GlazedPiece ) glazed = bd;
+		long score = GM.Score;
+		glazed.Hit();
+		game.Run("tick 1");
+		Assert.Equal(score + GM.GetPieceType<GlazedPiece>().destroyScore, GM.Score);
 	}
 }

@@ -8,7 +8,7 @@ public static class MissionHelper
 		
 		switch(type)
 		{
-		case BLOCKER_TYPE.SPIRAL_SNOW:
+		case BLOCKER_TYPE.SPIRALSNOW:
 			ret = "spiralsnow";
 			break;			
 		case BLOCKER_TYPE.JOLLYFISH:

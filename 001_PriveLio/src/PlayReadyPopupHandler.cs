@@ -135,11 +135,11 @@ public class PlayReadyPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 		// 기존에 있던 임팩션 값은 제거
 		if( level.enableSpiralSnow )
 		{
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW].enable			= level.enableSpiralSnow;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW].interval			= level.movePerSpiralSnow;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW].minCount			= level.minSpiralSnowCount;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW].maxCount			= level.maxSpiralSnowCount;
-			level.blockerInfos[(int)BLOCKER_TYPE.SPIRAL_SNOW].spawnCount		= level.spiralSnowSpawnCountPerMove;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW].enable			= level.enableSpiralSnow;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW].interval			= level.movePerSpiralSnow;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW].minCount			= level.minSpiralSnowCount;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW].maxCount			= level.maxSpiralSnowCount;
+			level.blockerInfos[(int)BLOCKER_TYPE.SPIRALSNOW].spawnCount		= level.spiralSnowSpawnCountPerMove;
 
 			level.enableSpiralSnow				= false;
 			level.movePerSpiralSnow				= 0;

@@ -6,7 +6,7 @@ public class SpiralSnowPiece : BlockerPiece
 	int interval, spawnableCount;
 
 	public override BLOCKER_TYPE Type {
-		get { return BLOCKER_TYPE.SPIRAL_SNOW; }
+		get { return BLOCKER_TYPE.SPIRALSNOW; }
 	}
 
 	public override int AfterPieceIndex {
