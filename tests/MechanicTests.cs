@@ -591,4 +591,28 @@ public class MechanicTests
 		game.Run("tick 1");
 		Assert.Equal(score + GM.GetPieceType<GlazedPiece>().destroyScore, GM.Score);
 	}
+
+	[Fact]
+	public void TreasuresDropInUpToTheLevelsNumberAndCountWhenTheyReachTheGoal()
+	{
+		using var game = Start(level =>
+		{
+			level.isTreasureGame = true;
+			level.treasures[(int)TREASURE_TYPE.COLLECT04] = 1;
+			level.treasureGoal = new[] { 4, 0 };
+			level.treasureSpawnColumn = new[] { 4 };
+			level.chanceToSpawn = 100;
+		});
+		Assert.Equal("1", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
+		for( int hit = 0 ; hit < 9 && GM.TreasureCounts[(int)TREASURE_TYPE.COLLECT04] == 0 ; hit++ )
+		{
+			Assert.True(Collect04.TotalCount <= 1);
+			GM[4, 0].Hit();
+			game.Run("tick 1.5");
+		}
+		Assert.Equal(1, GM.TreasureCounts[(int)TREASURE_TYPE.COLLECT04]);
+		Assert.Equal(0, Collect04.TotalCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+		Assert.NotNull(GameObject.Find("PlayOverlay/Top/Mission/Target0/CompleteIcon"));
+	}
 }
