@@ -11,7 +11,7 @@ public class tk2dTextWrap<T>
 	Func<T, string>			converter;
 	T						value;
 
-	public tk2dTextWrap( tk2dTextMesh text, T value, string format )
+	public tk2dTextWrap( tk2dTextMesh text, T value, string format = null )
 	{
 		this.text	= text;
 		this.format	= format;

@@ -5,6 +5,15 @@ public static class BannerAnchor
 	public static bool BannerActive;
 }
 
+namespace PriveLio
+{
+	/// <summary>The ad manager: there is nothing to stop.</summary>
+	public class AdManager
+	{
+		public void Stop() { }
+	}
+}
+
 public static class AdManagerV3
 {
 	public static int GetBannerHeightInPixel() { return 0; }

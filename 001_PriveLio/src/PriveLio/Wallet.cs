@@ -62,6 +62,13 @@ namespace PriveLio
 		}
 
 		// Takes count of the item; false, and nothing taken, when there are not so many.
+		// What a shop item gives.
+		public static void Gain( ShopItem item, string from )
+		{
+			foreach( ShopItem.Package package in item.rewards )
+				Gain(package.itemId, package.count, from);
+		}
+
 		public static bool Use( string itemId, int count, string from = null )
 		{
 			InventoryItem item = Get(itemId);
