@@ -52,3 +52,53 @@ public class ItemTests
 		finally { SetPaid(false); }
 	}
 }
+
+public class BoosterTests
+{
+	// Starts the map with the levels before number cleared with three stars, and taps that level.
+	static Game ReadyFor( int number )
+	{
+		var game = new Game();
+		var levels = DataContainer<Data.Root>.Data.themes[0].levels;
+		for( int i = 0 ; i < number - 1 ; i++ ) { levels[i].record.Cleared = true; levels[i].record.Grade = 3; }
+		PlayerPrefs.SetString("dailyRewardDate", System.DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"));
+		game.Run("click 0 -2");
+		game.Run("tick 6");
+		System.Linq.Enumerable.First(Object.FindObjectsOfType<LevelItem>(), item => item.level == levels[number - 1]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 2");
+		return game;
+	}
+
+	[Fact]
+	public void TheExtraMoveUnlocksAtLevelTenWithFourFreeAndPlaySpendsOne()
+	{
+		using var game = ReadyFor(10);
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		Assert.Equal(4, PriveLio.Wallet.GetItemCount("extra_move"));
+		var boosters = game.Find<PlayReadyPopupHandler>("PlayReadyPopup").items;
+		Assert.Equal(BOOST_ITEM_TYPE.EXTRA_MOVE, boosters[0].type);
+		Assert.False(boosters[1].button.activeSelf);
+		Assert.True(boosters[1].locked.activeSelf);
+		game.Run("send PlayReadyPopup/ItemMask OnClickMask");
+		Assert.True(boosters[0].isOn);
+		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("tick 3");
+		Assert.Equal(3, PriveLio.Wallet.GetItemCount("extra_move"));
+		Assert.Equal(DataContainer<Data.Root>.Data.themes[0].levels[9].allowedMoves + 5, JMFUtils.GM.AllowedMoves);
+	}
+
+	[Fact]
+	public void ABoosterNoneOfIsOwnedIsBoughtThroughBuyPopupAndSwitchedOn()
+	{
+		using var game = ReadyFor(11);
+		PriveLio.Wallet.Gain("coin", 100, "test");
+		var booster = game.Find<PlayReadyPopupHandler>("PlayReadyPopup").items[0];
+		booster.GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("BuyPopup"));
+		game.Run("send BuyPopup/Buy CoOnClickBuy");
+		game.Run("tick 2");
+		Assert.Equal(3, PriveLio.Wallet.GetItemCount("extra_move"));
+		Assert.True(booster.isOn);
+	}
+}
