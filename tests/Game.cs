@@ -46,6 +46,7 @@ public class Game : IDisposable
 				if( typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.ContainsGenericParameters )
 					field.SetValue(null, null);
 		Holoville.HOTween.HOTween.Kill();
+		WorldSceneHandler.isMove = false;
 		host = new Host(DataPath, prefs);
 	}
 

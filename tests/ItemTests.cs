@@ -102,3 +102,32 @@ public class BoosterTests
 		Assert.True(booster.isOn);
 	}
 }
+
+public class ToolTests
+{
+	[Fact]
+	public void TheHammerIsChosenFromTheOverlayAndBreaksTheTappedPieceForOneItem()
+	{
+		using var game = new Game();
+		DataContainer<Data.Root>.Data.gameData.record.HammerUnlocked = true;
+		PriveLio.Wallet.Gain("hammer", 1, "test");
+		// Level 8, with no tutorial, as a shade level: the hammer is one of its tools.
+		var level = DataContainer<Data.Root>.Data.themes[0].levels[7];
+		level.isClearShadedGame = true;
+		level.shaded = new int[81];
+		Scene.ChangeTo("PlayScene", level);
+		game.Run("tick 3");
+		var hammer = GameObject.Find("item_hammer");
+		Assert.NotNull(hammer);
+		GamePiece piece = JMFUtils.GM[4, 4].Piece;
+		hammer.GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("click 0 0");
+		game.Run("tick 3");
+		Assert.Equal(0, PriveLio.Wallet.GetItemCount("hammer"));
+		Assert.NotSame(piece, JMFUtils.GM[4, 4].Piece);
+		Assert.Equal(0, JMFUtils.GM.Moves);
+		hammer.GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("BuyPopup"));
+	}
+}

@@ -283,7 +283,7 @@ public class PlayTests
 		game.Run("send BuyPopup/Buy CoOnClickBuy");
 		game.Run("tick 2");
 		Assert.Equal(3, PriveLio.Wallet.GetItemCount("rainbow"));
-		Assert.Equal(30, PriveLio.Wallet.GetItemCount("coin"));
+		Assert.Equal(55, PriveLio.Wallet.GetItemCount("coin"));
 		Assert.False(Scene.IsPopupOpen("BuyPopup"));
 	}
 }

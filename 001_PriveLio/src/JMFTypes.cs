@@ -16,7 +16,8 @@ public enum FAIL_REASON { NONE }
 
 public enum GAME_ITEM { NONE, HAMMER, HONEY_BRUSH, HONEY_STICK, MAGIC_WAND, CHANGE_LOLLIPOP, MYSTIC_POWDER }
 
-public enum BOOST_ITEM_TYPE { RAINBOW, EXTRA_MOVE, BOMB_LOLLIPOP }
+// In the order of BuyPopupHandler's names, descriptions and prices: the in-game tools, then the start boosters.
+public enum BOOST_ITEM_TYPE { HAMMER, HONEY_BRUSH, HONEY_STICK, MAGIC_WAND, CHANGE_LOLLIPOP, MYSTIC_POWDER, RAINBOW, EXTRA_MOVE, BOMB_LOLLIPOP }
 
 public enum START_ITEM { RAINBOW, EXTRA_MOVE, BOMB_LOLLIPOP }
 

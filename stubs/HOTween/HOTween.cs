@@ -225,6 +225,7 @@ namespace Holoville.HOTween
 			switch (pr.given)
 			{
 				case PlugQuaternion q: return new Vector3(pr.relative || q.relative ? ((Quaternion)current).eulerAngles.z + q.euler.z : q.euler.z, 0, 0);
+				case Vector3 e when current is Quaternion cq: return new Vector3(pr.relative ? cq.eulerAngles.z + e.z : e.z, 0, 0);
 				case PlugVector3Path path: return path;
 				case float f when current is Vector3: return pr.relative ? (Vector3)current + Vector3.one * f : Vector3.one * f;
 			}
@@ -258,7 +259,7 @@ namespace Holoville.HOTween
 				if (!pr.captured)
 				{
 					var cur = Get(pr.member);
-					pr.start = pr.given is PlugQuaternion ? new Vector3(((Quaternion)cur).eulerAngles.z, 0, 0) : cur;
+					pr.start = pr.given is PlugQuaternion || cur is Quaternion && pr.given is Vector3 ? new Vector3(((Quaternion)cur).eulerAngles.z, 0, 0) : cur;
 					pr.end = Target(pr, cur);
 					pr.captured = true;
 				}
