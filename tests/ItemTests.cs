@@ -130,4 +130,33 @@ public class ToolTests
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("BuyPopup"));
 	}
+
+	// Honey brush: the tapped row; honey stick: the tapped column; magic wand: every piece of the tapped colour.
+	[Theory]
+	[InlineData("honey_brush", "row")]
+	[InlineData("honey_stick", "column")]
+	[InlineData("magic_wand", "colour")]
+	public void EachTappedToolBreaksItsCells( string tool, string reach )
+	{
+		using var game = new Game();
+		var record = DataContainer<Data.Root>.Data.gameData.record;
+		record.HoneyBrushUnlocked = record.HoneyStickUnlocked = record.MagicWandUnlocked = true;
+		PriveLio.Wallet.Gain(tool, 1, "test");
+		Scene.ChangeTo("PlayScene", DataContainer<Data.Root>.Data.themes[0].levels[13]);
+		game.Run("tick 3");
+		var GM = JMFUtils.GM;
+		int colour = GM[4, 4].ColorIndex;
+		var before = new System.Collections.Generic.Dictionary<Board, GamePiece>();
+		foreach( Board bd in GM.Boards ) before[bd] = bd.Piece;
+		GameObject.Find("item_" + tool).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("click 0 0");
+		game.Run("tick 4");
+		Assert.Equal(0, PriveLio.Wallet.GetItemCount(tool));
+		foreach( Board bd in GM.Boards )
+		{
+			bool reached = reach == "row" ? bd.Y == 4 : reach == "column" ? bd.X == 4 : before[bd] != null && before[bd].ColorIndex == colour;
+			if( reached && bd.PD is NormalPiece ) Assert.NotSame(before[bd], bd.Piece);
+			if( !reached && reach != "colour" && bd.Y < 3 && bd.X != 4 ) Assert.Same(before[bd], bd.Piece);
+		}
+	}
 }

@@ -818,13 +818,14 @@ public class GameManager : MonoBehaviour
         JMFRelay.OnClickPiece -= OnClickPiece;
     }
 
-    // A tap on a piece goes to its kind (a full frog readies itself); while a frog is readied, a tap on
-    // another piece is a tap on its cell.
+    // A tap on a piece is a tap on its cell (for the tools and a readied frog's jump), and goes to its
+    // kind (a full frog readies itself; tapped again, it is no longer readied).
     void OnClickPiece(Point pt)
     {
-        if (ReadiedFrog != null && this[pt].Piece != ReadiedFrog)
-            OnClickPanel(pt);
-        else if (this[pt].IsFilled)
+        bool tappedReadiedFrog = ReadiedFrog != null && this[pt].Piece == ReadiedFrog;
+        if (!tappedReadiedFrog)
+            JMFRelay.FireOnClickPanel(pt);
+        if (this[pt].IsFilled && (ReadiedFrog == null || tappedReadiedFrog))
             this[pt].PD.ClickPiece(this[pt].Piece);
     }
 
