@@ -150,13 +150,11 @@ public class ToolTests
 		foreach( Board bd in GM.Boards ) before[bd] = bd.Piece;
 		GameObject.Find("item_" + tool).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("click 0 0");
-		game.Run("tick 4");
 		Assert.Equal(0, PriveLio.Wallet.GetItemCount(tool));
 		foreach( Board bd in GM.Boards )
 		{
 			bool reached = reach == "row" ? bd.Y == 4 : reach == "column" ? bd.X == 4 : before[bd] != null && before[bd].ColorIndex == colour;
-			if( reached && bd.PD is NormalPiece ) Assert.NotSame(before[bd], bd.Piece);
-			if( !reached && reach != "colour" && bd.Y < 3 && bd.X != 4 ) Assert.Same(before[bd], bd.Piece);
+			Assert.Equal(reached && bd.PD is NormalPiece, bd.State == Board.STATE.WAIT_DESTROY);
 		}
 	}
 }
