@@ -158,3 +158,31 @@ public class ToolTests
 		}
 	}
 }
+
+public class TutorialTests
+{
+	[Fact]
+	public void LevelSixsTutorialMoveUnlocksTheHammerWithFourFree()
+	{
+		using var game = new Game();
+		var level = DataContainer<Data.Root>.Data.themes[0].levels[5];
+		int[] colours = (int[])level.colors.Clone();
+		Game.NoMoveColours(level);
+		foreach( int cell in new[] { 4 + 8 * 9, 5 + 8 * 9, 5 + 7 * 9, 5 + 6 * 9 } ) level.colors[cell] = colours[cell];
+		Scene.ChangeTo("PlayScene", level);
+		game.Run("tick 2");
+		var GM = JMFUtils.GM;
+		Assert.NotNull(GameObject.Find("PlayScene/TutorialOverlay"));
+		PlayTests.Drag(game, GM[4, 0].PT, GM[5, 0].PT);
+		game.Run("tick 4");
+		Assert.Equal(1, GM.Moves);
+		Assert.True(Scene.IsPopupOpen("RewardPopup"));
+		int hammers = PriveLio.Wallet.GetItemCount("hammer");
+		game.Run("send RewardPopup/OK OnClickOK");
+		game.Run("tick 1");
+		Assert.False(Scene.IsPopupOpen("RewardPopup"));
+		Assert.True(DataContainer<Data.Root>.Data.gameData.record.HammerUnlocked);
+		Assert.NotNull(GameObject.Find("item_hammer"));
+		Assert.Equal(4, hammers);
+	}
+}
