@@ -138,17 +138,11 @@ public class ToolTests
 	[InlineData("magic_wand", "colour")]
 	public void EachTappedToolBreaksItsCells( string tool, string reach )
 	{
-		using var game = new Game();
-		var record = DataContainer<Data.Root>.Data.gameData.record;
-		record.HoneyBrushUnlocked = record.HoneyStickUnlocked = record.MagicWandUnlocked = true;
-		PriveLio.Wallet.Gain(tool, 1, "test");
-		Scene.ChangeTo("PlayScene", DataContainer<Data.Root>.Data.themes[0].levels[13]);
-		game.Run("tick 3");
+		using var game = PlayWith(tool);
 		var GM = JMFUtils.GM;
 		int colour = GM[4, 4].ColorIndex;
 		var before = new System.Collections.Generic.Dictionary<Board, GamePiece>();
 		foreach( Board bd in GM.Boards ) before[bd] = bd.Piece;
-		GameObject.Find("item_" + tool).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("click 0 0");
 		Assert.Equal(0, PriveLio.Wallet.GetItemCount(tool));
 		foreach( Board bd in GM.Boards )
@@ -156,6 +150,47 @@ public class ToolTests
 			bool reached = reach == "row" ? bd.Y == 4 : reach == "column" ? bd.X == 4 : before[bd] != null && before[bd].ColorIndex == colour;
 			Assert.Equal(reached && bd.PD is NormalPiece, bd.State == Board.STATE.WAIT_DESTROY);
 		}
+	}
+
+	// Level 14 with every tool unlocked and one of tool.
+	static Game PlayWith( string tool )
+	{
+		var game = new Game();
+		var record = DataContainer<Data.Root>.Data.gameData.record;
+		record.HoneyBrushUnlocked = record.HoneyStickUnlocked = record.MagicWandUnlocked = record.ChangeLollipopUnlocked = record.MysticPowderUnlocked = true;
+		PriveLio.Wallet.Gain(tool, 1, "test");
+		Scene.ChangeTo("PlayScene", DataContainer<Data.Root>.Data.themes[0].levels[13]);
+		game.Run("tick 3");
+		GameObject.Find("item_" + tool).GetComponent<tk2dUIItem>().SimulateClick();
+		return game;
+	}
+
+	[Fact]
+	public void TheChangeLollipopSwapsTheTwoPiecesTapped()
+	{
+		using var game = PlayWith("change_lollipop");
+		var GM = JMFUtils.GM;
+		Board a = GM[4, 4], b = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<Board>(GM.Boards), bd => bd.X == 0 && bd.PD is NormalPiece && bd.ColorIndex == a.ColorIndex || bd.Y == 0 && bd.X == 8);
+		GamePiece pa = a.Piece, pb = b.Piece;
+		game.Run("click 0 0");
+		game.Run("click " + (b.X - 4) * 1.47f + " " + (b.Y - 4) * 1.47f);
+		game.Run("tick 0.5");
+		Assert.Equal(0, PriveLio.Wallet.GetItemCount("change_lollipop"));
+		Assert.Same(pa, b.Piece);
+		Assert.Same(pb, a.Piece);
+	}
+
+	[Fact]
+	public void TheMysticPowderBreaksTheFivePiecesDraggedOver()
+	{
+		using var game = PlayWith("mystic_powder");
+		var GM = JMFUtils.GM;
+		var dragged = new System.Collections.Generic.List<GamePiece>();
+		for( int x = 2 ; x <= 6 ; x++ ) dragged.Add(GM[x, 1].Piece);
+		game.Run("drag -2.94 -4.41 2.94 -4.41");
+		game.Run("tick 2");
+		Assert.Equal(0, PriveLio.Wallet.GetItemCount("mystic_powder"));
+		for( int x = 2 ; x <= 6 ; x++ ) Assert.NotSame(dragged[x - 2], GM[x, 1].Piece);
 	}
 }
 
