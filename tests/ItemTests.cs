@@ -219,5 +219,8 @@ public class TutorialTests
 		Assert.True(DataContainer<Data.Root>.Data.gameData.record.HammerUnlocked);
 		Assert.NotNull(GameObject.Find("item_hammer"));
 		Assert.Equal(4, hammers);
+		Scene.ChangeTo("PlayScene", level);
+		game.Run("tick 2");
+		Assert.Null(GameObject.Find("PlayScene/TutorialOverlay"));
 	}
 }
