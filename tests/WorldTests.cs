@@ -165,4 +165,18 @@ public class WorldTests
 		game.Run("tick 2");
 		Assert.False(Scene.IsPopupOpen("CalendarPopup"));
 	}
+
+	[Fact]
+	public void APauseSchedulesTheReminderAlarmsAndAResumeCancelsThem()
+	{
+		using var game = new Game();
+		int before = PriveLio.Alarm.pending.Count;
+		PlayerLoop.Pause(true);
+		Assert.Equal(before + 5, PriveLio.Alarm.pending.Count);
+		string[] ids = PlayerPrefs.GetString("BMLocalNotification").Split(',');
+		Assert.Equal(5, ids.Length);
+		PlayerLoop.Pause(false);
+		Assert.Equal(before, PriveLio.Alarm.pending.Count);
+		Assert.Equal("", PlayerPrefs.GetString("BMLocalNotification"));
+	}
 }

@@ -36,7 +36,7 @@ public class BMLocalNotification : MonoBehaviour {
 		if (pause) {
 			// No alarms are scheduled on pause while Store.UncleBill.IsRich is true, though a
 			// resume still cancels any stored ids.
-			if (Store.UncleBill.IsRich) return;
+			if (PriveLio.Store.UncleBill.IsRich) return;
 
 			Regist();
 		} else {
@@ -98,7 +98,7 @@ public class BMLocalNotification : MonoBehaviour {
 	}
 
 	public static List<int> Register(string title, string[] messages, int[] days, bool enableSound = false) {
-		Diagnostics.Debugger.Assert((title.Length > 0) && (messages.Length > 0) && (days.Length > 0));
+		PriveLio.Diagnostics.Debugger.Assert((title.Length > 0) && (messages.Length > 0) && (days.Length > 0));
 		List<int> indies = new List<int>();
 		
 		for (int i = 0; i < days.Length; ++i) {
@@ -111,7 +111,7 @@ public class BMLocalNotification : MonoBehaviour {
 	}
 	
 	public static int RegisterDate (string title, string message, System.DateTime fireTime, bool enableSound = false, int index = 0) {
-		Diagnostics.Debugger.Assert((title.Length > 0) && (message.Length > 0));
+		PriveLio.Diagnostics.Debugger.Assert((title.Length > 0) && (message.Length > 0));
 		
 		string msg = Locale.GetString(message);
 		string action = Locale.GetString(title);

@@ -19,6 +19,7 @@ public class Director : MonoBehaviour
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<BMLocalNotification>();
 		DataContainer<Data.Root>.SetPostfix("A");
 		DataContainer<Data.Root>.Reload();
 		DataContainer<Data.Root>.Data.Initialize();

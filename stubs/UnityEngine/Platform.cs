@@ -28,6 +28,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			isQuitting = true;
+			PlayerLoop.Broadcast("OnApplicationQuit", null);
 			PlayerPrefs.Save();
 			quitting?.Invoke();
 		}

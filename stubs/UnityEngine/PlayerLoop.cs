@@ -33,6 +33,15 @@ namespace UnityEngine
 			Application.ResetQuit();
 		}
 
+		/// <summary>The device pauses or resumes the program: every active object hears OnApplicationPause.</summary>
+		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
+
+		internal static void Broadcast(string method, object value)
+		{
+			foreach (var root in Roots())
+				if (root.activeSelf) root.BroadcastMessage(method, value, SendMessageOptions.DontRequireReceiver);
+		}
+
 		/// <summary>Runs frames of at most 1/30 s until the given time has passed.</summary>
 		public static void Tick(float seconds)
 		{
