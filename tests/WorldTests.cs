@@ -179,4 +179,21 @@ public class WorldTests
 		Assert.Equal(before, PriveLio.Alarm.pending.Count);
 		Assert.Equal("", PlayerPrefs.GetString("BMLocalNotification"));
 	}
+
+	[Fact]
+	public void ClearingTheFirstThemeWithEnoughStarsOpensTheNextAndReportsIt()
+	{
+		using var game = new Game();
+		var root = DataContainer<Data.Root>.Data;
+		foreach( var level in root.themes[0].levels ) { level.record.Cleared = true; level.record.Grade = 3; }
+		PlayerPrefs.SetString("dailyRewardDate", System.DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"));
+		int reports = PriveLio.SocialInfoReporter.reports.Count;
+		game.Run("click 0 -2");
+		game.Run("tick 6");
+		Assert.True(root.themes[1].record.IsOpened);
+		Assert.Contains(PriveLio.SocialInfoReporter.reports.Skip(reports), r => r.StartsWith("progress") && r.Contains("theme1"));
+		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[1].levels[0]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+	}
 }
