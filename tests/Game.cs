@@ -47,6 +47,7 @@ public class Game : IDisposable
 					field.SetValue(null, null);
 		Holoville.HOTween.HOTween.Kill();
 		WorldSceneHandler.isMove = false;
+		QuestHelper.clock = () => DateTime.Now;
 		host = new Host(DataPath, prefs);
 	}
 

@@ -140,6 +140,7 @@ public class HorizontalPiece : SpecialPiece
 	public override void PerformPower( GamePiece gp )
 	{
 		BMPool.GetItem<BlockCrash>("BlockCrash").ShowEffectHorizontal(gp.Position, gp.ColorIndex);
+		if( QuestHelper.Collect(true, QuestType.horizontalPeppermint, gp.ColorIndex) ) GM.QuestPoint(1, gp.Owner.PT);
 		FireLine(gp, JMF_DIRECTION.LEFT, JMF_DIRECTION.RIGHT);
 	}
 }

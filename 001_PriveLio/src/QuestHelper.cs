@@ -27,7 +27,10 @@ public static class QuestHelper
 	public static Action				OnResetCount;
 	public static Action<string, int>	OnCollect;
 
-	static DateTime Today { get { return DateTime.Now; } }
+	// The device's clock; the quest windows follow it.
+	public static Func<DateTime> clock = () => DateTime.Now;
+
+	static DateTime Today { get { return clock(); } }
 
 	// The week of the year, as a key for what the week's quests keep.
 	public static int GetWeeks()
