@@ -55,7 +55,7 @@ public static class QuestHelper
 
 	public static bool IsShowWeekendQuest()
 	{
-		return GetEvent() != null && ClearedLevels >= WEEKEND_OPEN_LEVELS && !IsGetWeekendQuestAllReward();
+		return GetEvent() != null && ClearedLevels >= WEEKEND_OPEN_LEVELS && (!IsGetWeekendQuestAllReward() || HasReward());
 	}
 
 	// Reads the state of the week's weekend quest.
@@ -130,42 +130,33 @@ public static class QuestHelper
 		return false;
 	}
 
-	// Adds this play's blocks to the current quest.
+	// Adds this play's blocks to the current quest. Reaching its quantity completes it: its reward waits
+	// (HasReward, paid by the alert popup) and the next quest follows.
 	public static void SaveCollect()
 	{
 		if( count == 0 || !isShowWeekendQuest )
 			return;
-		PlayerPrefs.SetInt(Key("WeekendCollect"), GetCollectCount() + count);
+		Data.WeekendEvent current = GetEvent();
+		int collected = GetCollectCount() + count;
 		count = 0;
+		if( current != null && GetQuestNumber() < current.quests.Length && collected >= current.quests[GetQuestNumber()].quantity )
+		{
+			PlayerPrefs.SetInt(Key("WeekendQuestNumber"), GetQuestNumber() + 1);
+			PlayerPrefs.SetInt(Key("WeekendReward"), 1);
+			collected = 0;
+		}
+		PlayerPrefs.SetInt(Key("WeekendCollect"), collected);
 	}
 
 	public static bool HasReward()
 	{
-		Data.WeekendEvent current = GetEvent();
-		return current != null && !IsGetWeekendQuestAllReward() && GetCollectCount() >= current.quests[GetQuestNumber()].quantity;
+		return GetEvent() != null && PlayerPrefs.GetInt(Key("WeekendReward"), 0) == 1;
 	}
 
-	// Pays the current quest's rewards; the next quest follows.
+	// The completed quest's reward has been paid.
 	public static void SetRewardValue()
 	{
-		if( !HasReward() )
-			return;
-		Data.WeekendQuest quest = GetEvent().quests[GetQuestNumber()];
-		foreach( Data.QuestRewardItem item in quest.rewardItems )
-		{
-			PriveLio.Wallet.Gain(RewardKey(item.typeNumber), item.rewardCount, "WeekendQuest");
-			DWATTHelper.logEvent("Earn_WeekendQuest_Complete", new object[] { RewardKey(item.typeNumber), item.rewardCount.ToString() });
-		}
-		PriveLio.Wallet.Save();
-		PlayerPrefs.SetInt(Key("WeekendCollect"), 0);
-		PlayerPrefs.SetInt(Key("WeekendQuestNumber"), GetQuestNumber() + 1);
-	}
-
-	static readonly string[] REWARD_KEYS = { "coin", "hammer", "honey_brush", "honey_stick", "extra_move", "rainbow", "bomb_lollipop", "magic_wand", "change_lollipop", "mystic_powder" };
-
-	static string RewardKey( int typeNumber )
-	{
-		return REWARD_KEYS[Mathf.Clamp(typeNumber, 0, REWARD_KEYS.Length - 1)];
+		PlayerPrefs.DeleteKey(Key("WeekendReward"));
 	}
 
 	static readonly string[] COLORS = { "red", "orange", "yellow", "green", "blue", "purple", "any" };
