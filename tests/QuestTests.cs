@@ -4,14 +4,22 @@ using Xunit;
 
 public class QuestTests
 {
-	[Fact]
-	public void OnAWeekendTheMapAnnouncesTheWeekendQuestAndPlayCountsItsPieces()
+	// A Saturday, with the 23 levels the weekend quest asks for cleared and today's calendar seen.
+	static Game OnASaturday()
 	{
-		using var game = new Game();
+		var game = new Game();
 		QuestHelper.clock = () => new DateTime(2026, 12, 19, 10, 0, 0);
 		var root = DataContainer<Data.Root>.Data;
 		for( int i = 0 ; i < 23 ; i++ ) root.themes[i / 15].levels[i % 15].record.Cleared = true;
 		PlayerPrefs.SetString("dailyRewardDate", DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"));
+		return game;
+	}
+
+	[Fact]
+	public void OnAWeekendTheMapAnnouncesTheWeekendQuestAndPlayCountsItsPieces()
+	{
+		using var game = OnASaturday();
+		var root = DataContainer<Data.Root>.Data;
 		game.Run("click 0 -2");
 		game.Run("tick 6");
 		// The cleared episodes pay their coins first.
@@ -38,11 +46,8 @@ public class QuestTests
 	[Fact]
 	public void ACompletedWeekendQuestPaysItsRewardsOnceOnTheMapAndTheNextFollows()
 	{
-		using var game = new Game();
-		QuestHelper.clock = () => new DateTime(2026, 12, 19, 10, 0, 0);
+		using var game = OnASaturday();
 		var root = DataContainer<Data.Root>.Data;
-		for( int i = 0 ; i < 23 ; i++ ) root.themes[i / 15].levels[i % 15].record.Cleared = true;
-		PlayerPrefs.SetString("dailyRewardDate", DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"));
 		QuestHelper.ShownNewWeekendQuest();
 		var weekend = QuestHelper.GetEvent();
 		var level = root.themes[0].levels[13];
