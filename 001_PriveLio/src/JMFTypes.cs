@@ -35,7 +35,7 @@ public enum RIBBON_TYPE { MISSION, COMPLETE }
 
 public enum CLEAR_RESULT { CLOSE, NEXT_LEVEL, REPLAY }
 
-public enum FAIL_RESULT { CLOSE, REPLAY, EXIT_MISSION }
+public enum FAIL_RESULT { CLOSE, REPLAY }
 
 public enum READY_RESULT { CLOSE, PLAY }
 

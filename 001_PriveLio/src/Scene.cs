@@ -6,7 +6,8 @@ using UnityEngine;
  * Opens the screens by name. A scene, popup or overlay is the prefab of that name under Resources;
  * its handler (IGameScene, IPopupWnd or IUIOverlay on the prefab's root) is told when it opens and
  * closes. Popups stack in front of the scene and give their result to the opener's callback; queued
- * popups wait until no popup is open. The back key goes to the top popup, else to the scene, as
+ * popups wait until no popup is open. A scene once loaded stays, hidden while another is shown, and
+ * is entered again with what it kept. The back key goes to the top popup, else to the scene, as
  * OnEscape.
  */
 public class Scene : MonoBehaviour
@@ -27,6 +28,7 @@ public class Scene : MonoBehaviour
 
 	static Scene						instance;
 	static Screen						current;
+	static readonly Dictionary<string, Screen>	scenes	= new Dictionary<string, Screen>();
 	static readonly List<Screen>		overlays	= new List<Screen>();
 	static readonly List<Screen>		popups		= new List<Screen>();
 	static readonly Queue<Screen>		queued		= new Queue<Screen>();
@@ -49,6 +51,7 @@ public class Scene : MonoBehaviour
 			return;
 		// A new start of the engine leaves nothing open.
 		current = null;
+		scenes.Clear();
 		overlays.Clear();
 		popups.Clear();
 		queued.Clear();
@@ -101,9 +104,12 @@ public class Scene : MonoBehaviour
 		if( current != null )
 		{
 			(current.handler as IGameScene)?.OnLeaveScene();
-			DestroyImmediate(current.root);
+			current.root.SetActive(false);
 		}
-		current = Open(name, param, null, 0f);
+		if( scenes.TryGetValue(name, out current) && current.root != null )
+			current.root.SetActive(true);
+		else
+			current = scenes[name] = Open(name, param, null, 0f);
 		if( current != null )
 			(current.handler as IGameScene)?.OnEnterScene(param);
 	}

@@ -305,7 +305,7 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameS
 
 		FAIL_RESULT popupResult = (FAIL_RESULT)(int)param;
 
-		if (popupResult == FAIL_RESULT.EXIT_MISSION)
+		if (popupResult == FAIL_RESULT.CLOSE)
 		{
 			ChangeScene("WeekdaysQuestScene", "MOVE");
 		}

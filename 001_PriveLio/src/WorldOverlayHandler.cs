@@ -78,6 +78,8 @@ public class WorldOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
 		Scene.SendMessage<WorldSceneHandler>("GoToLastLevel");
 	}
 
+	void OnClickWeekendQuest( tk2dUIItem item ) { BMSoundHelper.Play("button_click"); Scene.ShowPopup("WeekendQuestPopup", WEEKEND_QUEST_TYPE.ALL); }
+	void OnClickWeekdaysQuest( tk2dUIItem item ) { BMSoundHelper.Play("button_click"); Scene.ChangeTo("WeekdaysQuestScene", "NONE"); }
 	void OnClickItemInventory( tk2dUIItem item ) { Open("ItemInventoryPopup"); }
 	void OnClickSetting( tk2dUIItem item ) { Open("SettingPopup"); }
 	void OnClickStore( tk2dUIItem item ) { Open("StorePopup"); }

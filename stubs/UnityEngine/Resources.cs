@@ -7,7 +7,8 @@
 //   "tag": "...", "components": [ { "type": "TypeName", "field": value, ... } ], "children": [ ... ] }
 // A value is a number, string, bool or enum name, an array, an object for a plain class or struct,
 // "@path/in/tree" (a reference; "@" is the root), "res:Name" (another prefab) or { "size": n }
-// (an array of n placeholders). Every public or [SerializeField] object field left unset gets a
+// (an array of n placeholders). A child { "prefab": "Name" } is that prefab's tree, its references
+// read from its own root. Every public or [SerializeField] object field left unset gets a
 // blank placeholder; unset arrays, lists and strings are empty, as the engine leaves them.
 using System;
 using System.Collections;
@@ -31,9 +32,8 @@ namespace UnityEngine
 			if (cache.TryGetValue(key, out var o) && o) return o;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				string file = Path.Combine(Application.dataPath, "Resources", path + ".json");
-				if (!File.Exists(file)) return null;
-				var go = Prefabs.Build(JObject.Parse(File.ReadAllText(file)));
+				if (!File.Exists(PrefabFile(path))) return null;
+				var go = Prefabs.Build(JObject.Parse(File.ReadAllText(PrefabFile(path))));
 				o = type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			else
@@ -43,6 +43,7 @@ namespace UnityEngine
 			}
 			return cache[key] = o;
 		}
+		internal static string PrefabFile(string path) { return Path.Combine(Application.dataPath, "Resources", path + ".json"); }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static void UnloadUnusedAssets() { }
 	}
@@ -116,7 +117,8 @@ namespace UnityEngine
 			}
 			foreach (JObject child in desc["children"] ?? new JArray())
 			{
-				var ct = BuildTree(child, root, refs, given).transform;
+				var ct = (child["prefab"] == null ? BuildTree(child, root, refs, given)
+					: BuildTree(JObject.Parse(File.ReadAllText(Resources.PrefabFile((string)child["prefab"]))), null, refs, given)).transform;
 				ct.parentRef = t;
 				t.children.Add(ct);
 			}
