@@ -44,8 +44,11 @@ public class QuestTests
 		var blocks = QuestHelper.GetEvent().collectBlocks[0];
 		GM[4, 4].ResetPiece(GM.PieceTypes[blocks.blockNumber], GM[4, 4].ColorIndex);
 		GM[4, 4].Hit();
-		game.Run("tick 3");
+		game.Run("tick 1.8");
 		Assert.Equal(1, QuestHelper.GetCount());
+		// The play overlay's banner has slid in with the count.
+		Assert.Equal("+1", game.Find<tk2dTextMesh>("PlayOverlay/QuestBanner/QuestNotification/Count").text);
+		Assert.Equal(-6f, GameObject.Find("PlayOverlay/QuestBanner/QuestNotification").transform.localPosition.x, 1);
 	}
 
 	[Fact]
@@ -216,5 +219,29 @@ public class QuestTests
 		Assert.True(Scene.IsPopupOpen("WeekendQuestAlertPopup"));
 		game.Run("send WeekendQuestAlertPopup/Alert/Close OnClickClose");
 		Assert.True(Scene.IsPopupOpen("FailPopup"));
+	}
+
+	[Fact]
+	public void TheQuestWindowsFollowTheDayAndTheClearedLevels()
+	{
+		using var game = OnASaturday();
+		var root = DataContainer<Data.Root>.Data;
+		Assert.True(QuestHelper.IsShowWeekendQuest());
+		Assert.False(QuestHelper.IsShowWeekdaysQuest());
+		Assert.Equal(new DateTime(2026, 12, 21), QuestHelper.GetWeekendEndDate());
+		root.themes[1].levels[7].record.Cleared = false;
+		Assert.False(QuestHelper.IsShowWeekendQuest());
+
+		using var weekday = OnAWednesday();
+		root = DataContainer<Data.Root>.Data;
+		Assert.Null(QuestHelper.GetEvent());
+		Assert.True(QuestHelper.IsShowWeekdaysQuest());
+		Assert.Equal(new DateTime(2026, 12, 19), QuestHelper.GetWeekdaysEndDate());
+		// Five levels of the week, easiest first.
+		var levels = new System.Collections.Generic.List<Data.Level>(QuestHelper.GetWeekdaysLevels().Keys);
+		Assert.Equal(5, levels.Count);
+		for( int i = 1 ; i < 5 ; i++ ) Assert.True(levels[i - 1].difficulty <= levels[i].difficulty);
+		root.themes[2].levels[19].record.Cleared = false;
+		Assert.False(QuestHelper.IsShowWeekdaysQuest());
 	}
 }
