@@ -7,7 +7,7 @@ using UnityEngine;
 /*
  * The host does the engine's part and nothing else: it sets the engine's folders, creates the first
  * scene's object (Director), ticks the player loop and turns commands into input, one a line:
- *   tick SECONDS | click X Y | drag X1 Y1 X2 Y2 | send PATH METHOD [ARG] | key escape | screen | quit
+ *   tick SECONDS | click X Y | drag X1 Y1 X2 Y2 [right] | wheel X Y AMOUNT [KEY...] | send PATH METHOD [ARG] | key escape | screen | quit
  * Points are world points; Application.Quit ends it.
  */
 public class Host
@@ -34,9 +34,9 @@ public class Host
 		return cam != null ? cam.WorldToScreenPoint(world) : world * 100f + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 	}
 
-	void Mouse( float x, float y, bool held )
+	void Mouse( float x, float y, bool held, int button = 0 )
 	{
-		Input.SetMouse(ScreenPoint(x, y), 0, held);
+		Input.SetMouse(ScreenPoint(x, y), button, held);
 		PlayerLoop.Frame(FRAME);
 	}
 
@@ -55,11 +55,24 @@ public class Host
 			Mouse(F(w[1]), F(w[2]), false);
 			return "clicked";
 		case "drag":
-			Mouse(F(w[1]), F(w[2]), true);
-			for( int i = 1 ; i <= 4 ; i++ )
-				Mouse(F(w[1]) + (F(w[3]) - F(w[1])) * i / 4f, F(w[2]) + (F(w[4]) - F(w[2])) * i / 4f, true);
-			Mouse(F(w[3]), F(w[4]), false);
+		{
+			// A step a frame, half a unit at the most; "right" holds the right button.
+			int button = w.Length > 5 && w[5] == "right" ? 1 : 0;
+			int steps = Math.Max(4, (int)Math.Ceiling(new Vector2(F(w[3]) - F(w[1]), F(w[4]) - F(w[2])).magnitude / 0.5f));
+			Mouse(F(w[1]), F(w[2]), true, button);
+			for( int i = 1 ; i <= steps ; i++ )
+				Mouse(F(w[1]) + (F(w[3]) - F(w[1])) * i / steps, F(w[2]) + (F(w[4]) - F(w[2])) * i / steps, true, button);
+			Mouse(F(w[3]), F(w[4]), false, button);
 			return "dragged";
+		}
+		case "wheel":
+			// The wheel turned by AMOUNT over a point, with the named keys held.
+			foreach( string key in w.Skip(4) ) Input.heldKeys.Add((KeyCode)Enum.Parse(typeof(KeyCode), key));
+			Mouse(F(w[1]), F(w[2]), false);
+			Input.scrollWheel = F(w[3]);
+			PlayerLoop.Frame(FRAME);
+			Input.heldKeys.Clear();
+			return "wheel " + w[3];
 		case "send":
 			return Send(w[1], w[2], w.Length > 3 ? w[3] : null);
 		case "key":
@@ -107,13 +120,17 @@ public class Host
 				var sprite = t.GetComponent<tk2dBaseSprite>();
 				var text = t.GetComponent<tk2dTextMesh>();
 				var renderer = t.GetComponent<SpriteRenderer>();
-				if( sprite == null && text == null && (renderer == null || renderer.sprite == null) )
+				var image = t.GetComponent<UnityEngine.UI.Image>();
+				var label = t.GetComponent<UnityEngine.UI.Text>();
+				if( sprite == null && text == null && (renderer == null || renderer.sprite == null) && (image == null || image.sprite == null) && label == null )
 					continue;
 				var p = t.position;
 				sb.AppendFormat(CultureInfo.InvariantCulture, "{0} ({1:0.##}, {2:0.##})", PathOf(t), p.x, p.y);
 				if( sprite != null ) sb.Append(" sprite=" + sprite.spriteName);
 				if( renderer != null && renderer.sprite != null ) sb.Append(" sprite=" + renderer.sprite.name);
 				if( text != null ) sb.Append(" text=\"" + text.text + "\"");
+				if( image != null && image.sprite != null ) sb.Append(" image=" + image.sprite.name);
+				if( label != null ) sb.Append(" text=\"" + label.text + "\"");
 				sb.AppendLine();
 			}
 		}

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
-	public enum KeyCode { None, Escape, Space, Return, Menu, Home, Mouse0, Mouse1 }
+	public enum KeyCode { None, Escape, Space, Return, Menu, Home, Mouse0, Mouse1, LeftAlt, LeftControl, LeftShift, RightShift, G, S }
 
 	public struct Touch { public Vector2 position; public int fingerId; }
 
@@ -54,6 +54,8 @@ namespace UnityEngine
 	{
 		static readonly bool[] buttons = new bool[3], down = new bool[3], up = new bool[3];
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pendingKeys = new HashSet<KeyCode>();
+		/// <summary>Set by the host: the keys held down (modifiers and letters), until it lets them go.</summary>
+		public static readonly HashSet<KeyCode> heldKeys = new HashSet<KeyCode>();
 		static readonly bool[] pendingDown = new bool[3], pendingUp = new bool[3];
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled;
@@ -86,8 +88,11 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) { return down[b]; }
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool GetKey(KeyCode k) { return keysDown.Contains(k); }
+		public static bool GetKeyUp(KeyCode k) { return k == KeyCode.Mouse0 ? up[0] : k == KeyCode.Mouse1 && up[1]; }
+		public static bool GetKey(KeyCode k)
+		{
+			return keysDown.Contains(k) || heldKeys.Contains(k) || (k == KeyCode.Mouse0 && buttons[0]) || (k == KeyCode.Mouse1 && buttons[1]);
+		}
 		public static float GetAxis(string name) { return name == "Mouse ScrollWheel" ? frameScroll : 0f; }
 	}
 

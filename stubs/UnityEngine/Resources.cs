@@ -7,8 +7,9 @@
 //   "tag": "...", "components": [ { "type": "TypeName", "field": value, ... } ], "children": [ ... ] }
 // A value is a number, string, bool or enum name, an array, an object for a plain class or struct,
 // "@path/in/tree" (a reference; "@" is the root), "res:Name" (another prefab) or { "size": n }
-// (an array of n placeholders). A child { "prefab": "Name" } is that prefab's tree, its references
-// read from its own root. Every public or [SerializeField] object field left unset gets a
+// (an array of n placeholders). A child { "prefab": "Name", "name": ..., "position": ... } is that
+// prefab's tree (with the values the child gives in its place), its references read from its own
+// root. Every public or [SerializeField] object field left unset gets a
 // blank placeholder; unset arrays, lists and strings are empty, as the engine leaves them.
 using System;
 using System.Collections;
@@ -117,12 +118,19 @@ namespace UnityEngine
 			}
 			foreach (JObject child in desc["children"] ?? new JArray())
 			{
-				var ct = (child["prefab"] == null ? BuildTree(child, root, refs, given)
-					: BuildTree(JObject.Parse(File.ReadAllText(Resources.PrefabFile((string)child["prefab"]))), null, refs, given)).transform;
+				var ct = (child["prefab"] == null ? BuildTree(child, root, refs, given) : BuildTree(Nested(child), null, refs, given)).transform;
 				ct.parentRef = t;
 				t.children.Add(ct);
 			}
 			return go;
+		}
+
+		/// <summary>The prefab a child names, with the name, position... the child gives in its place.</summary>
+		static JObject Nested(JObject child)
+		{
+			var desc = JObject.Parse(File.ReadAllText(Resources.PrefabFile((string)child["prefab"])));
+			foreach (var prop in child.Properties()) if (prop.Name != "prefab") desc[prop.Name] = prop.Value;
+			return desc;
 		}
 
 		static Vector3 Vec(JArray a) { return new Vector3((float)a[0], (float)a[1], a.Count > 2 ? (float)a[2] : 0f); }
