@@ -52,7 +52,7 @@ public class ADFreePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         var shopItem = Context.UncleBill.GetShopItemByID("adsfree");
         Scene.Lock(true);
         // Input stays locked until the store callback runs. On failure, only the unlock happens.
-        Store.UncleBill.AskForBuy(shopItem.GetPriceID(), shopItem.consumable, delegate (bool success) {
+        PriveLio.Store.UncleBill.AskForBuy(shopItem.GetPriceID(), shopItem.consumable, delegate (bool success) {
             Scene.Unlock();
             if(success) {
 

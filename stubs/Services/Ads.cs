@@ -11,6 +11,8 @@ namespace PriveLio
 	public class AdManager
 	{
 		public void Stop() { }
+		// No ad is ever shown.
+		public int ImpressionCount { get { return 0; } }
 	}
 }
 

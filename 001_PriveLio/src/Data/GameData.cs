@@ -20,6 +20,8 @@ namespace Data
 			public bool		ChangeLollipopUnlocked;
 			public bool		MysticPowderUnlocked;
 			public int		BestCombo;
+			public int		ADFreeDailyExposeCount;
+			public int		ADFreeTotalExposeCount;
 			public int		BestScore;
 			public int		RainbowLollipopCount;
 			public int		BombLollipopCount;

@@ -94,6 +94,12 @@ namespace PriveLio
             PlayerPrefs.Save();
         }
 
+        // The slot the next claim fills, by the kind of reward run.
+        private static int GetRewardDay()
+        {
+            return isProgressive ? GetProgressiveTypeRewardDay() : GetNotProgressiveTypeRewardDay();
+        }
+
         private static int GetProgressiveTypeRewardDay()
         {
             int rewardDay = -1;
