@@ -16,7 +16,7 @@ public class EditorTests
 		return game;
 	}
 
-	// A palette item by its place (pieces from row -5.5, panels from row -8.5, nine a row).
+	// A palette item, clicked where it lies.
 	static void Choose( Game game, string item )
 	{
 		var p = GameObject.Find("LevelEditorScene/Palette/" + item).transform.position;
@@ -27,6 +27,7 @@ public class EditorTests
 	// Cell (x, y), y counting rows from the top, lies at (x - 4, 4 - y).
 	static string At( int x, int y ) { return (x - 4) + " " + (4 - y); }
 	static LECell Cell( int x, int y ) { return LEHelper.Cells[x + y * 9]; }
+	static ConveyorPanel.Info Belt( int x, int y ) { return JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(x, y).panelInfo); }
 
 	[Fact]
 	public void DraggingWithTheButtonHeldPaintsTheCellsAndTheRightButtonErases()
@@ -65,15 +66,15 @@ public class EditorTests
 		using var game = OpenEditor();
 		Choose(game, "Panel_22");
 		game.Run("drag " + At(0, 6) + " " + At(2, 6));
-		var info = JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(0, 6).panelInfo);
+		var info = Belt(0, 6);
 		Assert.Equal((ConveyorPanel.TYPE.BEGIN, ConveyorPanel.DIRECTION.LEFT, ConveyorPanel.DIRECTION.RIGHT), (info.Type, info.In, info.Out));
-		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(1, 6).panelInfo).Type);
-		Assert.Equal(ConveyorPanel.TYPE.END, JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(2, 6).panelInfo).Type);
+		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, Belt(1, 6).Type);
+		Assert.Equal(ConveyorPanel.TYPE.END, Belt(2, 6).Type);
 		game.Run("drag " + At(3, 6) + " " + At(5, 6));
 		// The wheel turns the second belt's way in round to the first belt's end.
 		for( int i = 0 ; i < 4 ; i++ ) game.Run("wheel " + At(3, 6) + " -1");
-		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(2, 6).panelInfo).Type);
-		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, JsonFx.Json.JsonReader.Deserialize<ConveyorPanel.Info>(Cell(3, 6).panelInfo).Type);
+		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, Belt(2, 6).Type);
+		Assert.Equal(ConveyorPanel.TYPE.MIDDLE, Belt(3, 6).Type);
 	}
 
 	[Fact]

@@ -33,8 +33,9 @@ namespace UnityEngine
 			if (cache.TryGetValue(key, out var o) && o) return o;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				if (!File.Exists(PrefabFile(path))) return null;
-				var go = Prefabs.Build(JObject.Parse(File.ReadAllText(PrefabFile(path))));
+				string file = PrefabFile(path);
+				if (!File.Exists(file)) return null;
+				var go = Prefabs.Build(JObject.Parse(File.ReadAllText(file)));
 				o = type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			else
