@@ -126,7 +126,7 @@ public class GiftPopupHandler : MonoBehaviour, IHandlerBase,IPopupWnd
         s.AppendCallback(()=>
             {
                 BMSoundHelper.Play("coin",false,1);
-                tk2dTextMeshEx.IncreaseNumberWithAnimation(coinText, prevCoin+sumCoin, 0.5f);
+                coinText.IncreaseNumberWithAnimation(prevCoin+sumCoin, 0.5f);
             }
         );
         
@@ -137,7 +137,7 @@ public class GiftPopupHandler : MonoBehaviour, IHandlerBase,IPopupWnd
 
     void Close()
     {
-        Scene.ClosePopup();
+        Scene.ClosePopup("GiftPopup");
     }
 
     public void DeliverGift()

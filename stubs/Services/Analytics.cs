@@ -17,8 +17,9 @@ public static class DWATTHelper
 /// <summary>Stand-in for the second analytics service: events are logged like DWATTHelper's.</summary>
 public static class FlurryHelper
 {
-	public static void logEvent(string name, Dictionary<string, string> values, bool timed)
+	public static void logEvent(string name, Dictionary<string, string> values, bool timed = false)
 	{
 		DWATTHelper.logEvent(name, values == null ? new object[0] : new object[] { string.Join(",", values) });
 	}
+	public static void logError(string errorId, string message) { DWATTHelper.logEvent("error " + errorId, message); }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the billing service: nothing is ever paid for, and no purchase is found to restore.
+// Stand-in for the billing service: nothing is ever paid for, and no purchase is found to restore;
+// its promotion planner plans no promotion.
 namespace PriveLio.Store
 {
 	public static class UncleBill
@@ -17,5 +18,21 @@ namespace PriveLio.Store
 		}
 
 		public static void RestoreAllPurchases(System.Action<string[]> callback) { callback(new string[0]); }
+	}
+
+	/// <summary>The store service's promotion planner: only the plan the gift popup reads.</summary>
+	public static class PromotionPlanner
+	{
+		public class Plan
+		{
+			public class Item
+			{
+				public string	item;	// a shop item's id
+			}
+
+			public string	name;
+			public string	text;
+			public Item[]	items;
+		}
 	}
 }

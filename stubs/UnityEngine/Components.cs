@@ -19,7 +19,17 @@ namespace UnityEngine
 	public class AudioClip : Object { public float length = 1f; }
 	public class Material : Object { public Color color = Color.white; public Texture mainTexture; }
 	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { public Texture2D(int w, int h) { width = w; height = h; } public Texture2D() { } }
+	public enum TextureFormat { RGB24 }
+	public class Texture2D : Texture
+	{
+		public Texture2D(int w, int h) { width = w; height = h; }
+		public Texture2D(int w, int h, TextureFormat format, bool mipmap) : this(w, h) { }
+		public Texture2D() { }
+		// Nothing is rendered, so a capture reads no pixels and encodes to no image.
+		public void ReadPixels(Rect source, int x, int y) { }
+		public void Apply() { }
+		public byte[] EncodeToPNG() { return new byte[0]; }
+	}
 	public class Sprite : Object { }
 	public class Font : Object { }
 	public class Shader : Object { public static Shader Find(string n) { return new Shader { name = n }; } }

@@ -16,6 +16,7 @@ namespace PriveLio
 
 		public string		id;
 		public string		priceId;
+		public string		price;		// the price the store quotes; the billing stand-in quotes none
 		public bool			consumable;
 		public Package[]	rewards;
 

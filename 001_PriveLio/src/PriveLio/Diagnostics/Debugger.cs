@@ -21,5 +21,17 @@ namespace PriveLio.Diagnostics
 		{
 			Debug.Log(message);
 		}
+
+		/// <summary>The engine's log as the game listens to it.</summary>
+		public static class Application
+		{
+			public delegate void LogCallback(string logString, string stackTrace, LogType type);
+
+			// Every message the engine logs from now on reaches the callback (no stack trace is kept).
+			public static void RegisterLogCallback(LogCallback callback, bool append)
+			{
+				Debug.logged += (message, type) => callback(message, "", type);
+			}
+		}
 	}
 }
