@@ -135,15 +135,67 @@ public class MechanicTests
 		using var game = Start(level =>
 		{
 			level.isClearMysteryGame = true;
-			level.pieces[Cell(4, 4)] = 10;
+			level.pieces[Cell(6, 0)] = 10;
 			level.mysteryPieceConvertProbability = new[] { 0, 100 };
 		});
 		Assert.Equal(1, Mystery.TotalCount);
-		GM[4, 4].Hit();
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
 		game.Run("tick 1");
 		Assert.Equal(0, Mystery.TotalCount);
-		Assert.True(GM[4, 4].PD is HorizontalPiece);
+		Assert.True(GM[6, 0].PD is HorizontalPiece);
 		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	static string GoalCount( Game game ) { return game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text; }
+
+	[Fact]
+	public void MatchingTheGoalColourCountsItDownAndClearsTheLevel()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; level.numToGet = new[] { 0, 0, 0, 0, 0, 3 }; });
+		Assert.Equal("3", GoalCount(game));
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 3");
+		Assert.Equal(3, GM.JewelMatchCounts[5]);
+		game.Run("tick 20");
+		Assert.True(Scene.IsPopupOpen("ClearPopup"));
+	}
+
+	[Fact]
+	public void AChameleonShowsItsColourAndCountsWhenMatched()
+	{
+		using var game = Start(level => { level.isClearChameleonGame = true; level.numberOfChameleon = 1; level.pieces[Cell(6, 0)] = 9; });
+		Assert.Equal("block_chameleon_5", GM[6, 0].Piece.GO.GetComponent<SpriteRenderer>().sprite.name);
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 3");
+		Assert.Equal(1, GM.ChameleonCount);
+		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+	}
+
+	[Fact]
+	public void AFrogEatsTheMatchesItJoinsAndStays()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; level.pieces[Cell(6, 0)] = 14; });
+		GamePiece frog = GM[6, 0].Piece;
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 3");
+		Assert.Same(frog, GM[6, 0].Piece);
+		Assert.Equal(2, frog.GO.GetComponent<Frog>().EatingCount);
+	}
+
+	[Fact]
+	public void AHitThatLandsOnAFallingPieceLetsTheBoardSettle()
+	{
+		using var game = Start(level => { level.isGetTypesGame = true; });
+		// Column 8 lines up from row 1 to row 3: the pieces above fall three cells.
+		PlayTests.Drag(game, GM[8, 2].PT, GM[7, 2].PT);
+		for( int i = 0 ; i < 30 && GM[8, 1].State != Board.STATE.DROP ; i++ ) game.Run("tick 0.02");
+		GM[8, 1].Hit(0.01f);
+		game.Run("tick 0.05");
+		// The piece is gone mid-fall: its board waits for no fall (a pooled object's next tween ends the old one).
+		Assert.True(GM[8, 1].IsFilled || GM[8, 1].State != Board.STATE.DROP);
+		game.Run("tick 5");
+		Assert.Same(GM.idlePump, GM.Pump);
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ ) Assert.True(GM[x, y].IsFilled && GM[x, y].IsStable);
 	}
 
 	[Fact]
@@ -288,6 +340,9 @@ public class MechanicTests
 		});
 		JamJar jar = GM[4, 0].Panel.GO.GetComponent<JamJar>();
 		Assert.Equal(1, jar.Durability);
+		// A hit, as a special's, leaves it until it is full.
+		GM[4, 0].Hit();
+		Assert.True(GM[4, 0].PND is JamJarPanel);
 		GM[4, 1].ChangeColorPiece(GM.GetPieceType<NormalPiece>(), 5);
 		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
 		game.Run("tick 4");
@@ -314,7 +369,7 @@ public class MechanicTests
 	}
 
 	[Fact]
-	public void ConveyorCarriesItsPiecesOneCellAfterAMove()
+	public void ConveyorCarriesItsPiecesOneCellAfterEachMove()
 	{
 		using var game = Start(level =>
 		{
@@ -327,10 +382,10 @@ public class MechanicTests
 			}
 		});
 		int[] colours = { GM[2, 4].ColorIndex, GM[3, 4].ColorIndex, GM[4, 4].ColorIndex };
-		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
-		game.Run("tick 4");
-		Assert.Equal(new[] { colours[2], colours[0], colours[1] }, new[] { GM[2, 4].ColorIndex, GM[3, 4].ColorIndex, GM[4, 4].ColorIndex });
-		Assert.Equal(1, GM[2, 4].Panel[BoardPanel.TYPE.BACK].GetComponent<Conveyor>().Steps);
+		TwoMoves(game);
+		Assert.Equal(new[] { colours[1], colours[2], colours[0] }, new[] { GM[2, 4].ColorIndex, GM[3, 4].ColorIndex, GM[4, 4].ColorIndex });
+		Assert.Equal(2, GM[2, 4].Panel[BoardPanel.TYPE.BACK].GetComponent<Conveyor>().Steps);
+		Assert.Same(GM.idlePump, GM.Pump);
 	}
 
 	// A 2x2 plate of panel kind number at (4, 5) to (5, 4).

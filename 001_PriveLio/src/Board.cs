@@ -286,6 +286,12 @@ public class Board
 		else if( piece != null && state != STATE.WAIT_DESTROY && piece.IsDestroyable() )
 		{
 			GamePiece gp = piece;
+			if( state == STATE.DROP )
+			{
+				// A piece hit on its way down ends its fall here.
+				Holoville.HOTween.HOTween.Kill(gp.GO.transform);
+				State = STATE.STABLE;
+			}
 			gp.PD.PerformPower(gp);
 			score += gp.Destroy(isByMatch, showEffect, false, gp.ColorIndex, hitPD);
 			IsNeedDropCheck = true;

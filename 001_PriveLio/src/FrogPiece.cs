@@ -7,6 +7,12 @@ public class FrogPiece : PieceDefinition
 {
     public int fillingCount = 12;
 
+    // The frog stays through the matches that feed it; it leaves its cell only by jumping.
+    public override bool IsDestroyable(GamePiece gp)
+    {
+        return false;
+    }
+
     protected override void OnPieceClick(GamePiece gp)
     {
         if (!GM.IsStable)

@@ -46,7 +46,7 @@ public class GamePiece
 		var block = GO.GetComponent<Block>();
 		if( block != null )
 			block.Owner = this;
-		JMFUtils.autoScale(GO);
+		JMFUtils.autoScalePadded(GO);
 		Owner = owner;
 		GO.transform.localPosition = owner.LocalPosition + new Vector3(0f, 0f, -1f);
 		pd.CreatePiece(this);
@@ -62,10 +62,12 @@ public class GamePiece
 		return PD.IsDestroyable(this);
 	}
 
-	// Takes the piece off the board: the definition scores it and plays its effect, then the object
-	// goes back to the pool. Returns the score.
+	// Takes the piece off the board: a piece of a colour counts for the level's jewels, the definition
+	// scores it and plays its effect, then the object goes back to the pool. Returns the score.
 	public int Destroy( bool isByMatch, bool showEffect, bool isSplash, int colorIndex, PieceDefinition hitPD = null )
 	{
+		if( Owner != null && PD.isMatchable && colorIndex >= 0 )
+			JMFUtils.GM.CollectJewel(Owner, PD, colorIndex);
 		int score = PD.DestroyPiece(this, isByMatch);
 		float effectTime = showEffect ? PD.ShowDestroyEffect(this, hitPD) : 0f;
 		if( Owner != null && Owner.Piece == this )

@@ -41,10 +41,22 @@ public class ChameleonPiece : PieceDefinition
 		Board bd = gp.Owner;
 		int color = GM.GetRandomColorIndex(gp.ColorIndex);
 		bd.ResetPiece(this, color);
-		var chameleon = bd.Piece.GO.GetComponent<Chameleon>();
-		if( chameleon != null )
-			chameleon.ChangeColor(Mathf.Clamp(color, 0, chameleon.sprites.Length - 1));
 		onComplete(bd);
+	}
+
+	// A chameleon shows its colour.
+	protected override void OnPieceCreate( GamePiece gp )
+	{
+		var chameleon = gp.GO.GetComponent<Chameleon>();
+		if( chameleon != null )
+			chameleon.ChangeColor(Mathf.Clamp(gp.ColorIndex, 0, chameleon.sprites.Length - 1));
+	}
+
+	// A chameleon taken off the board counts for the chameleon goal.
+	protected override int OnPieceDestroy( GamePiece gp, bool isByMatch )
+	{
+		GM.CollectChameleon(gp.Owner);
+		return destroyScore;
 	}
 }
 
@@ -55,9 +67,11 @@ public class MysteryPiece : PieceDefinition
 		int[] chances = GM.CurrentLevel.mysteryPieceConvertProbability;
 		if( chances != null && chances.Length > 0 )
 		{
+			// The new piece takes the cell at once, so that nothing drops in before it.
 			Board bd = gp.Owner;
-			int color = gp.ColorIndex;
-			GM.StartCoroutine(Turn(bd, GM.PieceTypes[Pick(chances)], color));
+			PieceDefinition pd = GM.PieceTypes[Pick(chances)];
+			bd.Piece = new GamePiece(bd, pd, pd.isMatchable ? gp.ColorIndex : 0);
+			bd.IsNeedMatchCheck = true;
 		}
 		return destroyScore;
 	}
@@ -75,13 +89,6 @@ public class MysteryPiece : PieceDefinition
 		int sum = 0;
 		foreach( int v in values ) sum += v;
 		return sum;
-	}
-
-	System.Collections.IEnumerator Turn( Board bd, PieceDefinition pd, int color )
-	{
-		yield return null;
-		if( !bd.IsFilled )
-			bd.ResetPiece(pd, pd.isMatchable ? color : 0);
 	}
 }
 

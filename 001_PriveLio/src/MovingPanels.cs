@@ -47,10 +47,11 @@ public class SwitchPanel : InfoPanel<SwitchPanel.Info>
 }
 
 // A belt cell: the piece on it comes in from one side (In) and goes out the other (Out); the ends of a
-// belt with the same PortalIndex join.
+// belt with the same PortalIndex join. A belt's BEGIN, where pieces come in, is what the conveyor
+// pump calls INOUT.
 public class ConveyorPanel : InfoPanel<ConveyorPanel.Info>
 {
-	public enum TYPE { BEGIN, MIDDLE, END, INOUT, START }
+	public enum TYPE { BEGIN, MIDDLE, END, START, INOUT = BEGIN }
 	public enum DIRECTION { UP, RIGHT, DOWN, LEFT }
 	public enum IMAGE_TYPE { DEFAULT, PLATE_CLOCKWISE, PLATE_COUNTERCLOCKWISE }
 
@@ -85,7 +86,7 @@ public class ConveyorPanel : InfoPanel<ConveyorPanel.Info>
 	public TYPE GetType( BoardPanel bp )
 	{
 		var info = (Info)bp.info;
-		return GetPrev(bp.Owner) == null && info.Type != TYPE.INOUT ? TYPE.START : info.Type;
+		return GetPrev(bp.Owner) == null ? TYPE.START : info.Type;
 	}
 
 	public Board GetNext( Board bd )
@@ -198,6 +199,12 @@ public class JamJarPanel : PanelDefinition
 	public override void OnPanelCreate( BoardPanel bp )
 	{
 		bp.GO.GetComponent<JamJar>().Reset(bp.ColorIndex);
+	}
+
+	// A hit leaves the jar: it bursts only once filled, when the jam-jar pump breaks it.
+	public override int OnPanelHit( BoardPanel bp, bool isByMatch, int colorIndex )
+	{
+		return bp.Durability < 0 ? destroyScore : 0;
 	}
 
 	// Shows the jar bursting, then calls onComplete.
