@@ -14,6 +14,7 @@ public class MechanicTests
 			level.isGetTypesGame = false;
 			level.isClearShadedGame = true;
 			level.shaded = new int[81];
+			PlayerPrefs.SetInt("tutorial_1", 1);
 			game.Run("click 0 -2");
 			game.Run("tick 2");
 			Assert.Equal(81, GM.ShadedCount);
@@ -37,6 +38,7 @@ public class MechanicTests
 		level.colors[Cell(6, 0)] = level.colors[Cell(7, 0)] = 6;
 		level.colors[Cell(8, 1)] = level.colors[Cell(6, 2)] = level.colors[Cell(7, 2)] = level.colors[Cell(8, 3)] = 6;
 		change(level);
+		PlayerPrefs.SetInt("tutorial_1", 1);
 		game.Run("click 0 -2");
 		game.Run("tick 3");
 		return game;

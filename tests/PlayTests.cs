@@ -68,9 +68,7 @@ public class PlayTests
 	[Fact]
 	public void SwipeThatMakesALineClearsItScoresAndRefills()
 	{
-		using var game = new Game();
-		game.Run("click 0 -2");
-		game.Run("tick 2");
+		using var game = StartLevel(level => { });
 		Assert.True(FindSwap(out Point a, out Point b));
 		Drag(game, a, b);
 		game.Run("tick 4");
@@ -272,6 +270,27 @@ public class PlayTests
 		game.Run("key escape");
 		Assert.Null(GameObject.Find("PlayScene/TutorialOverlay"));
 		Assert.False(Scene.IsPopupOpen("PausePopup"));
+	}
+
+	[Fact]
+	public void LevelOnesTutorialSwipeMatchesAndItsStepsAreTappedThrough()
+	{
+		using var game = new Game();
+		game.Run("click 0 -2");
+		game.Run("tick 3");
+		var tutorial = game.Find<TutorialOverlayHandler>("PlayScene/TutorialOverlay");
+		Drag(game, new Point(5, 7), new Point(5, 8));
+		game.Run("tick 3");
+		Assert.Equal(1, GM.Moves);
+		Assert.StartsWith("Help me", tutorial.msg.text);
+		Vector3 next = tutorial.nextBtn.transform.position;
+		game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", next.x, next.y));
+		game.Run("tick 2");
+		Assert.StartsWith("Keep", tutorial.msg.text);
+		Vector3 done = tutorial.doneBtn.transform.position;
+		game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", done.x, done.y));
+		game.Run("tick 1");
+		Assert.Null(GameObject.Find("PlayScene/TutorialOverlay"));
 	}
 
 	[Fact]

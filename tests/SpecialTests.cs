@@ -21,6 +21,7 @@ public class SpecialTests
 		// One move stays possible (swap (6, 7) up), so the board is not shuffled.
 		level.colors[7] = level.colors[8] = level.colors[6 + 9] = 6;
 		foreach( var c in cells ) level.colors[c.x + (8 - c.y) * 9] = 6;
+		UnityEngine.PlayerPrefs.SetInt("tutorial_1", 1);
 		game.Run("click 0 -2");
 		game.Run("tick 3");
 		return game;

@@ -34,7 +34,7 @@ public class WorldTests
 		game.Run("click 0 -2");
 		game.Run("tick 25");
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
-		game.Run("send ClearPopup/Next OnClickNext");
+		game.Run("click 1.5 -2");
 		game.Run("tick 5");
 		Assert.Equal("WorldScene", Scene.CurrentSceneName());
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
