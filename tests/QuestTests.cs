@@ -37,7 +37,14 @@ public class QuestTests
 		Assert.Equal(QuestHelper.GetEvent().name, game.Find<tk2dTextMesh>("WeekendQuestPopup/EventName").text);
 		game.Run("send WeekendQuestPopup/Close OnClickClose");
 		game.Run("tick 1");
-		Assert.NotNull(GameObject.Find("WorldOverlay/WeekendQuest"));
+		// The overlay's button lists the three quests: the first open, the last locked, the time left running.
+		game.Run("click -2.6 3.2");
+		game.Run("tick 1");
+		Assert.NotNull(GameObject.Find("WeekendQuestPopup/AllQuest/Quest0/Unlock"));
+		Assert.NotNull(GameObject.Find("WeekendQuestPopup/AllQuest/Quest2/Locked"));
+		Assert.NotEqual("", game.Find<tk2dTextMesh>("WeekendQuestPopup/TimerObj/Timer").text);
+		game.Run("send WeekendQuestPopup/Close OnClickClose");
+		game.Run("tick 1");
 		Scene.ChangeTo("PlayScene", root.themes[0].levels[7]);
 		game.Run("tick 3");
 		var GM = JMFUtils.GM;

@@ -76,7 +76,7 @@ public class CalendarCell: BMRecycler
 		int itemCount = items.Count;
 		// icons 레이아웃 조정
 		if (itemCount == 1) {
-			if (items[0].type == CALENDAR_ITEM_TYPE.EXTRA_MOVE) {
+			if (items[0].type == CALENDAR_ITEM_TYPE.NONE) {
 				itemCount = 0;
 			} else {
 				icons[0].transform.localPosition = new Vector3(0, 0, -1);
