@@ -35,6 +35,7 @@ public class Board
 	public int				PortalIndex { get; private set; }
 
 	int						shadedDurability;
+	GameObject				portal;
 
 	// The layers of ice under the piece, less one (-1: none). A broken layer flies to the goal.
 	public int ShadedDurability
@@ -133,6 +134,9 @@ public class Board
 	{
 		RemovePiece();
 		Panel.Clear();
+		if( portal != null )
+			BMPool.Abandon(portal);
+		portal				= null;
 		shadedDurability	= -1;
 		PortalType			= PORTAL_TYPE.NONE;
 		PortalIndex			= 0;
@@ -142,10 +146,15 @@ public class Board
 		state				= STATE.STABLE;
 	}
 
+	// The portal shows at the edge the pieces pass: the bottom of its IN side, the top of its OUT side.
 	public void SetupPortal( PORTAL_TYPE type, int index )
 	{
 		PortalType	= type;
 		PortalIndex	= index;
+		portal		= BMPool.GetItem("Portal", gm.transform);
+		JMFUtils.autoScale(portal);
+		portal.transform.localPosition = LocalPosition + new Vector3(0f, (type == PORTAL_TYPE.IN ? -0.5f : 0.5f) * gm.Size, -3f);
+		portal.GetComponent<Portal>().SetSpriteRenderer(index);
 	}
 
 	public void ResetPanel( PanelDefinition pnd )
