@@ -81,7 +81,7 @@ public class BoosterTests
 		Assert.True(boosters[1].locked.activeSelf);
 		game.Run("send PlayReadyPopup/ItemMask OnClickMask");
 		Assert.True(boosters[0].isOn);
-		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("send PlayReadyPopup/Bottom/Play OnClickPlay");
 		game.Run("tick 3");
 		Assert.Equal(3, PriveLio.Wallet.GetItemCount("extra_move"));
 		Assert.Equal(DataContainer<Data.Root>.Data.themes[0].levels[9].allowedMoves + 5, JMFUtils.GM.AllowedMoves);

@@ -151,7 +151,7 @@ public class PlayTests
 		game.Run("send FailPopup/Replay OnClickReplay");
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
-		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("send PlayReadyPopup/Bottom/Play OnClickPlay");
 		game.Run("tick 3");
 		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
 		Assert.Equal(0, GM.Moves);

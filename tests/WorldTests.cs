@@ -20,7 +20,7 @@ public class WorldTests
 		items.First(i => i.level == levels[1]).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
-		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("send PlayReadyPopup/Bottom/Play OnClickPlay");
 		game.Run("tick 1");
 		Assert.Equal("PlayScene", Scene.CurrentSceneName());
 		Assert.Equal(2, JMFUtils.GM.CurrentLevel.GlobalIndex);
@@ -122,7 +122,7 @@ public class WorldTests
 		game.Run("tick 2");
 		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[0].levels[2]).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("tick 1");
-		game.Run("send PlayReadyPopup/Play OnClickPlay");
+		game.Run("send PlayReadyPopup/Bottom/Play OnClickPlay");
 		game.Run("tick 25");
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
 		int coins = PriveLio.Wallet.GetItemCount("coin");
