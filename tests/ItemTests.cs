@@ -126,9 +126,14 @@ public class ToolTests
 		Assert.Equal(0, PriveLio.Wallet.GetItemCount("hammer"));
 		Assert.NotSame(piece, JMFUtils.GM[4, 4].Piece);
 		Assert.Equal(0, JMFUtils.GM.Moves);
+		// Using the last one opens nothing; a tap with none left opens one BuyPopup.
+		Assert.False(Scene.IsPopupOpen());
 		hammer.GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("BuyPopup"));
+		game.Run("send BuyPopup/Close OnClickClose");
+		game.Run("tick 1");
+		Assert.False(Scene.IsPopupOpen());
 	}
 
 	// Honey brush: the tapped row; honey stick: the tapped column; magic wand: every piece of the tapped colour.

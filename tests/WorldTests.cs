@@ -73,12 +73,12 @@ public class WorldTests
 		using var game = OnTheMap();
 		game.Run("send WorldOverlay/Setting OnClickSetting");
 		Assert.True(Scene.IsPopupOpen("SettingPopup"));
-		game.Find<tk2dUIToggleButton>("SettingPopup/SFX").IsOn = false;
+		game.Run("click 0 1");
 		Assert.False(BMSoundHelper.EnableSFX);
-		game.Find<tk2dUIToggleButton>("SettingPopup/Daily").IsOn = false;
+		game.Run("click -1.5 1");
 		Assert.False(JPMAlarm.HasReceiveDaily);
 		Assert.False(PriveLio.Alarm.pending.ContainsKey("DailyAlarm"));
-		game.Find<tk2dUIToggleButton>("SettingPopup/Daily").IsOn = true;
+		game.Run("click -1.5 1");
 		Assert.True(PriveLio.Alarm.pending.ContainsKey("DailyAlarm"));
 		game.Run("send SettingPopup/Close OnClickClose");
 		game.Run("send WorldOverlay/GameService OnClickGameService");
@@ -133,6 +133,8 @@ public class WorldTests
 		game.Run("tick 3");
 		Assert.Equal(coins + 50, PriveLio.Wallet.GetItemCount("coin"));
 		Assert.True(root.themes[0].episodes[0].record.GainedReward);
+		// The overlay's coins follow the wallet.
+		Assert.Equal((coins + 50).ToString(), game.Find<tk2dTextMesh>("WorldOverlay/Coin").text);
 	}
 
 	[Fact]
@@ -193,6 +195,37 @@ public class WorldTests
 		Assert.True(root.themes[1].record.IsOpened);
 		Assert.Contains(PriveLio.SocialInfoReporter.reports.Skip(reports), r => r.StartsWith("progress") && r.Contains("theme1"));
 		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[1].levels[0]).GetComponent<tk2dUIItem>().SimulateClick();
+		game.Run("tick 1");
+		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+	}
+}
+
+public class MapTests
+{
+	[Fact]
+	public void WithFiftyLevelsClearedTheMapShowsTheThirdThemeScrolledToTheCurrentLevelAndADragScrollsIt()
+	{
+		using var game = new Game();
+		var root = DataContainer<Data.Root>.Data;
+		foreach( var theme in root.themes )
+		{
+			theme.record.IsOpened = true;
+			foreach( var episode in theme.episodes ) { episode.record.IsOpened = true; episode.record.GainedReward = true; }
+			foreach( var level in theme.levels ) { level.record.Cleared = true; level.record.Grade = 3; }
+		}
+		var last = root.themes[2].levels[19];
+		last.record.Cleared = false;
+		UnityEngine.PlayerPrefs.SetString("dailyRewardDate", System.DateTime.Today.AddDays(1).ToString("yyyy/MM/dd"));
+		game.Run("click 0 -2");
+		game.Run("tick 4");
+		Assert.Equal("WorldScene", Scene.CurrentSceneName());
+		var item = Object.FindObjectsOfType<LevelItem>().First(i => i.level == last);
+		// The map is scrolled to the current level: it lies on the screen.
+		float y = item.transform.position.y;
+		Assert.InRange(y, -4.8f, 4.8f);
+		game.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag 0 {0} 0 {1}", y > 0 ? 3 : -3, y > 0 ? -3 : 3));
+		Assert.Equal(y + (y > 0 ? -6 : 6), item.transform.position.y, 1);
+		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[2].levels[18]).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
 	}

@@ -23,6 +23,9 @@ public class Director : MonoBehaviour
 		DataContainer<Data.Root>.SetPostfix("A");
 		DataContainer<Data.Root>.Reload();
 		DataContainer<Data.Root>.Data.Initialize();
+		// The map opens the data's levels, up to its last one.
+		Data.Theme lastTheme = DataContainer<Data.Root>.Data.themes[DataContainer<Data.Root>.Data.themes.Length - 1];
+		WorldSceneHandler.lastLevel = lastTheme.levels[lastTheme.levels.Length - 1].GlobalIndex;
 		PriveLio.Wallet.Load();
 	}
 

@@ -247,7 +247,7 @@ public static class QuestHelper
 	// The rewards of the five stages: three pairs of item kind and count.
 	public static List<int> GetWeekdaysReward()
 	{
-		return new List<int> { 0, 100, 1, 2, 4, 2 };
+		return new List<int> { (int)CALENDAR_ITEM_TYPE.COIN1, 100, 1, 2, 4, 2 };
 	}
 
 	// Pays the rewards once.

@@ -25,9 +25,20 @@ public class WorldOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
 		SetWeekendQuest();
 		SetWeekdaysQuest();
 		ShowME(false);
+		Wallet.itemChangedCallback += OnChangedItem;
 	}
 
-	public void OnLeaveUIOveray() {}
+	public void OnLeaveUIOveray()
+	{
+		Wallet.itemChangedCallback -= OnChangedItem;
+	}
+
+	// The coins and items shown follow the wallet.
+	void OnChangedItem( InventoryItem item, int count )
+	{
+		UpdateCoinCountInfo();
+		SetItemInventory();
+	}
 
 	void SetText( tk2dTextMesh text, string value )
 	{
@@ -88,10 +99,6 @@ public class WorldOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
 	void Open( string popup )
 	{
 		BMSoundHelper.Play("button_click");
-		Scene.ShowPopup(popup, null, delegate( object result )
-		{
-			UpdateCoinCountInfo();
-			SetItemInventory();
-		});
+		Scene.ShowPopup(popup);
 	}
 }

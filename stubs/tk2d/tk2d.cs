@@ -124,8 +124,6 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
 			isOn = value;
 			ShowState();
 			OnToggle?.Invoke(this);
-			if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName))
-				sendMessageTarget.SendMessage(SendMessageOnToggleMethodName, this, SendMessageOptions.RequireReceiver);
 		}
 	}
 	void ShowState()
@@ -140,7 +138,13 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
 		ShowState();
 	}
 	void OnDisable() { if (uiItem != null) uiItem.OnClick -= Toggle; }
-	void Toggle() { IsOn = !IsOn; }
+	// A click toggles and sends the toggle message; setting IsOn by code sends none.
+	void Toggle()
+	{
+		IsOn = !IsOn;
+		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName))
+			sendMessageTarget.SendMessage(SendMessageOnToggleMethodName, this, SendMessageOptions.RequireReceiver);
+	}
 }
 
 /// <summary>A mask of the toolkit's UI: it keeps its size; Build does nothing that can be seen.</summary>
@@ -150,12 +154,28 @@ public class tk2dUIMask : MonoBehaviour
 	public void Build() { }
 }
 
-/// <summary>A vertical scrollable area of the toolkit's UI: Value (0 to 1) moves the content down by that share of what does not fit.</summary>
+/// <summary>A vertical scrollable area of the toolkit's UI: Value (0 to 1) moves the content down by that share of what does not fit;
+/// a drag that starts on its background item moves the content with the pointer.</summary>
 public class tk2dUIScrollableArea : MonoBehaviour
 {
 	public float ContentLength, VisibleAreaLength = 9.6f;
 	public GameObject contentContainer;
+	public tk2dUIItem backgroundUIItem;
 	float value;
+	float dragFromY, dragFromValue;
+	bool dragging;
+
+	void OnEnable() { if (backgroundUIItem != null) backgroundUIItem.OnDown += BeginDrag; }
+	void OnDisable() { if (backgroundUIItem != null) backgroundUIItem.OnDown -= BeginDrag; dragging = false; }
+	float PointerY { get { return Camera.main.ScreenToWorldPoint(Input.mousePosition).y; } }
+	void BeginDrag() { dragging = true; dragFromY = PointerY; dragFromValue = value; }
+	void Update()
+	{
+		if (!dragging) return;
+		if (!Input.GetMouseButton(0)) { dragging = false; return; }
+		float range = ContentLength - VisibleAreaLength;
+		if (range > 0f) Value = dragFromValue + (dragFromY - PointerY) / range;
+	}
 	public float Value
 	{
 		get { return value; }

@@ -90,7 +90,6 @@ namespace Data
 				baseIndex += theme.levels.Length;
 			}
 			gameData.record	= Records.Load<GameData.Record>(gameData.key);
-			currentTheme	= themes[0];
 		}
 	}
 }
