@@ -39,6 +39,18 @@ public class EditorTests
 		Assert.Equal(0, Cell(0, 3).panelIndex);
 		game.Run("drag " + At(2, 4) + " " + At(4, 4) + " right");
 		Assert.Equal(new[] { 2, 2, 0, 0, 0, 2 }, new[] { 0, 1, 2, 3, 4, 5 }.Select(x => Cell(x, 4).panelIndex));
+		Choose(game, "Shade");
+		game.Run("drag " + At(0, 5) + " " + At(2, 5));
+		Assert.Equal(new[] { 0, 0, 0, -1 }, new[] { 0, 1, 2, 3 }.Select(x => Cell(x, 5).shaded));
+	}
+
+	[Fact]
+	public void ADragRightAfterOpeningPaintsTheNormalPiece()
+	{
+		using var game = OpenEditor();
+		Cell(1, 0).pieceIndex = 3;
+		game.Run("drag " + At(0, 0) + " " + At(2, 0));
+		Assert.Equal(0, Cell(1, 0).pieceIndex);
 	}
 
 	[Fact]

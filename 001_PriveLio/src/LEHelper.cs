@@ -18,7 +18,8 @@ public class LEHelper : MonoBehaviour
 
 	void Awake()
 	{
-		CurrentItem = null;
+		// The cells expect an item current: the palette's first (the normal piece) to begin with.
+		CurrentItem = transform.parent.GetComponentInChildren<LEItem>(true);
 		conveyorList.Clear();
 		Cells = new List<LECell>(GetComponentsInChildren<LECell>(true));
 		for( int i = 0 ; i < Cells.Count ; i++ )
