@@ -551,41 +551,25 @@ public class MechanicTests
 		Assert.DoesNotContain(game.log, line => line.Contains("Exception"));
 	}
 
+	// A match beside blockers breaks them: the chocolate caramel leaves a snowman, the big jollyfish a
+	// small one, which is what the goal counts.
 	[Fact]
-	public void ChocolateCaramelLeavesASnowmanUnlessALinePieceBreaksIt()
+	public void AMatchBreaksTheBlockersBesideItAndABigJollyfishLeavesASmallOne()
 	{
 		using var game = Start(level =>
 		{
 			level.isClearBlockerGame = true;
-			level.blockers[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL] = 2;
-			level.pieces[Cell(4, 4)] = level.pieces[Cell(2, 6)] = 22;
+			level.blockers[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL] = level.blockers[(int)BLOCKER_TYPE.JOLLYFISH] = 1;
+			level.pieces[Cell(5, 0)] = 22;
+			level.pieces[Cell(7, 1)] = 19;
 		});
-		GM[4, 4].Hit();
-		GM[2, 6].Hit(0f, GM.GetPieceType<HorizontalPiece>());
-		game.Run("tick 2");
-		Assert.True(GM[4, 4].PND is SnowmanPanel);
-		Assert.False(GM[2, 6].PND is SnowmanPanel);
-		Assert.Equal(2, GM.BlockerCounts[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL]);
-		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
-	}
-
-	[Fact]
-	public void ABigJollyfishBreaksIntoASmallOneAndEachCountsForTheBlockerGoal()
-	{
-		using var game = Start(level =>
-		{
-			level.isClearBlockerGame = true;
-			level.blockers[(int)BLOCKER_TYPE.JOLLYFISH] = 2;
-			level.pieces[Cell(4, 4)] = 19;
-		});
-		GM[4, 4].Hit();
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
 		game.Run("tick 3");
-		Assert.True(GM[4, 4].PD is JollyfishPiece);
-		GM[4, 4].Hit();
-		game.Run("tick 3");
-		Assert.False(GM[4, 4].PD is BlockerPiece);
-		Assert.NotNull(GameObject.Find("PlayOverlay/Top/Mission/Target0/CompleteIcon"));
-		Assert.True(GM.IsClearedLevel(GM.CurrentLevel));
+		Assert.True(GM[5, 0].PND is SnowmanPanel);
+		Assert.Equal(1, GM.BlockerCounts[(int)BLOCKER_TYPE.CHOCOLATE_CARAMEL]);
+		Assert.Single(System.Linq.Enumerable.Where(System.Linq.Enumerable.Cast<Board>(GM.Boards), bd => bd.PD is JollyfishPiece));
+		Assert.Equal(0, GM.BlockerCounts[(int)BLOCKER_TYPE.JOLLYFISH]);
+		Assert.False(GM.IsClearedLevel(GM.CurrentLevel));
 	}
 
 	[Fact]

@@ -94,11 +94,13 @@ public class SpecialTests
 	[Fact]
 	public void TwoLinePiecesSwipedTogetherClearARowAndAColumn()
 	{
-		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 1; level.pieces[4 + 4 * 9] = 2; });
+		// A chocolate caramel in the row: broken by the line, it leaves no snowman.
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 1; level.pieces[4 + 4 * 9] = 2; level.pieces[0 + 4 * 9] = 22; });
 		var before = Pieces();
 		Drag(game, 3, 4, 4, 4);
 		game.Run("tick 4");
 		Assert.Equal(1, GM.Moves);
+		Assert.False(GM[0, 4].PND is SnowmanPanel);
 		for( int i = 0 ; i < 9 ; i++ )
 		{
 			Assert.NotSame(before[i, 4], GM[i, 4].Piece);
@@ -119,6 +121,19 @@ public class SpecialTests
 			if( before[x, y] != null && before[x, y].ColorIndex == color && before[x, y].PD is NormalPiece )
 				Assert.NotSame(before[x, y], GM[x, y].Piece);
 		Assert.Equal(0, Count<SpecialFive>());
+	}
+
+	[Fact]
+	public void RainbowSwipedWithALinePieceFiresALineFromEachPieceOfItsColour()
+	{
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 4; level.pieces[4 + 4 * 9] = 1; });
+		int color = GM[4, 4].ColorIndex;
+		var before = Pieces();
+		Drag(game, 3, 4, 4, 4);
+		game.Run("tick 8");
+		for( int x = 0 ; x < 9 ; x++ ) for( int y = 0 ; y < 9 ; y++ )
+			if( before[x, y] != null && before[x, y].ColorIndex == color && before[x, y].PD is NormalPiece )
+				Assert.True(Enumerable.Range(0, 9).All(i => before[i, y] != GM[i, y].Piece) || Enumerable.Range(0, 9).All(i => before[x, i] != GM[x, i].Piece));
 	}
 
 	[Fact]

@@ -18,24 +18,20 @@ public abstract class BlockerPiece : PieceDefinition
 		return CanSpawn(pt) ? this : null;
 	}
 
+	// A blocker that leaves another behind (the big jollyfish its small one) counts when that one
+	// breaks, as the goal shows only the last.
 	protected override int OnPieceDestroy( GamePiece gp, bool isByMatch )
 	{
-		GM.CollectBlocker(gp.GO, this, gp.Owner.PT);
+		if( AfterPieceIndex < 0 || !(GM.PieceTypes[AfterPieceIndex] is BlockerPiece) )
+			GM.CollectBlocker(gp.GO, this, gp.Owner.PT);
 		OnPieceDestroyed(gp.Owner, gp.ColorIndex);
 		return destroyScore;
 	}
 
-	// After the blocker broke on bd: the kind left behind takes its place.
+	// After the blocker broke on bd: the kind left behind takes its place at once.
 	protected virtual void OnPieceDestroyed( Board bd, int prevColor )
 	{
 		if( AfterPieceIndex >= 0 )
-			GM.StartCoroutine(LeaveAfterPiece(bd, prevColor));
-	}
-
-	System.Collections.IEnumerator LeaveAfterPiece( Board bd, int prevColor )
-	{
-		yield return null;
-		if( !bd.IsFilled )
-			bd.ResetPiece(GM.PieceTypes[AfterPieceIndex], prevColor < 0 ? GM.GetRandomColorIndex() : prevColor);
+			bd.ReplacePiece(GM.PieceTypes[AfterPieceIndex], prevColor < 0 ? GM.GetRandomColorIndex() : prevColor);
 	}
 }

@@ -208,6 +208,13 @@ public class Board
 		ResetPanel(gm.GetPanelType<SnowmanPanel>(), durability, null, -1);
 	}
 
+	// A new piece takes the place of the one being destroyed here, before anything can drop in.
+	public void ReplacePiece( PieceDefinition pd, int colorIndex )
+	{
+		Piece = new GamePiece(this, pd, colorIndex);
+		IsNeedMatchCheck = true;
+	}
+
 	// The same, after delay seconds.
 	public void RemovePiece( float delay )
 	{
@@ -301,7 +308,6 @@ public class Board
 				Holoville.HOTween.HOTween.Kill(gp.GO.transform);
 				State = STATE.STABLE;
 			}
-			gp.PD.PerformPower(gp);
 			score += gp.Destroy(isByMatch, showEffect, false, gp.ColorIndex, hitPD);
 			IsNeedDropCheck = true;
 		}
@@ -345,14 +351,16 @@ public class Board
 	}
 
 	// A match beside this board: panels that break by a neighbour's match take the hit.
+	// A blocker standing there breaks too.
 	public void SplashHit( int matchColorIndex )
 	{
+		int score = 0;
 		if( Panel.PND.IsSplashHitable(Panel) )
-		{
-			int score = Panel.Destroy(true, true, matchColorIndex);
-			if( score > 0 )
-				gm.IncreaseScore(score, PT, matchColorIndex);
-		}
+			score = Panel.Destroy(true, true, matchColorIndex);
+		else if( PD is BlockerPiece && IsStable )
+			score = Hit(true);
+		if( score > 0 )
+			gm.IncreaseScore(score, PT, matchColorIndex);
 	}
 
 	#endregion

@@ -62,10 +62,12 @@ public class GamePiece
 		return PD.IsDestroyable(this);
 	}
 
-	// Takes the piece off the board: a piece of a colour counts for the level's jewels, the definition
-	// scores it and plays its effect, then the object goes back to the pool. Returns the score.
+	// Takes the piece off the board: a special piece fires its power, a piece of a colour counts for
+	// the level's jewels, the definition scores it and plays its effect, then the object goes back to
+	// the pool. Returns the score.
 	public int Destroy( bool isByMatch, bool showEffect, bool isSplash, int colorIndex, PieceDefinition hitPD = null )
 	{
+		PD.PerformPower(this);
 		if( Owner != null && PD.isMatchable && colorIndex >= 0 )
 			JMFUtils.GM.CollectJewel(Owner, PD, colorIndex);
 		int score = PD.DestroyPiece(this, isByMatch);

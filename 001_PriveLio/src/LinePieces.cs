@@ -104,12 +104,12 @@ public abstract class SpecialPiece : PieceDefinition
 	protected void HitLine( Board bd, JMF_DIRECTION a, JMF_DIRECTION b )
 	{
 		if( bd.IsFilled || !bd.Panel.IsDestroyablePiece() )
-			bd.Hit(startDelay);
+			bd.Hit(startDelay, this);
 		List<Board> one = bd.GetBoardsInDirection(a), other = bd.GetBoardsInDirection(b);
 		for( int i = 0 ; i < Mathf.Max(one.Count, other.Count) ; i++ )
 		{
-			if( i < one.Count ) one[i].Hit(startDelay + sequenceDelay * (i + 1));
-			if( i < other.Count ) other[i].Hit(startDelay + sequenceDelay * (i + 1));
+			if( i < one.Count ) one[i].Hit(startDelay + sequenceDelay * (i + 1), this);
+			if( i < other.Count ) other[i].Hit(startDelay + sequenceDelay * (i + 1), this);
 		}
 	}
 
@@ -117,8 +117,8 @@ public abstract class SpecialPiece : PieceDefinition
 	protected void FireLine( GamePiece gp, JMF_DIRECTION a, JMF_DIRECTION b )
 	{
 		List<Board> one = gp.Owner.GetBoardsInDirection(a), other = gp.Owner.GetBoardsInDirection(b);
-		for( int i = 0 ; i < one.Count ; i++ ) one[i].Hit(startDelay + sequenceDelay * i);
-		for( int i = 0 ; i < other.Count ; i++ ) other[i].Hit(startDelay + sequenceDelay * i);
+		for( int i = 0 ; i < one.Count ; i++ ) one[i].Hit(startDelay + sequenceDelay * i, this);
+		for( int i = 0 ; i < other.Count ; i++ ) other[i].Hit(startDelay + sequenceDelay * i, this);
 		GM.CollectSpecialJewel(gp.Owner, this, SJ_COMBINE_TYPE.L);
 		BMSoundHelper.Play("line");
 	}
@@ -126,7 +126,7 @@ public abstract class SpecialPiece : PieceDefinition
 	protected void HitAll( List<Board> boards, float delay )
 	{
 		foreach( Board bd in boards )
-			bd.Hit(delay);
+			bd.Hit(delay, this);
 	}
 }
 

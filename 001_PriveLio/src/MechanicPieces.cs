@@ -67,11 +67,8 @@ public class MysteryPiece : PieceDefinition
 		int[] chances = GM.CurrentLevel.mysteryPieceConvertProbability;
 		if( chances != null && chances.Length > 0 )
 		{
-			// The new piece takes the cell at once, so that nothing drops in before it.
-			Board bd = gp.Owner;
 			PieceDefinition pd = GM.PieceTypes[Pick(chances)];
-			bd.Piece = new GamePiece(bd, pd, pd.isMatchable ? gp.ColorIndex : 0);
-			bd.IsNeedMatchCheck = true;
+			gp.Owner.ReplacePiece(pd, pd.isMatchable ? gp.ColorIndex : 0);
 		}
 		return destroyScore;
 	}
