@@ -35,7 +35,7 @@ public class Board
 	public int				PortalIndex { get; private set; }
 
 	int						shadedDurability;
-	GameObject				portal;
+	GameObject				portal, ice;
 
 	// The layers of ice under the piece, less one (-1: none). A broken layer flies to the goal.
 	public int ShadedDurability
@@ -45,9 +45,23 @@ public class Board
 		{
 			bool broken = value < shadedDurability && gm.State != JMF_GAMESTATE.PENDING;
 			shadedDurability = value;
+			ShowIce();
 			if( broken )
 				gm.AnimateGainShaded(this);
 		}
+	}
+
+	// The ice shows under the piece while a layer is left.
+	void ShowIce()
+	{
+		if( ice != null )
+			BMPool.Abandon(ice);
+		ice = null;
+		if( shadedDurability < 0 )
+			return;
+		ice = BMPool.GetItem("Shaded1", gm.transform);
+		JMFUtils.autoScale(ice);
+		ice.transform.localPosition = LocalPosition + new Vector3(0f, 0f, 0.5f);
 	}
 
 	public Board( GameManager gm, Point pt, Vector3 localPosition )
@@ -138,6 +152,7 @@ public class Board
 			BMPool.Abandon(portal);
 		portal				= null;
 		shadedDurability	= -1;
+		ShowIce();
 		PortalType			= PORTAL_TYPE.NONE;
 		PortalIndex			= 0;
 		IsNeedMatchCheck	= false;
