@@ -203,7 +203,7 @@ public class WorldTests
 public class MapTests
 {
 	[Fact]
-	public void WithFiftyLevelsClearedTheMapShowsTheThirdThemeScrolledToTheCurrentLevelAndADragScrollsIt()
+	public void WithFiftyLevelsClearedTheMapShowsTheThirdThemeScrolledToTheCurrentLevelAndDragsReachTheFirst()
 	{
 		using var game = new Game();
 		var root = DataContainer<Data.Root>.Data;
@@ -228,5 +228,11 @@ public class MapTests
 		Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[2].levels[18]).GetComponent<tk2dUIItem>().SimulateClick();
 		game.Run("tick 1");
 		Assert.True(Scene.IsPopupOpen("PlayReadyPopup"));
+		game.Run("key escape");
+		// Dragging down the map places the first theme, which was not placed on entry, and brings level 1 onto the screen.
+		Assert.DoesNotContain(Object.FindObjectsOfType<LevelItem>(), i => i.level == root.themes[0].levels[0]);
+		for( int i = 0 ; i < 30 ; i++ ) { game.Run(string.Format("drag {0} -3 {0} 4", i % 3 * 2 - 2)); game.Run("tick 0.3"); }
+		game.Run("tick 1");
+		Assert.InRange(Object.FindObjectsOfType<LevelItem>().First(i => i.level == root.themes[0].levels[0]).transform.position.y, -4.8f, 4.8f);
 	}
 }

@@ -154,8 +154,8 @@ public class tk2dUIMask : MonoBehaviour
 	public void Build() { }
 }
 
-/// <summary>A vertical scrollable area of the toolkit's UI: Value (0 to 1) moves the content down by that share of what does not fit;
-/// a drag that starts on its background item moves the content with the pointer.</summary>
+/// <summary>A vertical scrollable area of the toolkit's UI: Value (0 to 1) moves the content up (in the area's own space) by that share of
+/// what does not fit; a drag that starts on its background item moves the content with the pointer.</summary>
 public class tk2dUIScrollableArea : MonoBehaviour
 {
 	public float ContentLength, VisibleAreaLength = 9.6f;
@@ -167,14 +167,14 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	void OnEnable() { if (backgroundUIItem != null) backgroundUIItem.OnDown += BeginDrag; }
 	void OnDisable() { if (backgroundUIItem != null) backgroundUIItem.OnDown -= BeginDrag; dragging = false; }
-	float PointerY { get { return Camera.main.ScreenToWorldPoint(Input.mousePosition).y; } }
+	float PointerY { get { return transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)).y; } }
 	void BeginDrag() { dragging = true; dragFromY = PointerY; dragFromValue = value; }
 	void Update()
 	{
 		if (!dragging) return;
 		if (!Input.GetMouseButton(0)) { dragging = false; return; }
 		float range = ContentLength - VisibleAreaLength;
-		if (range > 0f) Value = dragFromValue + (dragFromY - PointerY) / range;
+		if (range > 0f) Value = dragFromValue + (PointerY - dragFromY) / range;
 	}
 	public float Value
 	{
@@ -185,7 +185,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			if (contentContainer != null)
 			{
 				var p = contentContainer.transform.localPosition;
-				p.y = -this.value * Mathf.Max(0f, ContentLength - VisibleAreaLength);
+				p.y = this.value * Mathf.Max(0f, ContentLength - VisibleAreaLength);
 				contentContainer.transform.localPosition = p;
 			}
 		}
