@@ -90,6 +90,17 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void APaintedTurningPlateKeepsItsFourQuarters()
+	{
+		using var game = OpenEditor();
+		Choose(game, "Panel_Plate_Clockwise");
+		game.Run("click " + At(4, 4));
+		foreach( var (x, y) in new[] { (4, 4), (3, 4), (3, 3), (4, 3) } )
+			Assert.Equal(ConveyorPanel.IMAGE_TYPE.PLATE_CLOCKWISE, Belt(x, y).ImageType);
+		Assert.Equal((ConveyorPanel.TYPE.MIDDLE, ConveyorPanel.DIRECTION.UP, ConveyorPanel.DIRECTION.RIGHT), (Belt(4, 4).Type, Belt(4, 4).In, Belt(4, 4).Out));
+	}
+
+	[Fact]
 	public void A2x2PanelTakesFourCellsAndNoneAtTheLastColumn()
 	{
 		using var game = OpenEditor();

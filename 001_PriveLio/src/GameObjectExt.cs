@@ -8,9 +8,10 @@ using UnityEngine;
  */
 public static class GameObjectExt
 {
-	// Tweens the colour alpha of each sprite and text of the object (and, recursively, its children).
+	// Tweens the colour alpha of each sprite and text of the object (and, recursively, its children); a fade in shows the object.
 	static void Fade( GameObject go, bool recursive, float duration, float alpha, Action onComplete )
 	{
+		if( alpha > 0f ) go.SetActive(true);
 		var targets = new System.Collections.Generic.List<object>();
 		foreach( var c in recursive ? go.GetComponentsInChildren<Component>(true) : go.GetComponents<Component>() )
 			if( c is tk2dBaseSprite || c is tk2dTextMesh || c is SpriteRenderer ) targets.Add(c);

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
+using JsonFx.Json;
 using UnityEngine;
 
 /*
  * The level editor's board: the 81 cells (LECell) under it, numbered row by row from the top and
  * readied when it wakes, the current palette item, and the conveyor being drawn. Dragging with the
  * conveyor lists the cells passed over; letting go joins them into one belt, from its BEGIN through
- * MIDDLE cells to its END, each taking in from the cell before and giving out to the next.
+ * MIDDLE cells to its END, each taking in from the cell before and giving out to the next. A turning
+ * plate's cells keep the plate's info.
  */
 public class LEHelper : MonoBehaviour
 {
@@ -33,11 +35,16 @@ public class LEHelper : MonoBehaviour
 		return -1;
 	}
 
+	static bool IsPlate( LECell cell )
+	{
+		return !string.IsNullOrEmpty(cell.panelInfo) && JsonReader.Deserialize<ConveyorPanel.Info>(cell.panelInfo).ImageType != ConveyorPanel.IMAGE_TYPE.DEFAULT;
+	}
+
 	public static void EndConveyorDrawing()
 	{
 		var belt = new List<LECell>();
 		foreach( LECell cell in conveyorList )
-			if( cell.panelIndex == 22 && (belt.Count == 0 || DirectionOf(belt[belt.Count - 1], cell) >= 0) && !belt.Contains(cell) )
+			if( cell.panelIndex == 22 && !IsPlate(cell) && (belt.Count == 0 || DirectionOf(belt[belt.Count - 1], cell) >= 0) && !belt.Contains(cell) )
 				belt.Add(cell);
 		conveyorList.Clear();
 		for( int i = 0 ; i < belt.Count ; i++ )

@@ -355,7 +355,8 @@ namespace Holoville.HOTween
 				else if (time >= at && !tween.isComplete)
 				{
 					tween.destroyed = false;
-					tween.Advance(time - at - tween.elapsed);
+					// At the sequence's end each tween reaches its own end, whatever the float sums left over.
+					tween.Advance(time >= length ? tween.fullDuration : time - at - tween.elapsed);
 				}
 			}
 			last = time;
