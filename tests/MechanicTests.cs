@@ -82,6 +82,7 @@ public class MechanicTests
 		TwoMoves(game);
 		Assert.Equal(2, GM.Moves);
 		Assert.Equal(2, SnowmanPanel.TotalCount);
+		Assert.Equal("2", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
 		Assert.True(GM[0, 8].PND is SnowmanPanel);
 		GM[0, 8].SplashHit(0);
 		Assert.False(GM[0, 8].PND is SnowmanPanel);
@@ -102,12 +103,15 @@ public class MechanicTests
 		using var game = Start(level =>
 		{
 			level.isClearTimeBombGame = true;
-			level.pieces[Cell(0, 8)] = 7;
+			level.pieces[Cell(0, 8)] = level.pieces[Cell(6, 0)] = 7;
 			level.fallBackTime[Cell(0, 8)] = 2;
+			level.fallBackTime[Cell(6, 0)] = 9;
 		});
-		Assert.Equal(1, TimeBomb.TotalCount);
+		Assert.Equal(2, TimeBomb.TotalCount);
 		Assert.Equal(2, GM[0, 8].Piece.FallBackTime);
+		// The first move matches the bomb at (6, 0): the goal counts it.
 		TwoMoves(game);
+		Assert.Equal("1", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
 		game.Run("tick 3");
 		Assert.Equal(GAMEOVER_REASON.TIMEBOMB, GM.GameoverReason);
 		Assert.True(Scene.IsPopupOpen("ContinuePopup"));
@@ -122,11 +126,12 @@ public class MechanicTests
 			level.panels[Cell(4, 4)] = 5;
 			level.pieces[Cell(0, 8)] = 9;
 		});
-		GamePiece onChanger = GM[4, 4].Piece, chameleon = GM[0, 8].Piece;
-		TwoMoves(game);
-		Assert.Equal(2, GM.Moves);
-		Assert.NotSame(onChanger, GM[4, 4].Piece);
-		Assert.NotSame(chameleon, GM[0, 8].Piece);
+		GameObject onChanger = GM[4, 4].Piece.GO;
+		int chameleon = GM[0, 8].ColorIndex;
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 4");
+		Assert.NotSame(onChanger, GM[4, 4].Piece.GO);
+		Assert.NotEqual(chameleon, GM[0, 8].ColorIndex);
 		Assert.True(GM[0, 8].PD is ChameleonPiece);
 		Assert.Same(GM.idlePump, GM.Pump);
 	}

@@ -136,6 +136,19 @@ public class SpecialTests
 				Assert.True(Enumerable.Range(0, 9).All(i => before[i, y] != GM[i, y].Piece) || Enumerable.Range(0, 9).All(i => before[x, i] != GM[x, i].Piece));
 	}
 
+	// A rainbow swiped with a bomb or an X turns the pieces of its colour into rainbow specials; all of them,
+	// the merge's own cell too, go off.
+	[Theory]
+	[InlineData(3)]
+	[InlineData(15)]
+	public void RainbowSwipedWithABombOrAnXLeavesNoSpecialOnTheBoard( int piece )
+	{
+		using var game = StartWith(level => { level.pieces[3 + 4 * 9] = 4; level.pieces[4 + 4 * 9] = piece; level.numToGet = new[] { 99, 99, 0, 0, 0, 0 }; });
+		Drag(game, 3, 4, 4, 4);
+		game.Run("tick 12");
+		Assert.Equal(0, Count<RainbowBombPiece>() + Count<RainbowXPiece>());
+	}
+
 	[Fact]
 	public void SpecialJewelGoalCountsEachFiredSpecialAndClearsTheLevel()
 	{

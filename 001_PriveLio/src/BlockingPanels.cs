@@ -70,6 +70,12 @@ public class SnowmanPanel : CoveringPanel
 		DestroyedCount = 0;
 	}
 
+	// A snowman that grows (spread, made by a factory or left by a chocolate caramel) counts for the goal.
+	public override void OnPanelCreate( BoardPanel bp )
+	{
+		JMFRelay.FireOnChangeRemainSnowman(TotalCount);
+	}
+
 	public override int OnPanelHit( BoardPanel bp, bool isByMatch, int colorIndex )
 	{
 		int score = base.OnPanelHit(bp, isByMatch, colorIndex);

@@ -182,10 +182,11 @@ public class Board
 		Panel.Reset(pnd, durability, info, colorIndex);
 	}
 
+	// The piece here, or a new one, becomes one of the kind and colour: whoever holds the piece holds what it becomes.
 	public GamePiece ResetPiece( PieceDefinition pd, int colorIndex )
 	{
-		RemovePiece();
-		Piece = new GamePiece(this, pd, colorIndex);
+		if( piece == null ) Piece = new GamePiece(this, pd, colorIndex);
+		else piece.Reset(pd, colorIndex);
 		IsNeedMatchCheck = true;
 		return piece;
 	}

@@ -38,6 +38,14 @@ public class GamePiece
 
 	public GamePiece( Board owner, PieceDefinition pd, int colorIndex )
 	{
+		this.owner	= owner;
+		Reset(pd, colorIndex);
+	}
+
+	// Makes the piece one of another kind and colour, with a new object in place of its own.
+	public void Reset( PieceDefinition pd, int colorIndex )
+	{
+		GameObject old = GO;
 		PD			= pd;
 		ColorIndex	= colorIndex;
 		GO			= BMPool.GetItem(pd.GetMold(colorIndex).name, JMFUtils.GM.transform);
@@ -50,6 +58,7 @@ public class GamePiece
 		Owner = owner;
 		GO.transform.localPosition = owner.LocalPosition + new Vector3(0f, 0f, -1f);
 		pd.CreatePiece(this);
+		BMPool.Abandon(old);
 	}
 
 	public bool IsMatchable()

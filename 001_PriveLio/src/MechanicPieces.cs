@@ -130,6 +130,7 @@ public class TimeBomb : Block
 	void OnDisable()
 	{
 		TotalCount--;
+		JMFRelay.FireOnChangeRemainTimeBomb(TotalCount);
 	}
 
 	void Update()
@@ -168,6 +169,7 @@ public class SpiralSnow : Block
 	void OnDisable()
 	{
 		TotalCount--;
+		JMFRelay.FireOnChangeRemainTimeBomb(TotalCount);
 	}
 }
 
