@@ -342,18 +342,20 @@ public class MechanicTests
 	{
 		using var game = Start(level =>
 		{
+			level.isGetTypesGame = true;
 			level.panels[Cell(4, 0)] = 36;
-			level.colors[Cell(4, 0)] = level.colors[Cell(4, 1)] = level.colors[Cell(4, 2)] = 6;
+			level.colors[Cell(4, 0)] = level.colors[Cell(4, 1)] = level.colors[Cell(4, 2)] = level.colors[Cell(4, 4)] = 6;
 		});
 		JamJar jar = GM[4, 0].Panel.GO.GetComponent<JamJar>();
 		Assert.Equal(1, jar.Durability);
 		// A hit, as a special's, leaves it until it is full.
 		GM[4, 0].Hit();
 		Assert.True(GM[4, 0].PND is JamJarPanel);
-		GM[4, 1].ChangeColorPiece(GM.GetPieceType<NormalPiece>(), 5);
-		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
-		game.Run("tick 4");
+		// A match in the row above drops the last piece of its colour into it: it bursts and its cell is filled.
+		PlayTests.Drag(game, GM[5, 0].PT, GM[5, 1].PT);
+		game.Run("tick 3");
 		Assert.True(GM[4, 0].PND is BasicPanel);
+		Assert.NotNull(GM[4, 0].Piece);
 	}
 
 	[Fact]

@@ -86,7 +86,8 @@ public class BoardPanel
 	public bool IsDestroyablePiece() { return PND.IsDestroyablePiece(this); }
 	public bool IsDestroyable() { return PND.IsDestroyable(this); }
 
-	// A hit on the panel: its kind takes durability; below zero it turns into a basic panel. The
+	// A hit on the panel: its kind takes durability; below zero it turns into a basic panel whose cell
+	// is filled. The
 	// callback hears whether the panel was there to be hit. Returns the score.
 	public int Destroy( bool isByMatch, bool showEffect, int colorIndex = -1, Action<bool> callback = null )
 	{
@@ -98,7 +99,10 @@ public class BoardPanel
 		int durability = Durability;
 		int score = PND.OnPanelHit(this, isByMatch, colorIndex);
 		if( Durability < 0 )
+		{
 			Reset(JMFUtils.GM.GetPanelType<BasicPanel>(), 0, null, -1);
+			Owner.IsNeedDropCheck = true;
+		}
 		else if( Durability != durability )
 			Show();
 		if( callback != null ) callback(true);
