@@ -175,7 +175,8 @@ public class ToolTests
 	{
 		using var game = PlayWith("change_lollipop");
 		var GM = JMFUtils.GM;
-		Board a = GM[4, 4], b = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<Board>(GM.Boards), bd => bd.X == 0 && bd.PD is NormalPiece && bd.ColorIndex == a.ColorIndex || bd.Y == 0 && bd.X == 8);
+		// A piece of the same colour on a plain cell: the swap makes no match that would take either away.
+		Board a = GM[4, 4], b = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<Board>(GM.Boards), bd => bd != a && bd.PD is NormalPiece && bd.PND is BasicPanel && bd.ColorIndex == a.ColorIndex);
 		GamePiece pa = a.Piece, pb = b.Piece;
 		game.Run("click 0 0");
 		game.Run("click " + (b.X - 4) * 1.47f + " " + (b.Y - 4) * 1.47f);

@@ -78,7 +78,8 @@ public class QuestTests
 			GM[4, 4].Hit();
 			game.Run("tick 2");
 		}
-		game.Run("tick 20");
+		// The remaining moves' bonus takes its time (10 to 20 seconds).
+		game.Run("tick 30");
 		Assert.True(Scene.IsPopupOpen("ClearPopup"));
 		Assert.Equal(1, QuestHelper.GetQuestNumber());
 		Assert.True(QuestHelper.HasReward());
