@@ -87,8 +87,7 @@ public class BoardPanel
 	public bool IsDestroyable() { return PND.IsDestroyable(this); }
 
 	// A hit on the panel: its kind takes durability; below zero it turns into a basic panel whose cell
-	// is filled. The
-	// callback hears whether the panel was there to be hit. Returns the score.
+	// is filled. The callback hears whether the panel was there to be hit. Returns the score.
 	public int Destroy( bool isByMatch, bool showEffect, int colorIndex = -1, Action<bool> callback = null )
 	{
 		if( PND is BasicPanel || PND is EmptyPanel )

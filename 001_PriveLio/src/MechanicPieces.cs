@@ -169,7 +169,6 @@ public class SpiralSnow : Block
 	void OnDisable()
 	{
 		TotalCount--;
-		JMFRelay.FireOnChangeRemainTimeBomb(TotalCount);
 	}
 }
 
