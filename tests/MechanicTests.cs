@@ -69,6 +69,25 @@ public class MechanicTests
 	}
 
 	[Fact]
+	public void ACellUnderACageIsFilledWhereItIsAndTheGameTakesTheNextMove()
+	{
+		using var game = Start(level =>
+		{
+			level.isClearCageGame = true;
+			for( int x = 2 ; x <= 6 ; x++ ) { level.panels[Cell(x, 4)] = 2; level.strengths[Cell(x, 4)] = 1; }
+		});
+		// The first move's match at (6, 0) leaves (6, 3), under a cage, with nothing to fall into it.
+		PlayTests.Drag(game, GM[8, 1].PT, GM[8, 0].PT);
+		game.Run("tick 3");
+		Assert.Equal(1, GM.Moves);
+		Assert.True(GM[6, 3].IsFilled);
+		Assert.True(PlayTests.FindSwap(out Point a, out Point b));
+		PlayTests.Drag(game, a, b);
+		game.Run("tick 3");
+		Assert.Equal(2, GM.Moves);
+	}
+
+	[Fact]
 	public void SnowmanSpreadsAfterAMoveThatMissesItAndBreaksBesideAMatch()
 	{
 		using var game = Start(level =>

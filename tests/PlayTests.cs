@@ -193,11 +193,18 @@ public class PlayTests
 		using var game = StartLevel(level =>
 		{
 			Game.NoMoveColours(level);
+			level.isGetTypesGame = false;
+			level.isClearTimeBombGame = true;
+			level.pieces[2 + 6 * 9] = level.pieces[6 + 6 * 9] = 7;
 			JMFRelay.OnShuffle += () => shuffled = true;
 		});
 		Assert.False(FindSwap(out Point a, out Point b) && !shuffled);
 		game.Run("tick 6");
 		Assert.True(shuffled);
+		// Only plain pieces take new colours: the time bombs and their goal stay.
+		Assert.Equal(2, TimeBomb.TotalCount);
+		Assert.Equal("2", game.Find<tk2dTextMesh>("PlayOverlay/Top/Mission/Target0/Count").text);
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
 		Assert.True(FindSwap(out a, out b));
 		Assert.False(FindMatchOnBoard());
 	}

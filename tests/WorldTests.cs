@@ -206,6 +206,8 @@ public class MapTests
 	public void WithFiftyLevelsClearedTheMapShowsTheThirdThemeScrolledToTheCurrentLevelAndDragsReachTheFirst()
 	{
 		using var game = new Game();
+		// On a weekday: no weekend quest window opens over the map.
+		QuestHelper.clock = () => new System.DateTime(2026, 12, 16, 10, 0, 0);
 		var root = DataContainer<Data.Root>.Data;
 		foreach( var theme in root.themes )
 		{

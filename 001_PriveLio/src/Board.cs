@@ -516,12 +516,13 @@ public class Board
 		return count;
 	}
 
-	// An empty fillable board that nothing can fall into gets a new piece where it is.
+	// An empty fillable board that nothing can fall into (the board above holds its piece or takes
+	// none) gets a new piece where it is.
 	public void RegenPiece()
 	{
 		if( IsFilled || !Panel.IsFillable() || state != STATE.STABLE )
 			return;
-		if( Source != null && Source.Panel.IsFillable() )
+		if( Source != null && Source.Panel.IsFillable() && Source.Panel.IsStealable() )
 			return;
 		ResetPiece(gm.GetPieceType<NormalPiece>(), gm.GetRandomColorIndex());
 	}
