@@ -35,7 +35,7 @@ public class EditorTests
 		using var game = OpenEditor();
 		Choose(game, "Panel_2");
 		game.Run("drag " + At(0, 4) + " " + At(8, 4));
-		for( int x = 0 ; x < 9 ; x++ ) Assert.Equal((2, 1), (Cell(x, 4).panelIndex, Cell(x, 4).pStrength));
+		for( int x = 0 ; x < 9 ; x++ ) Assert.Equal((2, 1, ""), (Cell(x, 4).panelIndex, Cell(x, 4).pStrength, Cell(x, 4).panelInfo));
 		Assert.Equal(0, Cell(0, 3).panelIndex);
 		game.Run("drag " + At(2, 4) + " " + At(4, 4) + " right");
 		Assert.Equal(new[] { 2, 2, 0, 0, 0, 2 }, new[] { 0, 1, 2, 3, 4, 5 }.Select(x => Cell(x, 4).panelIndex));
@@ -66,6 +66,10 @@ public class EditorTests
 		game.Run("click " + At(2, 1));
 		game.Run("wheel " + At(2, 1) + " -1");
 		Assert.Equal((1, 1), (Cell(2, 1).portalType, Cell(2, 1).PortalIndex));
+		// A portal erased from the time bomb's cell leaves the bomb its time.
+		game.Run("click " + At(1, 1));
+		game.Run("drag " + At(1, 1) + " " + At(1, 1) + " right");
+		Assert.Equal((0, 2), (Cell(1, 1).portalType, Cell(1, 1).FallbackTime));
 		Choose(game, "Panel_31");
 		game.Run("click " + At(3, 1));
 		game.Run("wheel " + At(3, 1) + " -1 LeftAlt S");
@@ -108,6 +112,7 @@ public class EditorTests
 		game.Run("click " + At(2, 2));
 		Assert.Equal(new[] { 10, 10, 10, 10 }, new[] { Cell(2, 2), Cell(3, 2), Cell(2, 3), Cell(3, 3) }.Select(c => c.panelIndex));
 		Assert.Contains("\"Index\":3", Cell(3, 3).panelInfo);
+		Assert.Contains("\"Index\":0", Cell(2, 2).panelInfo);
 		game.Run("click " + At(8, 2));
 		Assert.Equal(0, Cell(8, 2).panelIndex);
 	}

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,20 @@ public class PlayTests
 		game.Run("tick 2");
 		Assert.False(Scene.IsPopupOpen("RibbonPopup"));
 		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+	}
+
+	[Fact]
+	public void FourGoalsFillTheGoalBarInARowAndAFifthIsLeftOut()
+	{
+		using var game = new Game();
+		var level = DataContainer<Data.Root>.Data.themes[0].levels[0];
+		level.numToGet = new[] { 10, 10, 10, 10, 0, 0 };
+		level.isSpecialJewelGame = true;
+		level.specialJewels[0] = 2;
+		game.Run("click 0 -2");
+		var targets = new[] { 0, 1, 2, 3 }.Select(i => GameObject.Find("PlayOverlay/Top/Mission/Target" + i).transform.localPosition.x);
+		Assert.Equal(new[] { -1.665f, -0.555f, 0.555f, 1.665f }, targets.Select(x => (float)System.Math.Round(x, 3)));
+		Assert.DoesNotContain("SPECIAL_JEWEL_L", game.Find<Mission>("PlayOverlay/Top/Mission").targetMode);
 	}
 
 	static bool FindMatchOnBoard()

@@ -273,7 +273,7 @@ public class Jollyfish2Piece : BlockerPiece {
 	
 	void OnPlayerMove()
 	{
-		if (SpiralSnow.TotalCount < JMFUtils.GM.CurrentLevel.blockerInfos[(int)Type].maxCount)
+		if (Jollyfish.TotalCount < JMFUtils.GM.CurrentLevel.blockerInfos[(int)Type].maxCount)
 		{
 			interval++;
 		}

@@ -132,7 +132,12 @@ public class BuyPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
     System.Collections.IEnumerator CoOnClickBuy(tk2dUIItem item)
     {
         // With too few coins the store opens instead. Its close callback rereads the balance, so
-        // the label rolls up to include any coins bought.
+        // the label rolls up to include any coins bought. A tap while a bought popup waits to
+        // close buys nothing more.
+        if (buyType == BUY_RESULT.BUY)
+        {
+            yield break;
+        }
         if (Wallet.GetItemCount("coin") < prices[(int)type])
         {
             ShowStorePopup();

@@ -139,11 +139,10 @@ public class DailyReward : MonoBehaviour {
 
 				lastReward = now;
 				PlayerPrefs.SetString(key, lastReward.ToString());	
+				Wallet.Save();
 
 				if (rewards.Length > 0 && title.ToString().Length > 0 && message.ToString().Length > 0 && button.ToString().Length > 0)
 				{
-					Wallet.Save();
-
 					Platform.SystemAlert(title.ToString(), message.ToString() + "\r\n" + rewards, button.ToString(), null, null);
 				}
 			}

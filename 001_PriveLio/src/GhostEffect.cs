@@ -33,7 +33,7 @@ public class GhostEffect : BMRecycler
                 animator.StopAndResetFrame();
             }));
 
-        TweenParms parms = new TweenParms().Prop("localScale", 2f).Ease(EaseType.EaseInOutCubic);
+        TweenParms parms = new TweenParms().Prop("localScale", Vector3.one * 2f).Ease(EaseType.EaseInOutCubic);
         seqMain.Append(HOTween.To(transform, 0.5f, parms));
         seqMain.Insert(0f, HOTween.To(sprite, 0.5f, "color", Color.white));
         seqMain.AppendInterval(1.5f);

@@ -3,7 +3,8 @@
  * it scales the tk2d sprite on this object; in CHILD mode it scales the assigned target Transform.
  * Awake captures the rest scale once. OnEnable subscribes to the tk2dUIItem down event and to
  * either up or release, then snaps to rest scale, and OnDisable unsubscribes. isTweeningUp
- * remembers the last direction, so repeated events in the same direction are ignored.
+ * remembers the last direction (up again after OnEnable), so repeated events in the same direction
+ * are ignored.
  */
 using Holoville.HOTween;
 
@@ -35,6 +36,10 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 		get { return this.useOnReleaseInsteadOfOnUp; }
 	}
 	[UnityEngine.SerializeField] bool useOnReleaseInsteadOfOnUp;
+	/// <summary>
+	/// The event OnEnable subscribed to, which OnDisable leaves even if the flag changed since.
+	/// </summary>
+	private bool isSubscribedToRelease;
 
 	public float onDownScale = 0.9f;
 	public float tweenDuration = 1.3f;
@@ -62,6 +67,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 			this.uiItem.OnDown += new System.Action(this.ButtonDown);
 
 			// The event is chosen from the flag's value at enable time.
+			this.isSubscribedToRelease = this.useOnReleaseInsteadOfOnUp;
 			if (this.useOnReleaseInsteadOfOnUp) {
 				this.uiItem.OnRelease += this.ButtonUp;
 			}
@@ -72,6 +78,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 
 		// Snaps back to rest scale so a squash left over from before the disable does not persist.
 		this.isInternalTweenInProgress = false;
+		this.isTweeningUp = true;
 		this.SetUpScale();
 	}
 	
@@ -81,7 +88,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl
 		{
 			this.uiItem.OnDown -= new System.Action(this.ButtonDown);
 			
-			if (this.useOnReleaseInsteadOfOnUp) {
+			if (this.isSubscribedToRelease) {
 				this.uiItem.OnRelease -= new System.Action(this.ButtonUp);
 			}
 			else {

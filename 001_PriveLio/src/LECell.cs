@@ -455,7 +455,10 @@ public class LECell : MonoBehaviour
             glassPanelConditionIndexLabel.gameObject.SetActive(glassPanelConditionIndex > 0);
             glassPanelConditionIndexLabel.text = glassPanelConditionIndex > 0 ? glassPanelConditionIndex.ToString() : string.Empty;
 
-            this.DrawCreatorPieceGlass();
+            if (IsGlassPanel())
+            {
+                this.DrawCreatorPieceGlass();
+            }
         }
     }
 
@@ -503,8 +506,16 @@ public class LECell : MonoBehaviour
                     panelIndex = item.Index;
                     pStrength = item.Strength;
                     defaultImg.gameObject.SetActive(true);
-                    pieceImg.sprite = LevelEditorSceneHandler.Instance.pieces[pieceIndex].variantImages[colorIndex].sprite;
-                    pieceImg.color = LevelEditorSceneHandler.Instance.pieces[pieceIndex].variantImages[colorIndex].color;
+                    if (LevelEditorSceneHandler.Instance.pieces[pieceIndex].variantImages.Length > 0)
+                    {
+                        pieceImg.sprite = LevelEditorSceneHandler.Instance.pieces[pieceIndex].variantImages[colorIndex].sprite;
+                        pieceImg.color = LevelEditorSceneHandler.Instance.pieces[pieceIndex].variantImages[colorIndex].color;
+                    }
+                    else
+                    {
+                        pieceImg.sprite = LevelEditorSceneHandler.Instance.pieces[pieceIndex].icon.sprite;
+                        pieceImg.color = LevelEditorSceneHandler.Instance.pieces[pieceIndex].icon.color;
+                    }
                 }
                 break;
             case 1:
@@ -1094,13 +1105,25 @@ public class LECell : MonoBehaviour
     {
         portalType = 0;
         PortalIndex = 0;
-        ConveyorPortalIndex = 0;
+        if (!IsConveyor())
+        {
+            ConveyorPortalIndex = 0;
+        }
         portalImg.sprite = null;
-        FallbackTime = 0;
+        if (!IsTimeBomb())
+        {
+            FallbackTime = 0;
+        }
         //init switch panel indexes
-        SwitchPanelIndex = 0;
-        SwitchPanelGroupIndex = 0;
-        GlassPanelConditionIndex = 0;
+        if (!IsSwitchPanel())
+        {
+            SwitchPanelIndex = 0;
+            SwitchPanelGroupIndex = 0;
+        }
+        if (!IsGlassPanel())
+        {
+            GlassPanelConditionIndex = 0;
+        }
     }
     void UpdateImageActive()
     {

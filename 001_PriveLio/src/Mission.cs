@@ -23,21 +23,21 @@ public class Mission : MonoBehaviour
 		
 		if( JMFUtils.GM.CurrentLevel.isClearShadedGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "ICE", "obstacle_bgice_01", JMFUtils.GM.ShadedCount, 0.55f);
 			JMFRelay.OnChangeRemainShadeForDisplay += OnChangeRemainShade;
 		}
 
 		if( JMFUtils.GM.CurrentLevel.isClearChocolateGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "SNOWMAN", "obstacle_snowman", SnowmanPanel.TotalCount, 0.7f);
 			JMFRelay.OnChangeRemainSnowman += OnChangeRemainSnowman;
 		}
 
 		if( JMFUtils.GM.CurrentLevel.isClearBlockerGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			// Blocker가 여러개일때
 			for(int i=0; i<JMFUtils.GM.CurrentLevel.blockers.Length; ++i)
 			{
@@ -58,7 +58,7 @@ public class Mission : MonoBehaviour
 		
 		if( JMFUtils.GM.CurrentLevel.isClearCageGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "CAGE", "wire_cage", 
 			              CagePanel.TotalCount, 0.55f);
 			JMFRelay.OnChangeRemainCage += OnChangeRemainCage;
@@ -66,14 +66,14 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearSnowGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "SNOW", "obstacle_snow_01", JMFUtils.GM.CurrentLevel.numberOfSnow, 0.7f);
 			JMFRelay.OnChangeRemainSnow += OnChangeRemainSnow;
 		}
 
 		if( JMFUtils.GM.CurrentLevel.isClearIcingGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "ICING", "icon_goal_gum", 
 			              ColorIcingPanel.TotalCount, 0.85f);
 			JMFRelay.OnChangeRemainIcing += OnChangeRemainIcing;
@@ -81,7 +81,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearTimeBombGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "TIMEBOMB", "icon_goal_tb", 
 			              TimeBomb.TotalCount, 0.85f);
 			JMFRelay.OnChangeRemainTimeBomb += OnChangeRemainTimeBomb;
@@ -89,7 +89,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearMysteryGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "MYSTERY", "icon_goal_mhat", 
 			              Mystery.TotalCount, 0.85f);
 			JMFRelay.OnChangeRemainMystery += OnChangeRemainMystery;
@@ -97,7 +97,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isGetTypesGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			// 젤리가 여러개일때
 			int jewelMissionCount = 0;
 			for(int i=0; i<JMFUtils.GM.CurrentLevel.numToGet.Length; ++i)
@@ -122,7 +122,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isTreasureGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			// Treasure가 여러개일때
 			for(int i=0; i<JMFUtils.GM.CurrentLevel.treasures.Length; ++i)
 			{
@@ -143,7 +143,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isSpecialJewelGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			int specialJewelCount = 0;
 			{
 				float iconSize;
@@ -175,7 +175,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isPenguinGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "PENGUIN", "icon_goal_marsh", 
 			              JMFUtils.GM.CurrentLevel.numberOfPenguin, 0.85f);
 			JMFRelay.OnChangeRemainPenguinForDisplay += OnChangeRemainPenguinForDisplay;
@@ -183,7 +183,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isYetiGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "YETI", "mission_yeti", 
 			              JMFUtils.GM.YetiHealth, 0.7f);
 			JMFRelay.OnChangeYetiHealth += OnChangeYetiHealth;
@@ -191,7 +191,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearCakeGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "CAKE", "icon_goal_icecreamcake", 
 			              JMFUtils.GM.CakeCount, 0.85f);
 			JMFRelay.OnChangeRemainCake += OnChangeRemainCake;
@@ -199,7 +199,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearChameleonGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			SetTargetInfo(ref count, "CHAMELEON", "icon_goal_ch", 
 			              JMFUtils.GM.CurrentLevel.numberOfChameleon, 0.85f);
 			JMFRelay.OnChangeRemainChameleon += OnChangeRemainChameleon;
@@ -207,7 +207,7 @@ public class Mission : MonoBehaviour
 
 		if( JMFUtils.GM.CurrentLevel.isClearPieGame )
 		{
-			if( count >= MAX_COUNT ) return;
+			if( count >= MAX_COUNT ) goto layout;
 			int colorCount = JMFUtils.GM.colorIndices.Count;
 			PriveLio.Diagnostics.Debugger.Assert( colorCount >= 5,
 			     "colorpie error - lv : " + JMFUtils.GM.CurrentLevel.GlobalIndex);
@@ -217,6 +217,8 @@ public class Mission : MonoBehaviour
 			JMFRelay.OnChangeRemainPie += OnChangeRemainPie;
 		}
 
+		// Once the four slots are full, the goals after them are skipped to here.
+	layout:
 		MissionHelper.SetMissionPosition(multiTargets, targetMode.Count, 1.11f);
 	}
 	

@@ -162,6 +162,7 @@ public class PlatformTest : MonoBehaviour {
 		// field image to me/photos, and the response text goes to LogCallback.
 		tex.Apply();
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 		
 		var wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");

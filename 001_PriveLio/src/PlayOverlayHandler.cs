@@ -142,7 +142,7 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
 
     public void ResetToggleItem()
     {
-        equipment = GAME_ITEM.NONE;
+        Equipment = GAME_ITEM.NONE;
         for (int i = 0, iend = itemToggleButtons.Length; i < iend; ++i)
         {
             itemToggleButtons[i].IsOn = false;
@@ -796,7 +796,7 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         });
         var time = Random.Range(0.9f, 1.1f);
         seq.Insert(t, HOTween.To(sprite.transform, time, defaultTweenParms));
-        defaultTweenParms = new TweenParms().Prop("localScale", targetObj.scale * 2f).Ease(EaseType.EaseInQuad);
+        defaultTweenParms = new TweenParms().Prop("localScale", targetObj != null ? targetObj.scale * 2f : originScale).Ease(EaseType.EaseInQuad);
         seq.Insert(t, HOTween.To(sprite.transform, time, defaultTweenParms));
         seq.Play();
 

@@ -398,6 +398,7 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 {
                     blockerInfo += ",";
                 }
+                blockerInfo += string.Format("{0}:{1}", currentLevel.numToGet[i], Mathf.Max(0, currentLevel.numToGet[i] - GM.JewelMatchCounts[i]));
             }
         }
         else if (GM.CurrentLevel.isTreasureGame)
@@ -421,6 +422,7 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 {
                     blockerInfo += ",";
                 }
+                blockerInfo += string.Format("{0}:{1}", currentLevel.specialJewels[i], Mathf.Max(0, currentLevel.specialJewels[i] - GM.SpecialMatchCounts[i]));
             }
         }
         else if (GM.CurrentLevel.isPenguinGame)

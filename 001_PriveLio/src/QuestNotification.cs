@@ -78,6 +78,7 @@ public class QuestNotification : MonoBehaviour
 
 			openSeq.Play();
 
+			CancelInvoke("CloseBanner");
 			Invoke("CloseBanner", 2f);
 		}
 		else

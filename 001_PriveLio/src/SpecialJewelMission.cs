@@ -86,6 +86,7 @@ public class SpecialJewelMission : MonoBehaviour {
     #endregion
 
     void UpdateJewel(tk2dSprite icon, tk2dTextMesh textMesh, SJ_COMBINE_TYPE type, int count) {
+        string name = string.Empty;
         switch (type) {
         // L
         case SJ_COMBINE_TYPE.L:     name = "icon_goal_l";       break;
@@ -106,6 +107,7 @@ public class SpecialJewelMission : MonoBehaviour {
         case SJ_COMBINE_TYPE.RX:    name = "icon_goal_x_rb";    break;
         case SJ_COMBINE_TYPE.XX:    name = "icon_goal_x2";      break;
         };
+        icon.SetSprite(name);
 
         textMesh.text = count.ToString();
         textMesh.Commit();

@@ -70,7 +70,7 @@ public class WeekdaysQuestPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd 
 	private IEnumerator CoTimer() {
 		DateTime endDate = QuestHelper.GetWeekdaysEndDate();
 		TimeSpan remain = endDate - DateTime.Now;
-		while(remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0) {
+		while(remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 || remain.Days > 0) {
 			remain = endDate - DateTime.Now;
 
 			int hours = remain.Days * 24 + remain.Hours;

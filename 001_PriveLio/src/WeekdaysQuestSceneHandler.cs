@@ -286,7 +286,7 @@ public class WeekdaysQuestSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		System.DateTime endDate = QuestHelper.GetWeekdaysEndDate();
 		System.TimeSpan remain = endDate - System.DateTime.Now;
 
-		while (remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
+		while (remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 || remain.Days > 0)
 		{
 			remain = endDate - System.DateTime.Now;
 			int hours = 24 * remain.Days + remain.Hours;

@@ -76,7 +76,7 @@ public class WeekendQuestPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 		var endDate = QuestHelper.GetWeekendEndDate();
 		var remain = endDate - System.DateTime.Now;
 		
-		while (remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
+		while (remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 || remain.Days > 0)
 		{
 			remain = endDate - System.DateTime.Now;
 			var hours = 24 * remain.Days + remain.Hours;

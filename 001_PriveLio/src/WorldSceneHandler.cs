@@ -897,6 +897,8 @@ public class WorldSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
         StopCoroutine("CoScrollManager");
         StopCoroutine("CoAnimationStar");
+        StopCoroutine("CoWeekendQuestTimer");
+        StopCoroutine("CoWeekdaysQuestTimer");
 
         Scene.CloseOverlay("WorldOverlay");
     }

@@ -150,8 +150,9 @@ namespace PriveLio
                 }
 
                 // Example: highest flagged day 3 and a last claim 2 days 5 hours ago gives 3 + 2 =
-                // 5; only whole days count.
-                TimeSpan elapsedDate = currentDate - lastRcvDate;
+                // 5; only whole days count, calendar days in DAY_1 (a claim at 23:50 and one at
+                // 00:10 are a day apart).
+                TimeSpan elapsedDate = timeType == TIME_TYPE.DAY_1 ? currentDate.Date - lastRcvDate.Date : currentDate - lastRcvDate;
                 rewardDay += elapsedDate.Days;
 
                 if (rewardDay > limit)
