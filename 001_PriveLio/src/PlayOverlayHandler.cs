@@ -473,16 +473,19 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         string itemName = GetItemName(itemType);
         if (PriveLio.Wallet.GetItemCount(itemName) > 0)
         {
+            if (Equipment == GAME_ITEM.CHANGE_LOLLIPOP)
+            {
+                JMFUtils.GM.RemoveColorSwitcher();
+            }
             if (toggle.IsOn)
             {
+                // The item in hand is put down first: its button lowers and its toggle turns off.
+                Equipment = GAME_ITEM.NONE;
+                toggle.IsOn = true;
                 Equipment = itemType;
             }
             else
             {
-                if (Equipment == GAME_ITEM.CHANGE_LOLLIPOP)
-                {
-                    JMFUtils.GM.RemoveColorSwitcher();
-                }
                 Equipment = GAME_ITEM.NONE;
             }
         }

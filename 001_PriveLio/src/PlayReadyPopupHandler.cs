@@ -473,6 +473,7 @@ public class PlayReadyPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
 	void OnClickMask( tk2dUIItem item )
 	{
+		isLocked = false;
 		HOTween.Kill( hand.transform );
 		hand.SetActive( false );
 		itemMask.SetActive( false );
