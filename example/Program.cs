@@ -1,12 +1,12 @@
 using System;
 
 // Starts the game and reads the host's commands from standard input, one a line.
-// Options: --data DIR (the game's folder, 001_PriveLio) --prefs DIR (where PlayerPrefs is kept).
+// Options: --data DIR (the game's folder, Assets) --prefs DIR (where PlayerPrefs is kept).
 public static class Program
 {
 	public static int Main( string[] args )
 	{
-		string data = "001_PriveLio", prefs = "prefs";
+		string data = "Assets", prefs = "prefs";
 		for( int i = 0 ; i + 1 < args.Length ; i += 2 )
 		{
 			if( args[i] == "--data" ) data = args[i + 1];

@@ -19,7 +19,7 @@ public class Game : IDisposable
 		{
 			var dir = new DirectoryInfo(AppContext.BaseDirectory);
 			while( !File.Exists(Path.Combine(dir.FullName, "Game.csproj")) ) dir = dir.Parent;
-			return Path.Combine(dir.FullName, "001_PriveLio");
+			return Path.Combine(dir.FullName, "Assets");
 		}
 	}
 

@@ -12,8 +12,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		/// <summary>The game's folder (001_PriveLio): Resources/ and Data/ lie under it.</summary>
-		public static string dataPath = "001_PriveLio";
+		/// <summary>The game's folder (Assets): Resources/ and Data/ lie under it.</summary>
+		public static string dataPath = "Assets";
 		/// <summary>Where PlayerPrefs keeps its file.</summary>
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-prefs");
 		public static RuntimePlatform platform = RuntimePlatform.Android;
