@@ -116,8 +116,7 @@ public class BMLocalNotification : MonoBehaviour {
 		string msg = Locale.GetString(message);
 		string action = Locale.GetString(title);
 		
-		int uniqueID = Alarm.Register(action, msg, fireTime, enableSound);
-		return uniqueID;
+		return Alarm.Register(action, msg, fireTime, enableSound);
 	}
 	
 	public static void UnRegister(int index) {

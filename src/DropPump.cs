@@ -46,7 +46,7 @@ public class DropPump : GamePump
 			targetRetryCount = emptyPieceCount + 80;
 			isCreatePieceInEmpty = true;
 
-			for ( int x = 0; x < 9; ++x )
+			for ( int x = 0; x < GameManager.WIDTH; ++x )
 			{
 				GM[x,0].StealPiece(isCreatePieceInEmpty);
 			}
@@ -61,7 +61,7 @@ public class DropPump : GamePump
 			targetRetryCount = (emptyPieceCount * (10 - floatingCount)) + 80;
 		}
 
-		for ( int x = 0 ; x < 9 ; ++x )
+		for ( int x = 0 ; x < GameManager.WIDTH ; ++x )
 		{
 			GM[x,0].StealPiece(isCreatePieceInEmpty);
 		}

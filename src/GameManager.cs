@@ -149,7 +149,7 @@ public class GameManager : MonoBehaviour
         {
             if (x >= 0 && x < WIDTH && y >= 0 && y < HEIGHT)
             {
-                return boards[(int)(y * WIDTH + x)];
+                return boards[y * WIDTH + x];
             }
 
             return null;
@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
         {
             Debugger.Assert(index >= 0 && index < boards.Count, "GameManager : Out of range of board index.");
 
-            return boards[(int)index];
+            return boards[index];
         }
     }
 
@@ -618,18 +618,18 @@ public class GameManager : MonoBehaviour
                         return;
                     }
 
-                    PieceTracker pieceComp = (PieceTracker)(go.GetComponent("PieceTracker"));
+                    PieceTracker pieceComp = go.GetComponent<PieceTracker>();
 
-                    if (pieceComp != null && IsAvailableMysticPowder(go.name) && this[(int)(pieceComp.PT.X), (int)(pieceComp.PT.Y)].IsStable)
+                    if (pieceComp != null && IsAvailableMysticPowder(go.name) && this[pieceComp.PT.X, pieceComp.PT.Y].IsStable)
                     {
                         AddDragPoint(pieceComp.PT);
                     }
                     else
                     {
-                        Creator _cr = (Creator)go.GetComponent("Creator");
-                        PanelTracker panelComp = (PanelTracker)(go.GetComponent("PanelTracker"));
+                        Creator creator = go.GetComponent<Creator>();
+                        PanelTracker panelComp = go.GetComponent<PanelTracker>();
 
-                        if (panelComp != null && _cr == null && IsAvailableMysticPowder(go.name))
+                        if (panelComp != null && creator == null && IsAvailableMysticPowder(go.name))
                         {
                             AddDragPoint(panelComp.PT);
                         }
@@ -649,7 +649,7 @@ public class GameManager : MonoBehaviour
                 if (hasBeenHit)
                 {
                     GameObject go = hit.collider.gameObject;
-                    PieceTracker pieceComp = (PieceTracker)(go.GetComponent("PieceTracker"));
+                    PieceTracker pieceComp = go.GetComponent<PieceTracker>();
 
 
                     if (pieceComp != null)
@@ -685,7 +685,7 @@ public class GameManager : MonoBehaviour
                 if (hasBeenHit)
                 {
                     GameObject go = hit.collider.gameObject;
-                    PieceTracker pieceComp = (PieceTracker)(go.GetComponent("PieceTracker"));
+                    PieceTracker pieceComp = go.GetComponent<PieceTracker>();
 
                     if (pieceComp != null)
                     {
@@ -709,7 +709,7 @@ public class GameManager : MonoBehaviour
                 if (hasBeenHit)
                 {
                     GameObject go = hit.collider.gameObject;
-                    PieceTracker pieceComp = (PieceTracker)(go.GetComponent("PieceTracker"));
+                    PieceTracker pieceComp = go.GetComponent<PieceTracker>();
 
                     if (pieceComp != null)
                     {
@@ -738,19 +738,19 @@ public class GameManager : MonoBehaviour
                 {
                     GameObject go = hit.collider.gameObject;
 
-                    PieceTracker pieceComp = (PieceTracker)(go.GetComponent("PieceTracker"));
+                    PieceTracker pieceComp = go.GetComponent<PieceTracker>();
 
-                    if (pieceComp != null && IsAvailableMysticPowder(go.name) && this[(int)(pieceComp.PT.X), (int)(pieceComp.PT.Y)].IsStable)
+                    if (pieceComp != null && IsAvailableMysticPowder(go.name) && this[pieceComp.PT.X, pieceComp.PT.Y].IsStable)
                     {
                         playOverlayHandler.UseHammer(pieceComp.PT);
                         playOverlayHandler.ResetToggleItem();
                     }
                     else
                     {
-                        Creator _cr = (Creator)go.GetComponent("Creator");
-                        PanelTracker panelComp = (PanelTracker)(go.GetComponent("PanelTracker"));
+                        Creator creator = go.GetComponent<Creator>();
+                        PanelTracker panelComp = go.GetComponent<PanelTracker>();
 
-                        if (panelComp != null && _cr == null && IsAvailableMysticPowder(go.name))
+                        if (panelComp != null && creator == null && IsAvailableMysticPowder(go.name))
                         {
                             playOverlayHandler.UseHammer(panelComp.PT);
                             playOverlayHandler.ResetToggleItem();
@@ -1805,7 +1805,7 @@ public class GameManager : MonoBehaviour
             foreach (Board bd in Boards)
             {
                 if (bd.IsMatchable)
-                    boardListSet = GetCandidatesOfMatch2(bd);
+                    boardListSet = GetRowAndColCandidatesOfMatch(bd);
                 else
                     continue;
 
@@ -1955,9 +1955,9 @@ public class GameManager : MonoBehaviour
 
         int exceptFixColorIndex = colorIndices[BMTool.Rand(0, colorIndices.Count)];
 
-        for (int y = 8; y >= 0; y--)
+        for (int y = HEIGHT - 1; y >= 0; y--)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < WIDTH; x++)
             {
                 Board bd = this[x, y];
 
@@ -2174,7 +2174,7 @@ public class GameManager : MonoBehaviour
 
                     if (bd.PD is TimeBombPiece)
                     {
-                        int boardIndex = (int)(bd.X + (8 - bd.Y) * 9);
+                        int boardIndex = bd.X + (HEIGHT - 1 - bd.Y) * WIDTH;
                         bd.Piece.FallBackTime = CurrentLevel.fallBackTime[boardIndex] != 0 ? CurrentLevel.fallBackTime[boardIndex] : CurrentLevel.defaultFallBackTime;
                     }
 
@@ -2199,7 +2199,7 @@ public class GameManager : MonoBehaviour
 
                     if (bd.PD is TimeBombPiece)
                     {
-                        int boardIndex = (int)(bd.X + (8 - bd.Y) * 9);
+                        int boardIndex = bd.X + (HEIGHT - 1 - bd.Y) * WIDTH;
                         bd.Piece.FallBackTime = CurrentLevel.fallBackTime[boardIndex] != 0 ? CurrentLevel.fallBackTime[boardIndex] : CurrentLevel.defaultFallBackTime;
                     }
 
@@ -3146,7 +3146,7 @@ public class GameManager : MonoBehaviour
         return boardSet;
     }
 
-    Dictionary<string, List<Board>> GetCandidatesOfMatch2(Board _bd)
+    Dictionary<string, List<Board>> GetRowAndColCandidatesOfMatch(Board _bd)
     {
         Dictionary<string, List<Board>> boardListSet = new Dictionary<string, List<Board>>();
         boardListSet.Add("row", new List<Board>());
@@ -3626,9 +3626,9 @@ public class GameManager : MonoBehaviour
     {
         String t = string.Empty;
 
-        for (int y = 8; y >= 0; y--)
+        for (int y = HEIGHT - 1; y >= 0; y--)
         {
-            for (int x = 0; x < 9; x++)
+            for (int x = 0; x < WIDTH; x++)
             {
                 if (this[x, y].Panel.PND is EmptyPanel)
                     t += 9.ToString();

@@ -378,7 +378,7 @@ public class LECell : MonoBehaviour
     public void Init(int index)
     {
         Index = index;
-        PT = new Point(index % 9, index / 9);
+        PT = new Point(index % GameManager.WIDTH, index / GameManager.WIDTH);
         ResetAllImages();
     }
     public int Index { get; private set; }
@@ -1517,9 +1517,9 @@ public class LECell : MonoBehaviour
         pt.x += LEHelper.direction[(int)(isBegin ? info.In : info.Out)].x;
         pt.y += LEHelper.direction[(int)(isBegin ? info.In : info.Out)].y;
 
-        int index = pt.x + pt.y * 9;
+        int index = pt.x + pt.y * GameManager.WIDTH;
 
-        if (pt.x < 0 || pt.x > 8 || pt.y < 0 || pt.y > 8)
+        if (pt.x < 0 || pt.x >= GameManager.WIDTH || pt.y < 0 || pt.y >= GameManager.HEIGHT)
         {
             return;
         }

@@ -43,7 +43,7 @@ public class PlatformTest : MonoBehaviour {
 
 		// A fixed 150-pixel-wide column flush with the right screen edge; the group clips any
 		// buttons that fall past 800 pixels of height.
-		GUI.BeginGroup(new Rect((float)(Screen.width - 150), 0, 150, 800));
+		GUI.BeginGroup(new Rect(Screen.width - 150, 0, 150, 800));
 
 		if(GUILayout.Button("SystemAlert")) {
 			Platform.SystemAlert("title", "msg", "ok","cancel", (bool ok)=>{

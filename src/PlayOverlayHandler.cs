@@ -598,10 +598,10 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
     void UpdateMaskSize()
     {
         int maxCol = 0;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < GameManager.WIDTH; i++)
         {
             List<bool> boardEmpty = new List<bool>();
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < GameManager.HEIGHT; j++)
             {
                 if (JMFUtils.GM[i, j].PND is EmptyPanel)
                 {
@@ -627,10 +627,10 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
         }
 
         int maxRow = 0;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < GameManager.HEIGHT; i++)
         {
             List<bool> boardEmpty = new List<bool>();
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < GameManager.WIDTH; j++)
             {
                 if (JMFUtils.GM[j, i].PND is EmptyPanel)
                 {

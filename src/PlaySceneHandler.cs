@@ -926,10 +926,10 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		int	lowY	= 0;
 		int	highY	= 0;
 
-		for( int x = 0 ; x < 9 ; ++x )
+		for( int x = 0 ; x < GameManager.WIDTH ; ++x )
 		{
 			bool isEmpty = true;
-			for( int y = 0 ; y < 9 ; ++y )
+			for( int y = 0 ; y < GameManager.HEIGHT ; ++y )
 			{
 				if( (GM[x,y].PND is EmptyPanel) )
 					continue;
@@ -944,10 +944,10 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 				break;
 		}
 		
-		for( int x = 8 ; x >= 0 ; --x )
+		for( int x = GameManager.WIDTH - 1 ; x >= 0 ; --x )
 		{
 			bool isEmpty = true;
-			for( int y = 0 ; y < 9 ; ++y )
+			for( int y = 0 ; y < GameManager.HEIGHT ; ++y )
 			{
 				if( (GM[x,y].PND is EmptyPanel) )
 					continue;
@@ -956,16 +956,16 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 				break;
 			}
 
-			rightX = 8-x;
+			rightX = GameManager.WIDTH - 1 - x;
 
 			if( !isEmpty )
 				break;
 		}
 
-		for( int y = 8 ; y >= 0 ; --y )
+		for( int y = GameManager.HEIGHT - 1 ; y >= 0 ; --y )
 		{
 			bool isEmpty = true;
-			for( int x = 0 ; x < 9 ; ++x )
+			for( int x = 0 ; x < GameManager.WIDTH ; ++x )
 			{
 				if( (GM[x,y].PND is EmptyPanel) )
 					continue;
@@ -974,16 +974,16 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 				break;
 			}
 
-			lowY = 8-y;
+			lowY = GameManager.HEIGHT - 1 - y;
 
 			if( !isEmpty )
 				break;
 		}
 
-		for( int y = 0 ; y < 9 ; ++y )
+		for( int y = 0 ; y < GameManager.HEIGHT ; ++y )
 		{
 			bool isEmpty = true;
-			for( int x = 0 ; x < 9 ; ++x )
+			for( int x = 0 ; x < GameManager.WIDTH ; ++x )
 			{
 				if( (GM[x,y].PND is EmptyPanel) )
 					continue;

@@ -77,10 +77,10 @@ public class SpecialJewelMission : MonoBehaviour {
 
         if (remainCount <= 0) {
             // 완료 표시
-            tk2dSprite compleCount = count.transform.parent.name.Equals("A") ? completeIconA : completeIconB;
-            compleCount.gameObject.SetActive(true);
+            tk2dSprite completeIcon = count.transform.parent.name.Equals("A") ? completeIconA : completeIconB;
+            completeIcon.gameObject.SetActive(true);
             count.gameObject.SetActive(false);
-            AnimateGain(compleCount.gameObject);
+            AnimateGain(completeIcon.gameObject);
         }
     }
     #endregion

@@ -360,10 +360,10 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameS
 		int bottom = 0;
 		int top = 0;
 
-		for (int x = 0; x < 9; x++)
+		for (int x = 0; x < GameManager.WIDTH; x++)
 		{
 			bool shouldContinue = true;
-			for (int y = 0; y < 9; y++)
+			for (int y = 0; y < GameManager.HEIGHT; y++)
 			{
 				if (GM[x, y].PND is EmptyPanel)
 				{
@@ -381,10 +381,10 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameS
 			}
 		}
 
-		for (int x = 8; x >= 0; x--)
+		for (int x = GameManager.WIDTH - 1; x >= 0; x--)
 		{
 			bool shouldContinue = true;
-			for (int y = 0; y < 9; y++)
+			for (int y = 0; y < GameManager.HEIGHT; y++)
 			{
 				if (GM[x, y].PND is EmptyPanel)
 				{
@@ -395,17 +395,17 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameS
 				break;
 			}
 
-			right = 8 - x;
+			right = GameManager.WIDTH - 1 - x;
 			if (shouldContinue == false)
 			{
 				break;
 			}
 		}
 
-		for (int y = 8; y >= 0; y--)
+		for (int y = GameManager.HEIGHT - 1; y >= 0; y--)
 		{
 			bool shouldContinue = true;
-			for (int x = 0; x < 9; x++)
+			for (int x = 0; x < GameManager.WIDTH; x++)
 			{
 				if (GM[x, y].PND is EmptyPanel)
 				{
@@ -416,17 +416,17 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IHandlerBase, IGameS
 				break;
 			}
 
-			bottom = 8 - y;
+			bottom = GameManager.HEIGHT - 1 - y;
 			if (shouldContinue == false)
 			{
 				break;
 			}
 		}
 
-		for (int y = 0; y < 9; y++)
+		for (int y = 0; y < GameManager.HEIGHT; y++)
 		{
 			bool shouldContinue = true;
-			for (int x = 0; x < 9; x++)
+			for (int x = 0; x < GameManager.WIDTH; x++)
 			{
 				if (GM[x, y].PND is EmptyPanel)
 				{

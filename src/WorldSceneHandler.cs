@@ -942,8 +942,7 @@ public class WorldSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 Scene.QueuePopup("EpisodePurchasePopup", episode, 
                     delegate(object isOpen)
                     {
-                        var bIsOpen = (bool)isOpen;
-                        if(bIsOpen)
+                        if((bool)isOpen)
                         {
                             item.SetEpisodeSign(episode);
                         }

@@ -891,9 +891,9 @@ public class PenguinJumpPump : GamePump
 		}
 
 		// from bottom to up
-		for (int c = 8; c >= 0; --c)
+		for (int c = GameManager.HEIGHT - 1; c >= 0; --c)
 		{
-			for (int r = 0; r < 9; ++r)
+			for (int r = 0; r < GameManager.WIDTH; ++r)
 			{
 				Board bd = GM[r, c];
 				if (!bd.IsFilled)
@@ -977,7 +977,7 @@ public class PenguinJumpPump : GamePump
 		Transform topTransform = top.Piece.GO.transform;
 		PieceTracker topTracker = top.Piece.GO.GetComponent<PieceTracker>();
 		
-		Vector3 bdScaleX10 = bdTransform.localScale;
+		Vector3 bdScale = bdTransform.localScale;
 		
 		bd.State = Board.STATE.SWAP;
 		top.State = Board.STATE.SWAP;
@@ -1000,24 +1000,24 @@ public class PenguinJumpPump : GamePump
 			}
 		}));
 		
-		Vector3 newScale = bdScaleX10;
+		Vector3 newScale = bdScale;
 		newScale.y *= 0.8f;
 		TweenParms tp = new TweenParms().Prop("localScale", newScale).Ease(EaseType.EaseInQuart);
 		seq.Insert(0, HOTween.To(bdTransform, 0.1f, tp));
 		
-		newScale = bdScaleX10;
+		newScale = bdScale;
 		newScale.x *= 0.9f;
 		newScale.y *= 0.9f;
 		tp = new TweenParms().Prop("localScale", newScale).Ease(EaseType.EaseOutQuart);
 		seq.Insert(0.1f, HOTween.To(bdTransform, 0.1f, tp));
 		
-		newScale = bdScaleX10;
+		newScale = bdScale;
 		newScale.x *= 0.9f;
 		newScale.y *= 1.1f;
 		tp = new TweenParms().Prop("localScale", newScale).Ease(EaseType.EaseOutQuart);
 		seq.Insert(0.2f, HOTween.To(bdTransform, 0.2f, tp));
 		
-		tp = new TweenParms().Prop("localScale", bdScaleX10).Ease(EaseType.EaseInQuart);
+		tp = new TweenParms().Prop("localScale", bdScale).Ease(EaseType.EaseInQuart);
 		seq.Insert(0.4f, HOTween.To(bdTransform, 0.1f, tp));
 
 		Vector3 posBD = topTransform.position;
