@@ -1063,7 +1063,7 @@ public class GameManager : MonoBehaviour
                 return;
             }
 
-            if (!bdA.Panel.IsSwitchable() || !bdB.Panel.IsSwitchable())  // exceptionApplied
+            if (!bdA.Panel.IsSwitchable() || !bdB.Panel.IsSwitchable())
             {
                 return;
             }
@@ -3248,7 +3248,7 @@ public class GameManager : MonoBehaviour
             return false;
         }
 
-        if (!(bdA.Panel.IsSwitchable() && bdB.Panel.IsSwitchable()))  // exceptionApplied
+        if (!(bdA.Panel.IsSwitchable() && bdB.Panel.IsSwitchable()))
         {
             return false;
         }

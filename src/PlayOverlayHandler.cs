@@ -675,7 +675,7 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
     {
         if (winningConditionGainLabel == null)
         {
-            winningConditionGainLabel = Instantiate(winningConditionLabel) as tk2dTextMesh;
+            winningConditionGainLabel = Instantiate(winningConditionLabel);
             winningConditionGainLabel.transform.parent = winningConditionLabel.transform;
             winningConditionGainLabel.transform.localPosition = winningConditionLabel.transform.localPosition;
         }
