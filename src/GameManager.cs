@@ -44,8 +44,8 @@ public class GameManager : MonoBehaviour
     [Range(0, 100)]
     public readonly int[] JewelMatchCounts = new int[6];
     public readonly int[] SpecialMatchCounts = new int[14];
-    public readonly int[] TreasureCounts = new int[5];
-    public readonly int[] BlockerCounts = new int[4];
+    public readonly int[] TreasureCounts = new int[(int)TREASURE_TYPE.COUNT];
+    public readonly int[] BlockerCounts = new int[(int)BLOCKER_TYPE.MAX];
     public int SnowCount;
     public int ChameleonCount;
     public int PieMatchCount;
@@ -243,7 +243,7 @@ public class GameManager : MonoBehaviour
 
             bool isCollected = true;
 
-            for (int i = 0, count = 4; i < count; i++)
+            for (int i = 0, count = (int)BLOCKER_TYPE.MAX; i < count; i++)
             {
                 if (CurrentLevel.blockers[i] > 0)
                 {
@@ -270,7 +270,7 @@ public class GameManager : MonoBehaviour
 
             bool isCollected = true;
 
-            for (int i = 0, count = 5; i < count; i++)
+            for (int i = 0, count = (int)TREASURE_TYPE.COUNT; i < count; i++)
             {
                 if (CurrentLevel.treasures[i] > 0)
                 {
